@@ -1,0 +1,45 @@
+using UnityEngine;
+
+public class BestFitGraphLine : GraphLine
+{
+    public Ray ray;
+
+
+    public override void drawLine(GameObject a, GameObject b)
+    {
+        base.drawLine(a, b);
+        ray = new Ray(a.transform.position, _differenceVector);
+    }
+
+    public void setLinePointsAndDrawLine()
+    {
+        _slope = _scatterPlot.setSlopeFromPlotPoints();
+        _realYIntercept = getRealYIntercept(_scatterPlot.MeanOfYValues, _slope, _scatterPlot.MeanOfXValues);
+
+        pointA.transform.localPosition = setGraphYIntercept(_realYIntercept);
+        // The second point sits at x = 2 with the graph-space intercept, e.g. slope 0.5 and
+        // intercept 40 give (2, 41).
+        pointB.transform.localPosition = getSecondPointOnLine(_slope, 2f, pointA.transform.localPosition.y);
+
+        drawLine(pointA.gameObject, pointB.gameObject);
+    }
+
+    Vector2 setGraphYIntercept(float b)
+    {
+        // Normalize y and x intercept
+        float y = b;
+        // The y value is mapped from the range 0 to the axis maximum onto the range 0 to the plot
+        // height.
+        y = ExtensionMethods.Remap(y, 0f, _scatterPlot.ScatterPlotGraph.yAxis.AxisMaxValue, 0f, _scatterPlot.rectTransform.rect.height);
+        Vector2 InterceptPoint_xy = new Vector2(0f, y);
+        return InterceptPoint_xy;
+    }
+
+    Vector2 getSecondPointOnLine(float m, float x, float b)
+    {
+        float y = m * x + b;
+
+        Vector2 secondPoint = new Vector2(x, y);
+        return secondPoint;
+    }
+}

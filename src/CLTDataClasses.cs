@@ -1,0 +1,2 @@
+using TMPro;
+using UnityEngine;

@@ -1,0 +1,9 @@
+using UnityEngine;
+using TMPro;
+
+/// <summary>
+/// Has no members and keeps TooltipManager behaviour unchanged for the CLT scene.
+/// </summary>
+public class CLTTooltipManager : TooltipManager
+{
+}

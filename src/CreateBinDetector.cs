@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component.
+/// </summary>
+public class CreateBinDetector : MonoBehaviour {
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}

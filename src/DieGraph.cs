@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class DieGraph : MonoBehaviour
+{
+    public WMG_Axis_Graph graph;
+
+    public WMG_Series series1;
+
+    public List<Vector2> series1Data;
+
+    private void Awake()
+    {
+        graph = GetComponent<WMG_Axis_Graph>();
+    }
+    void Start()
+    {
+        // This adds a series of its own, separate from series1, so the graph ends up with two
+        // series.
+        print(graph.addSeries());
+        series1 = graph.addSeries();
+        series1.pointValues.AddRange(series1Data);
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+}

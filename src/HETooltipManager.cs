@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+/// <summary>
+/// Every behaviour comes from TooltipManager.
+/// </summary>
+public class HETooltipManager : TooltipManager
+{
+}

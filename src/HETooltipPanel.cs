@@ -1,0 +1,36 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+
+public class HETooltipPanel : TooltipPanel  
+{
+    public override void OnEnable()
+    {
+        HEEventManager.StartListening("StartTooltips", initTooltipPanel);        
+    }
+
+    public override void OnDisable()
+    {
+        HEEventManager.StopListening("StartTooltips", initTooltipPanel);
+    }
+
+    void Start()
+    {
+    }
+
+    /// <summary>
+    /// Closing the last panel raises "changeTooltipStatus"; other panels only close.
+    /// </summary>
+    public override void showNextPanel()
+    {
+        closePanel();
+        if (!isLastPanel)
+        {
+            
+        }
+        else//last panel was closed
+        {
+            HEEventManager.TriggerEvent("changeTooltipStatus");
+        }
+    }
+}

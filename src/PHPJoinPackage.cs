@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PHPJoinPackage : MonoBehaviour
+{
+    public string instanceID;
+    public string tempKey;
+}

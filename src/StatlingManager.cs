@@ -1,0 +1,19 @@
+using UnityEngine;
+using TMPro;
+
+/// <summary>
+/// Has no behaviour.
+/// </summary>
+public class StatlingManager : MonoBehaviour
+{
+
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}

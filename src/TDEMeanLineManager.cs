@@ -1,0 +1,54 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Mean line that draws only while the mean toggle is on, with mean text hidden until it is turned
+/// on.
+/// </summary>
+public class TDEMeanLineManager : MeanLineManager
+{
+    private bool initialMeanSymbolPosSet = false;
+
+    [SerializeField] Toggle _meanToggle;
+
+    Color meanTextHiddenColor = new Color(0, 0, 0, 0);
+    [SerializeField] Color meanTextOrigColor = new Color(0, 0, 0, 0);
+
+    public override void OnEnable()
+    {
+        TDEEventManager.StartListening("GetPopulationMean", getPopulationMean);
+        // Stores the inspector colour before hiding the text, so it can fade back later.
+        meanTextOrigColor = meanText.color;
+        meanText.color = new Color(0, 0, 0, 0);
+    }
+
+    public override void OnDisable()
+    {
+        TDEEventManager.StopListening("GetPopulationMean", getPopulationMean);
+    }
+
+    public override void getPopulationMean()
+    {
+        // The graph is reset each time, so a toggle set to off leaves it empty.
+        resetGraph(_targetMeanGraph, _targetMeanSeries);
+
+        if (_meanToggle.isOn)
+            base.getPopulationMean();
+    }
+
+    public void toggleMeanLineAndSymbols()
+    {
+        if (_meanToggle.isOn)
+        {
+            LeanTween.value(meanText.gameObject, meanText.color, meanTextOrigColor, 0.1f).setOnUpdate((Color _c) => { meanText.color = _c; });
+            getPopulationMean();
+        }
+        else
+        {
+            LeanTween.value(meanText.gameObject, meanText.color, meanTextHiddenColor, 0.1f).setOnUpdate((Color _c) => { meanText.color = _c; });
+            // Hides the line without recalculating the mean.
+            _hidingMeanLine = true;
+            StartCoroutine(setMeanLine());
+        }
+    }
+}
