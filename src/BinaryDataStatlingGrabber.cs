@@ -13,7 +13,7 @@ public class BinaryDataStatlingGrabber : StatlingGrabber
         GameObject grabPos;
 
         // Any shape that is not a circle goes to the square grab position.
-        if (_statling.shape == Statling.Shape.Circle)
+        if (_statling.shape == Statling.Shape.CIRCLE)
         {
             grabPos = grabPosCircle;
         }

@@ -64,7 +64,7 @@ public class CreateWall : MonoBehaviour {
 
 		// In vertical view the wall is rotated, so the X and Y factors are applied to the opposite
 		// axes.
-		if(SimDirectorFTH.viewMode == ViewMode.Horizontal)
+		if(SimDirectorFTH.viewMode == SimDirectorFTH.ViewMode.FREQUENCY_TABLE)
 		{		
 			wallCollider.transform.localScale = new Vector3(wallCollider.transform.localScale.x * scaleFactorX * _canvasScale,
 				wallCollider.transform.localScale.y * scaleFactorY * _canvasScale);

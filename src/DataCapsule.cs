@@ -238,7 +238,7 @@ public class DataCapsule : MonoBehaviour
     {
         histogramBarInPosition = false;
 
-        if (SimDirectorFTH.viewMode == SimDirectorFTH.ViewMode.FREQ_TABLE)
+        if (SimDirectorFTH.viewMode == SimDirectorFTH.ViewMode.FREQUENCY_TABLE)
         {
             LeanTween.moveX(histogramBar, 0, 1).setEase(LeanTweenType.easeOutExpo);
         }

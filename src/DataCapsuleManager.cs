@@ -175,7 +175,7 @@ public class DataCapsuleManager : MonoBehaviour
 
     IEnumerator rotateContainer()
     {
-        float containerRotation = SimDirectorFTH.viewMode == SimDirectorFTH.ViewMode.FREQ_TABLE ? _frequencyTableRotation : _histogramRotation;
+        float containerRotation = SimDirectorFTH.viewMode == SimDirectorFTH.ViewMode.FREQUENCY_TABLE ? _frequencyTableRotation : _histogramRotation;
 
         // rotation.x and rotation.y are quaternion components, but they are passed as Euler angles
         // here.

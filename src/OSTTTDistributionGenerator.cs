@@ -143,7 +143,7 @@ public class OSTTTDistributionGenerator : DistributionGenerator
         return z;
     }
 
-    private float Abuzz(float p, float n)
+    public float Abuzz(float p, float n)
     {
         float v = 0.5f;
         float dv = 0.5f;

@@ -69,7 +69,7 @@ public class OldStatling : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if(SimDirectorFTH.viewMode == SimDirectorFTH.ViewMode.NORMAL)
+        if(SimDirectorFTH.viewMode == SimDirectorFTH.ViewMode.FREQUENCY_TABLE)
         {
             _numberText.color = Color.white;
 

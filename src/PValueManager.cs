@@ -51,7 +51,7 @@ public class PValueManager : SupplementalGraph
             for (int i = 0; i < _tDistributionGenerator.distributionXValues.Count; i++)
             {
                 float x = _tDistributionGenerator.distributionXValues[i];
-                if (x <= tScore)
+                if (x <= -tScore)
                 {
                     _pValueSeries.pointValues[i] = new Vector2(_targetSeries.pointValues[i].x, _targetSeries.pointValues[i].y);
                 }

@@ -10,7 +10,7 @@ namespace ObveNex {
 	/// <summary>
 	/// Called with the loaded CSV once a dataset is ready.
 	/// </summary>
-	public delegate void DsReadyDelegate(CSV data);
+	public delegate void DsReadyDelegate(Dataset data);
 
 	public class CSLEngine : MonoBehaviour {
 
