@@ -68,6 +68,13 @@ namespace StatSims.Host
             return this;
         }
 
+        /// <summary>Chooses a sim from the menu: presses its navigation button.</summary>
+        public void Choose(string simTag)
+        {
+            Click(Find(simTag));
+            Settle();
+        }
+
         public void Frames(int n) { for (int i = 0; i < n; i++) Engine.Step(); }
 
         /// <summary>Runs frames for this much unscaled (real) simulated time.</summary>

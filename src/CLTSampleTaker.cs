@@ -454,7 +454,7 @@ public class CLTSampleTaker : MonoBehaviour
 
         // The +1 means sample means bin i+1 matches distribution x value i. If FindIndex gives -1,
         // this becomes bin 0.
-        int indexToIncrease = _cltDistGenerator.distributionXValues.FindIndex(i => i == meanRoundedNearestFive) + 1;
+        int indexToIncrease = _cltDistGenerator.distributionXValues.FindIndex(i => i == meanRoundedNearestFive);
 
         float tempPVy = _sampleMeansSeries.pointValues[indexToIncrease].y;
         _sampleMeansSeries.pointValues[indexToIncrease] = new Vector2(_sampleMeansSeries.pointValues[indexToIncrease].x, tempPVy += 1);

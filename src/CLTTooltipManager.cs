@@ -6,4 +6,5 @@ using TMPro;
 /// </summary>
 public class CLTTooltipManager : TooltipManager
 {
+    protected override void showTooltips() { base.showTooltips(); CLTEventManager.TriggerEvent("StartTooltips"); }
 }

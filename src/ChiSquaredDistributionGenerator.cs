@@ -21,6 +21,7 @@ public class ChiSquaredDistributionGenerator : DistributionGenerator {
 		
 	public override void generateDistribution() {
 		generateChiSquaredDistribution();
+		XSEEventManager.TriggerEvent("GetPopulationMean");
 	}
 
 	void generateChiSquaredDistribution() {

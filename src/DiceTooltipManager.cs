@@ -6,4 +6,5 @@ using TMPro;
 /// </summary>
 public class DiceTooltipManager : TooltipManager
 {
+    protected override void showTooltips() { base.showTooltips(); DiceEventManager.TriggerEvent("StartTooltips"); }
 }

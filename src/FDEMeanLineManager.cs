@@ -49,6 +49,13 @@ public class FDEMeanLineManager: MeanLineManager
                 }
     }
 
+        public override float getGraphMean()
+    {
+        // The line stands at the point index; the mean is then mapped onto the x axis, as in NDEMeanLineManager.
+        _weightedMean = base.getGraphMean().Remap(0, _targetSeries.pointValues.Count, _targetGraph.xAxis.AxisMinValue, _targetGraph.xAxis.AxisMaxValue);
+        return _weightedMean;
+    }
+
         public override void setMeanText()
     {
         // Rounds to one decimal place, e.g. 2.347 becomes 23.47, then 23, then 2.3.

@@ -21,6 +21,7 @@ public class GameScribe : MonoBehaviour
     private bool _registered;
     private bool _launched;
     private bool _sending;
+    private bool _handedWhileSending;
     private List<List<object>> _held = new List<List<object>>();
     private GameScribeConnector _connector;
 
@@ -119,7 +120,9 @@ public class GameScribe : MonoBehaviour
         foreach (List<object> record in _held)
             _connector.recordData(toJson(record), _url);
         _held.Clear();
-        if (!_sending && _connector.gsDObjs.Count > 0)
+        if (_sending)
+            _handedWhileSending = true;
+        else if (_connector.gsDObjs.Count > 0)
             StartCoroutine(send());
     }
 
@@ -157,15 +160,17 @@ public class GameScribe : MonoBehaviour
     }
 
     /// <summary>
-    /// One send at a time; a failed send leaves the records queued for the next jot.
+    /// One send at a time; records handed over meanwhile go in the next one. A send that gets
+    /// nothing through leaves the records queued for the next jot.
     /// </summary>
     private IEnumerator send()
     {
         _sending = true;
+        _handedWhileSending = false;
         int before = _connector.gsDObjs.Count;
         yield return _connector.StartCoroutine("TrySendData");
         _sending = false;
-        if (_connector.gsDObjs.Count > 0 && _connector.gsDObjs.Count < before)
+        if (_connector.gsDObjs.Count > 0 && (_connector.gsDObjs.Count < before || _handedWhileSending))
             StartCoroutine(send());
     }
 }

@@ -6,4 +6,5 @@ using UnityEngine.Events;
 /// </summary>
 public class HETooltipManager : TooltipManager
 {
+    protected override void showTooltips() { base.showTooltips(); HEEventManager.TriggerEvent("StartTooltips"); }
 }

@@ -134,5 +134,6 @@ public class LearnerData : MonoBehaviour
         tooltipViewTracker.Add("stat_distExpXS", false);
         tooltipViewTracker.Add("stat_distExpF", false);
         tooltipViewTracker.Add("stat_distExpT", false);
+        tooltipViewTracker.Add("stat_singleDie", false);
     }
 }

@@ -309,6 +309,7 @@ public class RSSampleBin : MonoBehaviour
         // While a sample is being taken this flag is false, so clicks do nothing.
         if (_rsSamplesGroup.canToggleHighlighters)
         {
+            bool wasHighlighted = isHighlighted;
             // Every bin is cleared first, including this one, so at most one bin is highlighted at
             // a time; isHighlighted is read afterwards and so it is always false at that point.
             for (int i = 0; i < _rsSamplesGroup.sampleBinsList.Count; i++)
@@ -316,7 +317,7 @@ public class RSSampleBin : MonoBehaviour
                 _rsSamplesGroup.sampleBinsList[i].GetComponent<RSSampleBin>().unhighlight();
             }
 
-            if (!isHighlighted)
+            if (!wasHighlighted)
             {
                 highlight();
             }

@@ -36,6 +36,14 @@ public class TDEMeanLineManager : MeanLineManager
             base.getPopulationMean();
     }
 
+    public override float getGraphMean()
+    {
+        // The line stands at the point index; the mean is then mapped onto the x axis, as in
+        // NDEMeanLineManager. The t points run 0..numGroups (one more than the groups), hence Count - 1.
+        _weightedMean = base.getGraphMean().Remap(0, _targetSeries.pointValues.Count - 1, _targetGraph.xAxis.AxisMinValue, _targetGraph.xAxis.AxisMaxValue);
+        return _weightedMean;
+    }
+
     public void toggleMeanLineAndSymbols()
     {
         if (_meanToggle.isOn)

@@ -92,6 +92,7 @@ public class TDistributionGenerator : DistributionGenerator
             distributionPVs.Add(new Vector2(xPV.x, yVal));
         }
         _targetSeries.pointValues.SetList(distributionPVs);
+        TDEEventManager.TriggerEvent("GetPopulationMean");
 
     }
 

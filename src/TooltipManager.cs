@@ -44,7 +44,7 @@ public class TooltipManager : MonoBehaviour
         }
     }
 
-    private void showTooltips()
+    protected virtual void showTooltips()
     {
         showTooltipButton();
 

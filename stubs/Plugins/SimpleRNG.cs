@@ -13,6 +13,9 @@ namespace External
         // Mixed into the time seed so two calls within one clock tick still get different seeds.
         private static int _seedCount = 0;
 
+        // Set by SetSeed: the clock seeds below then derive from it, so a seeded run repeats.
+        private static long? _fixedTicks;
+
         /// <summary>
         /// Restarts the sequence from a fixed seed; the same seed gives the same draws.
         /// </summary>
@@ -21,6 +24,8 @@ namespace External
             lock (_lock)
             {
                 _random = new Random(seed);
+                _fixedTicks = seed;
+                _seedCount = 0;
             }
         }
 
@@ -29,7 +34,7 @@ namespace External
         /// </summary>
         public static void SetSeedFromSystemTime()
         {
-            long ticks = DateTime.Now.Ticks;
+            long ticks = _fixedTicks ?? DateTime.Now.Ticks;
             lock (_lock)
             {
                 _seedCount++;

@@ -360,7 +360,9 @@ namespace UnityEngine
                 object y = top.Current;
                 if (y is IEnumerator inner && !(y is CustomYieldInstruction) && !(y is IReady)) { co.stack.Push(inner); continue; }
                 co.waiting = y;
-                if (y is WaitForSeconds w) co.resumeAt = Time.time + w.seconds;
+                // Timed waits resume in the order they were yielded (Unity queues them by time), so
+                // a wait yielded inside a coroutine started by another resumes before the starter's.
+                if (y is WaitForSeconds w) { co.resumeAt = Time.time + w.seconds; coroutines.Remove(co); coroutines.Add(co); }
                 return;
             }
             co.done = true;

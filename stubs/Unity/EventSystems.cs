@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.EventSystems: UIBehaviour, EventSystem, event data, the pointer and
-// select handler interfaces, and Pointer, through which the host delivers presses. Not Unity's code.
+// select handler interfaces, EventTrigger, and Pointer, through which the host delivers presses. Not Unity's code.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -137,5 +137,29 @@ namespace UnityEngine.EventSystems
             }
             return handlers.Count > 0;
         }
+    }
+
+    public enum EventTriggerType { PointerEnter = 0, PointerExit = 1, PointerDown = 2, PointerUp = 3, PointerClick = 4 }
+
+    /// <summary>Calls the inspector's entries for the pointer events it receives (down, up, click).</summary>
+    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
+    {
+        [Serializable] public class TriggerEvent : Events.UnityEvent<BaseEventData> { }
+        [Serializable] public class Entry
+        {
+            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public TriggerEvent callback = new TriggerEvent();
+        }
+
+        [SerializeField] List<Entry> m_Delegates = new List<Entry>();
+        public List<Entry> triggers { get { return m_Delegates; } set { m_Delegates = value; } }
+
+        void Execute(EventTriggerType id, BaseEventData eventData)
+        {
+            foreach (Entry e in m_Delegates.ToList()) if (e.eventID == id) e.callback.Invoke(eventData);
+        }
+        public virtual void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
+        public virtual void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
+        public virtual void OnPointerClick(PointerEventData eventData) { Execute(EventTriggerType.PointerClick, eventData); }
     }
 }

@@ -24,12 +24,38 @@ namespace UnityEngine.Events
             else { i = persistent.FindLastIndex(x => x.Equals(d)); if (i >= 0) persistent.RemoveAt(i); }
         }
         public void RemoveAllListeners() { runtime.Clear(); }
+        /// <summary>The inspector's void call on an event of any arity (UnityEditor's UnityEventTools.AddVoidPersistentListener).</summary>
+        public void AddVoidPersistentListener(UnityAction call) { Add(call); }
+        /// <summary>The inspector's call with a fixed string argument (UnityEditor's UnityEventTools.AddStringPersistentListener); the event's own argument is ignored.</summary>
+        public void AddStringPersistentListener(UnityAction<string> call, string argument) { Add((UnityAction)new ArgumentCall(call, argument).Invoke); }
+        /// <summary>The inspector's call with a fixed int argument (UnityEditor's UnityEventTools.AddIntPersistentListener).</summary>
+        public void AddIntPersistentListener(UnityAction<int> call, int argument) { Add((UnityAction)new ArgumentCall(call, argument).Invoke); }
+        /// <summary>The inspector's call with a fixed bool argument (UnityEditor's UnityEventTools.AddBoolPersistentListener).</summary>
+        public void AddBoolPersistentListener(UnityAction<bool> call, bool argument) { Add((UnityAction)new ArgumentCall(call, argument).Invoke); }
+        /// <summary>The inspector's call with a fixed float argument (UnityEditor's UnityEventTools.AddFloatPersistentListener).</summary>
+        public void AddFloatPersistentListener(UnityAction<float> call, float argument) { Add((UnityAction)new ArgumentCall(call, argument).Invoke); }
         public int GetPersistentEventCount() { return persistent.Count; }
+
+        sealed class ArgumentCall
+        {
+            readonly Delegate call; readonly object argument;
+            public ArgumentCall(Delegate call, object argument) { this.call = call; this.argument = argument; }
+            public void Invoke()
+            {
+                try { call.DynamicInvoke(argument); }
+                catch (System.Reflection.TargetInvocationException ex) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException).Throw(); }
+            }
+            public Delegate CloneFor(Dictionary<object, object> map)
+            {
+                Delegate c = call.Target is Object o && map.TryGetValue(o, out object t) ? Delegate.CreateDelegate(call.GetType(), t, call.Method) : call;
+                return (UnityAction)new ArgumentCall(c, argument).Invoke;
+            }
+        }
         protected void Fire(params object[] args)
         {
             foreach (Delegate d in persistent.Concat(runtime).ToList())
             {
-                try { d.DynamicInvoke(args); }
+                try { d.DynamicInvoke(d is UnityAction ? new object[0] : args); }   // a void inspector call ignores the event's argument
                 catch (System.Reflection.TargetInvocationException ex) { Engine.Report(ex.InnerException); }
             }
         }
@@ -39,7 +65,8 @@ namespace UnityEngine.Events
             var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
             foreach (Delegate d in persistent)
             {
-                if (d.Target is Object o && map.TryGetValue(o, out object target))
+                if (d.Target is ArgumentCall a) copy.persistent.Add(a.CloneFor(map));
+                else if (d.Target is Object o && map.TryGetValue(o, out object target))
                     copy.persistent.Add(Delegate.CreateDelegate(d.GetType(), target, d.Method));
                 else copy.persistent.Add(d);
             }

@@ -167,7 +167,7 @@ namespace UnityEngine
         static object New(Type t)
         {
             try { return Activator.CreateInstance(t, true); }
-            catch (MissingMethodException) { return null; }
+            catch (MissingMethodException) { return t.IsAbstract || t.IsInterface ? null : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t); }   // Unity makes a class with no parameterless constructor without running one
         }
 
         // ---- reading ----

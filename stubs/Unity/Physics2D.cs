@@ -116,7 +116,8 @@ namespace UnityEngine
         // World shape, measured each step: centre, axis-aligned half extents (radius, radius for a circle).
         [NonSerialized] internal Vector2 center, half;
         [NonSerialized] internal Rigidbody2D body;
-        [NonSerialized] internal int index;
+        [NonSerialized] internal int index, seen;
+        [NonSerialized] internal bool still, inOrder;   // still: static or asleep, and measured the same as in the last step
 
         protected Collider2D() { World2D.Add(this); }
 
@@ -221,27 +222,35 @@ namespace UnityEngine
 
         internal static readonly List<Rigidbody2D> bodies = new List<Rigidbody2D>();
         internal static readonly List<Collider2D> colliders = new List<Collider2D>();
-        static List<Touch> touches = new List<Touch>();
+        static readonly List<Collider2D> order = new List<Collider2D>();      // live colliders by left edge, kept across steps
+        static Dictionary<long, Touch> touches = new Dictionary<long, Touch>();
+        static List<Touch> touchList = new List<Touch>();
+        static int stepNo = 1;
 
+        struct Pair { public Collider2D a, b; }
         sealed class Touch
         {
             public Collider2D a, b;
             public bool trigger;
             public Vector2 point, normal;   // normal from a toward b
-            public long Key { get { return Key2(a, b); } }
         }
 
         static World2D()
         {
             Engine.FixedStepped += Step;
-            Engine.ResetHooks += () => { bodies.Clear(); colliders.Clear(); touches.Clear(); Physics2D.gravity = Physics2D.DefaultGravity; };
+            Engine.ResetHooks += () =>
+            {
+                foreach (Collider2D c in order) c.inOrder = false;
+                bodies.Clear(); colliders.Clear(); order.Clear(); touches.Clear(); touchList.Clear();
+                Physics2D.gravity = Physics2D.DefaultGravity;
+            };
         }
         internal static void Add(Rigidbody2D b) { bodies.Add(b); }
         internal static void Add(Collider2D c) { colliders.Add(c); }
 
         static bool Alive(Component c) { return !c.destroyed && c.gameObject != null && !c.gameObject.destroyed && c.gameObject.live && c.gameObject.activeInHierarchy; }
         internal static bool Live(Collider2D c) { return Alive(c) && c.enabled; }
-        static long Key2(Collider2D a, Collider2D b)
+        static long Key(Collider2D a, Collider2D b)
         {
             int x = a.GetInstanceID(), y = b.GetInstanceID();
             return x < y ? ((long)x << 32) | (uint)y : ((long)y << 32) | (uint)x;
@@ -250,6 +259,7 @@ namespace UnityEngine
         // ---- the step ----
         static void Step(float dt)
         {
+            stepNo++;
             bodies.RemoveAll(b => b.destroyed);
             colliders.RemoveAll(c => c.destroyed);
             var live = new List<Rigidbody2D>();
@@ -262,34 +272,41 @@ namespace UnityEngine
                 b.moved = b.supported = b.pressed = false;
                 live.Add(b);
             }
-            var cols = new List<Collider2D>();
+            int count = 0;
             foreach (Collider2D c in colliders)
             {
                 if (!Live(c)) continue;
+                Vector2 oldCenter = c.center, oldHalf = c.half;
                 c.Measure();
                 Rigidbody2D r = c.gameObject.GetComponent<Rigidbody2D>();
                 c.body = r != null && r.inStep ? r : null;
                 if (c.body != null) c.body.cols.Add(c);
-                c.index = cols.Count;
-                cols.Add(c);
+                c.still = c.seen == stepNo - 1 && c.center.Equals(oldCenter) && c.half.Equals(oldHalf) && (c.body == null || (c.body.Dynamic && c.body.sleeping));
+                if (!c.inOrder) { order.Add(c); c.inOrder = true; }
+                c.seen = stepNo;
+                c.index = count++;
             }
+            order.RemoveAll(c => { if (c.seen == stepNo) return false; c.inOrder = false; return true; });
 
-            // Substeps keep a fast body from moving more than half its size at once.
+            // Substeps keep a fast body from moving more than half its size at once; candidate pairs allow for the whole travel.
             int n = 1;
+            float reach = 0f;
             foreach (Rigidbody2D b in live)
             {
-                if (!b.Dynamic || b.sleeping || b.cols.Count == 0) continue;
+                if (b.cols.Count == 0 || (b.Dynamic && b.sleeping)) continue;
+                float travel = (b.v.magnitude + (b.Dynamic ? b.Gravity.magnitude * dt + b.force.magnitude / b.mass * dt : 0f)) * dt;
+                reach = Mathf.Max(reach, travel);
                 float size = b.cols.Min(c => c.MinHalf);
-                float travel = (b.v.magnitude + b.Gravity.magnitude * dt) * dt;
-                if (size > 0f) n = Math.Max(n, Math.Min(MaxSubsteps, (int)Math.Ceiling(travel / (0.5f * size))));
+                if (b.Dynamic && size > 0f) n = Math.Max(n, Math.Min(MaxSubsteps, (int)Math.Ceiling(travel / (0.5f * size))));
             }
+            Sort();
+            // Lowest contacts first, so a pile settles from the bottom up.
+            List<Pair> pairs = Pairs(reach + 1e-4f, Solvable).OrderBy(p => Mathf.Min(p.a.center.y, p.b.center.y)).ToList();
             float h = dt / n;
             for (int s = 0; s < n; s++)
             {
                 foreach (Rigidbody2D b in live) Integrate(b, h);
-                // Lowest contacts first, so a pile settles from the bottom up.
-                var pairs = Pairs(cols, 0f, Solvable).OrderBy(p => Mathf.Min(p.Item1.center.y, p.Item2.center.y)).ToList();
-                for (int it = 0; it < Iterations; it++) foreach (var p in pairs) Solve(p.Item1, p.Item2);
+                for (int it = 0; it < Iterations; it++) foreach (Pair p in pairs) Solve(p.a, p.b);
             }
             foreach (Rigidbody2D b in live)
             {
@@ -302,7 +319,7 @@ namespace UnityEngine
                 }
             }
 
-            List<Touch> now = Detect(cols);
+            List<Touch> now = Detect();
             foreach (Rigidbody2D b in live)
             {
                 if (!b.Dynamic) continue;
@@ -359,24 +376,35 @@ namespace UnityEngine
             return !Related(a, b);
         }
 
-        /// <summary>Pairs whose boxes come within margin, found by sweeping along x, in collider order.</summary>
-        static List<Tuple<Collider2D, Collider2D>> Pairs(List<Collider2D> cols, float margin, Func<Collider2D, Collider2D, bool> want)
+        /// <summary>Insertion sort by left edge: the order hardly changes from one step to the next.</summary>
+        static void Sort()
         {
-            var sorted = cols.OrderBy(c => c.center.x - c.half.x).ToList();
-            var pairs = new List<Tuple<Collider2D, Collider2D>>();
-            for (int i = 0; i < sorted.Count; i++)
+            for (int i = 1; i < order.Count; i++)
             {
-                Collider2D a = sorted[i];
+                Collider2D c = order[i];
+                float left = c.center.x - c.half.x;
+                int j = i - 1;
+                while (j >= 0 && order[j].center.x - order[j].half.x > left) { order[j + 1] = order[j]; j--; }
+                order[j + 1] = c;
+            }
+        }
+
+        /// <summary>Pairs whose boxes come within margin, found by sweeping along x; each pair in collider order.</summary>
+        static List<Pair> Pairs(float margin, Func<Collider2D, Collider2D, bool> want)
+        {
+            var pairs = new List<Pair>();
+            for (int i = 0; i < order.Count; i++)
+            {
+                Collider2D a = order[i];
                 float maxX = a.center.x + a.half.x + margin;
-                for (int j = i + 1; j < sorted.Count && sorted[j].center.x - sorted[j].half.x <= maxX; j++)
+                for (int j = i + 1; j < order.Count && order[j].center.x - order[j].half.x <= maxX; j++)
                 {
-                    Collider2D b = sorted[j];
+                    Collider2D b = order[j];
                     if (Mathf.Abs(a.center.y - b.center.y) > a.half.y + b.half.y + margin) continue;
                     Collider2D x = a.index < b.index ? a : b, y = a.index < b.index ? b : a;
-                    if (want(x, y)) pairs.Add(Tuple.Create(x, y));
+                    if (want(x, y)) pairs.Add(new Pair { a = x, b = y });
                 }
             }
-            pairs.Sort((p, q) => p.Item1.index != q.Item1.index ? p.Item1.index.CompareTo(q.Item1.index) : p.Item2.index.CompareTo(q.Item2.index));
             return pairs;
         }
 
@@ -452,8 +480,6 @@ namespace UnityEngine
             return depth;
         }
 
-        static float Skin(Collider2D a, Collider2D b) { return Mathf.Max(1e-4f, 0.02f * Mathf.Min(a.MinHalf, b.MinHalf)); }
-
         /// <summary>Pushes the pair apart (by inverse mass), removes the approaching speed, adds bounce and friction.</summary>
         static void Solve(Collider2D a, Collider2D b)
         {
@@ -490,28 +516,38 @@ namespace UnityEngine
         }
 
         /// <summary>Touching pairs after the step; marks bodies that rest on something and sleeping bodies pressed into something.</summary>
-        static List<Touch> Detect(List<Collider2D> cols)
+        static List<Touch> Detect()
         {
             float margin = 1e-4f;
-            foreach (Collider2D c in cols) margin = Mathf.Max(margin, 0.02f * c.MinHalf);
+            foreach (Collider2D c in order) margin = Mathf.Max(margin, 0.02f * c.MinHalf);
+            Sort();
             var now = new List<Touch>();
-            foreach (var p in Pairs(cols, margin, Interacts))
+            foreach (Pair p in Pairs(margin, Interacts))
             {
-                Collider2D a = p.Item1, b = p.Item2;
+                Collider2D a = p.a, b = p.b;
+                if (Still(a) && Still(b))
+                {
+                    // Neither moved since the last step: it touches as it did then.
+                    if (touches.TryGetValue(Key(a, b), out Touch old)) { now.Add(old); Rest(a.body, old.normal, 0f, a, b); Rest(b.body, -old.normal, 0f, a, b); }
+                    continue;
+                }
                 Contact(a, b, out Vector2 n, out float depth, out Vector2 point);
                 bool trigger = a.isTrigger || b.isTrigger;
-                if (trigger ? depth <= 0f : depth <= -Skin(a, b)) continue;
+                if (trigger ? depth <= 0f : depth <= -Mathf.Max(1e-4f, 0.02f * Mathf.Min(a.MinHalf, b.MinHalf))) continue;
                 now.Add(new Touch { a = a, b = b, trigger = trigger, point = point, normal = n });
                 if (trigger) continue;
                 Rest(a.body, n, depth, a, b);
                 Rest(b.body, -n, depth, a, b);
             }
+            now.Sort((x, y) => x.a.index != y.a.index ? x.a.index.CompareTo(y.a.index) : x.b.index.CompareTo(y.b.index));
             return now;
         }
 
+        static bool Still(Collider2D c) { return c.still && (c.body == null || (c.body.sleeping && !c.body.moved)); }
+
         static void Rest(Rigidbody2D r, Vector2 towardOther, float depth, Collider2D a, Collider2D b)
         {
-            if (r == null || !r.Dynamic) return;
+            if (r == null || !r.Dynamic || a.isTrigger || b.isTrigger) return;
             Vector2 g = r.Gravity;
             if (g.sqrMagnitude > 0f && Vector2.Dot(towardOther, g.normalized) > 0.3f) r.supported = true;
             if (depth > 0.25f * Mathf.Min(a.MinHalf, b.MinHalf)) r.pressed = true;
@@ -520,16 +556,17 @@ namespace UnityEngine
         // ---- messages ----
         static void Dispatch(List<Touch> now)
         {
-            var before = new HashSet<long>(touches.Select(t => t.Key));
-            var after = new HashSet<long>(now.Select(t => t.Key));
-            List<Touch> old = touches;
-            touches = now;
+            Dictionary<long, Touch> before = touches;
+            List<Touch> old = touchList;
+            touches = new Dictionary<long, Touch>();
+            foreach (Touch t in now) touches[Key(t.a, t.b)] = t;
+            touchList = now;
             foreach (Touch t in old)
-                if (!after.Contains(t.Key)) Both(t, t.trigger ? "OnTriggerExit2D" : "OnCollisionExit2D", false);
+                if (!touches.ContainsKey(Key(t.a, t.b))) Both(t, t.trigger ? "OnTriggerExit2D" : "OnCollisionExit2D", false);
             foreach (Touch t in now)
-                if (!before.Contains(t.Key)) Both(t, t.trigger ? "OnTriggerEnter2D" : "OnCollisionEnter2D", true);
+                if (!before.ContainsKey(Key(t.a, t.b))) Both(t, t.trigger ? "OnTriggerEnter2D" : "OnCollisionEnter2D", true);
             foreach (Touch t in now)
-                if (t.trigger && before.Contains(t.Key)) Both(t, "OnTriggerStay2D", true);
+                if (t.trigger && before.ContainsKey(Key(t.a, t.b))) Both(t, "OnTriggerStay2D", true);
         }
 
         static void Both(Touch t, string message, bool contact)

@@ -26,7 +26,7 @@ namespace UnityEngine
         [SerializeField] float m_AngularDrag = 0.05f;
         [SerializeField] bool m_UseGravity = true;
         [SerializeField] bool m_IsKinematic;
-        [NonSerialized] internal Vector3 v, w, force, torque, pos;
+        [NonSerialized] internal Vector3 v, w, force, torque, pos, start;
         [NonSerialized] internal bool sleeping, heldAsleep, inStep, moved, touched, supported, pressed;
         [NonSerialized] internal int restSteps;
         [NonSerialized] internal readonly List<Collider> cols = new List<Collider>();
@@ -184,6 +184,7 @@ namespace UnityEngine
                 b.inStep = Alive(b) && !b.isKinematic;
                 if (!b.inStep) continue;
                 b.moved = b.touched = b.supported = b.pressed = false;
+                b.start = b.transform.position;
                 if (!b.sleeping) Integrate(b, dt);
                 b.pos = b.transform.position;
                 live.Add(b);
@@ -221,9 +222,12 @@ namespace UnityEngine
                     if (!b.heldAsleep && ((!b.supported && !free) || b.pressed)) b.WakeUp();
                     continue;
                 }
-                bool slow = b.v.sqrMagnitude < SleepSpeed * SleepSpeed && b.w.sqrMagnitude < SleepTurn * SleepTurn;
+                // At rest when it hardly moved or turned this step (contacts may leave a velocity that only pushes into them).
+                bool slow = (b.pos - b.start).sqrMagnitude < SleepSpeed * SleepSpeed * dt * dt && b.w.sqrMagnitude < SleepTurn * SleepTurn;
                 b.restSteps = slow && (b.supported || free) ? b.restSteps + 1 : 0;
                 if (b.restSteps >= RestSteps) Settle(b);
+                // Exactly zero means at rest (the dice read their side then), so a body still settling never shows it.
+                else if (b.v.x == 0f && b.v.y == 0f && b.v.z == 0f) b.v = new Vector3(0f, -1e-6f, 0f);
             }
         }
 

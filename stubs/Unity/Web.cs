@@ -68,7 +68,10 @@ namespace UnityEngine
 
         public string url { get; }
         public bool isDone { get { return task.IsCompleted; } }
-        public override bool keepWaiting { get { return !task.IsCompleted; } }
+        // A yielded request resumes its coroutine in the frame after it was made, its answer awaited then
+        // (loopback only), so runs don't depend on how fast the machine answers.
+        public override bool keepWaiting { get { return Time.frameCount == startFrame || !task.Wait(TimeSpan.FromSeconds(30)); } }
+        readonly int startFrame = Time.frameCount;
         public byte[] bytes { get { return task.Result.bytes; } }
         public string error { get { return task.Result.error; } }
         public string text

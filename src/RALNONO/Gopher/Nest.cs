@@ -58,7 +58,11 @@ namespace RALNONO.Gopher
 			msg["dest"] = dest;
 			msg["action"] = action;
 			msg["id"] = id;
-			msg["data"] = data == null ? null : JsonMapper.ToObject(JsonMapper.ToJson(data));
+			// A string or number travels as itself; an object as its properties.
+			if (data is string || data is bool || data is int || data is long || data is double)
+				msg["data"] = new JsonData(data);
+			else
+				msg["data"] = data == null ? null : JsonMapper.ToObject(JsonMapper.ToJson(data));
 			Application.ExternalCall("gopherGo", msg.ToJson());
 		}
 
