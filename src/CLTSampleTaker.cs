@@ -452,8 +452,7 @@ public class CLTSampleTaker : MonoBehaviour
 
         float meanRoundedNearestFive = Mathf.Round(sampleMean / .5f) * .5f;
 
-        // The +1 means sample means bin i+1 matches distribution x value i. If FindIndex gives -1,
-        // this becomes bin 0.
+        // Sample means bin i matches distribution x value i.
         int indexToIncrease = _cltDistGenerator.distributionXValues.FindIndex(i => i == meanRoundedNearestFive);
 
         float tempPVy = _sampleMeansSeries.pointValues[indexToIncrease].y;

@@ -6,7 +6,7 @@ using TMPro;
 /// through the critical-value lines. Two tails: P(|T| > t*) = alpha; one tail: P(T > t*) = alpha,
 /// negative for "&lt;".
 /// </summary>
-public class CriticalTValueFinder : MonoBehaviour
+public class CriticalTValueFinder : SupplementalGraph
 {
     [SerializeField]
     OSTTTDistributionGenerator _tDistributionGenerator;
@@ -37,9 +37,9 @@ public class CriticalTValueFinder : MonoBehaviour
     }
 
     /// <summary>
-    /// The index of the t graph's point nearest to t; the critical-value bars sit at point indices.
+    /// The x of the t curve's point nearest to t, where the bars go (as PValueManager places its bounds).
     /// </summary>
-    int pointIndex(float t)
+    float pointIndex(float t)
     {
         int nearest = 0;
         for (int i = 1; i < _tDistributionGenerator.distributionXValues.Count; i++)
@@ -47,6 +47,6 @@ public class CriticalTValueFinder : MonoBehaviour
             if (Mathf.Abs(_tDistributionGenerator.distributionXValues[i] - t) < Mathf.Abs(_tDistributionGenerator.distributionXValues[nearest] - t))
                 nearest = i;
         }
-        return nearest;
+        return _targetSeries.pointValues[nearest].x;
     }
 }

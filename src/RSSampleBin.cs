@@ -311,7 +311,7 @@ public class RSSampleBin : MonoBehaviour
         {
             bool wasHighlighted = isHighlighted;
             // Every bin is cleared first, including this one, so at most one bin is highlighted at
-            // a time; isHighlighted is read afterwards and so it is always false at that point.
+            // a time; a second click on a highlighted bin leaves it cleared.
             for (int i = 0; i < _rsSamplesGroup.sampleBinsList.Count; i++)
             {
                 _rsSamplesGroup.sampleBinsList[i].GetComponent<RSSampleBin>().unhighlight();

@@ -81,7 +81,7 @@ namespace StatSims.Host
             });
             CriticalTValueFinder critFinder = Add<CriticalTValueFinder>(Go("CriticalTValueFinder", tGroup), new
             {
-                _tDistributionGenerator = tGen, _criticalValueLineManager = critLines,
+                _targetGraph = tGraph, _targetSeries = tSeries, _tDistributionGenerator = tGen, _criticalValueLineManager = critLines,
                 _criticalTText = Make<TextMeshProUGUI>("CriticalTText", tGroup),
             });
             var (pLineGraph, pLineSeries) = Graph("PValueLineGraph", tGroup, TCurve, WMG_Axis_Graph.graphTypes.bar);

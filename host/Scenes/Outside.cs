@@ -342,7 +342,7 @@ namespace StatSims.Host.Scenes
     /// </summary>
     public class ScaleSpring : MonoBehaviour
     {
-        public float travelPerMass, halfWidth, loadHeight, stiffness = 6f;
+        public float travelPerMass, halfWidth, loadHeight, settleRate = 6f;   // settleRate: per second
         Vector3 _rest;
         float _dip;
 
@@ -358,7 +358,7 @@ namespace StatSims.Host.Scenes
                 Vector3 at = body.transform.position;
                 if (Mathf.Abs(at.x - _rest.x) <= halfWidth && at.y > top && at.y <= top + loadHeight) load += body.mass;
             }
-            _dip += (load * travelPerMass - _dip) * Mathf.Min(1f, stiffness * Time.fixedDeltaTime);
+            _dip += (load * travelPerMass - _dip) * Mathf.Min(1f, settleRate * Time.fixedDeltaTime);
             transform.position = _rest + Vector3.down * _dip;
         }
     }

@@ -8,7 +8,7 @@ using RALNONO.Gopher;
 namespace ObveNex {
 
 	/// <summary>
-	/// Called with the loaded CSV once a dataset is ready.
+	/// Called with the loaded Dataset once it is ready.
 	/// </summary>
 	public delegate void DsReadyDelegate(Dataset data);
 

@@ -12,13 +12,9 @@ namespace UnityEngine
     {
         public static float timeScale = 1f;
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
-        public static float timeSinceLevelLoad { get { return time - Engine.levelLoadTime; } }
         public static float fixedDeltaTime = 0.02f;
-        public static float fixedTime { get; internal set; }
         public static int frameCount { get; internal set; }
     }
 
@@ -28,8 +24,6 @@ namespace UnityEngine
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -37,30 +31,11 @@ namespace UnityEngine
         public bool MoveNext() { return keepWaiting; }
         public virtual void Reset() { }
     }
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float until;
-        public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
 
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
         internal IEnumerator root;
-        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object waiting;
         internal float resumeAt;
@@ -74,9 +49,7 @@ namespace UnityEngine
         internal static int building;
         internal static readonly List<GameObject> roots = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<Invocation> invokes = new List<Invocation>();
         static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
-        internal static float levelLoadTime;
         static float fixedAccumulator;
 
         /// <summary>Runs each fixed step after FixedUpdate (physics).</summary>
@@ -85,8 +58,6 @@ namespace UnityEngine
         public static event Action<float> Updated;
         /// <summary>Any exception a message or coroutine threw, as Unity logs it.</summary>
         public static event Action<Exception> ExceptionThrown;
-
-        internal class Invocation { public MonoBehaviour owner; public string method; public float at, repeat; }
 
         // ---- building scenes and prefabs ----
         /// <summary>Objects made inside this scope take no messages until Activate or MakePrefab.</summary>
@@ -113,17 +84,16 @@ namespace UnityEngine
         public static void ClearScene()
         {
             foreach (GameObject g in roots.ToList()) if (!g.keepOnLoad) DestroyNow(g);
-            levelLoadTime = Time.time;
         }
 
         /// <summary>Resets the whole stand-in: no objects, time zero.</summary>
         public static void Reset()
         {
             foreach (GameObject g in roots.ToList()) { g.keepOnLoad = false; DestroyNow(g); }
-            roots.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
-            building = 0; fixedAccumulator = 0f; levelLoadTime = 0f;
-            Time.timeScale = 1f; Time.time = 0f; Time.unscaledTime = 0f; Time.realtimeSinceStartup = 0f;
-            Time.deltaTime = 0f; Time.unscaledDeltaTime = 0f; Time.fixedTime = 0f; Time.frameCount = 0;
+            roots.Clear(); coroutines.Clear(); destroyQueue.Clear();
+            building = 0; fixedAccumulator = 0f;
+            Time.timeScale = 1f; Time.time = 0f; Time.realtimeSinceStartup = 0f;
+            Time.deltaTime = 0f; Time.frameCount = 0;
             ResetHooks?.Invoke();
         }
         /// <summary>Other parts of the stand-in clear their static state here.</summary>
@@ -271,9 +241,7 @@ namespace UnityEngine
         public static void Step()
         {
             Time.frameCount++;
-            Time.unscaledDeltaTime = FrameTime;
             Time.deltaTime = FrameTime * Time.timeScale;
-            Time.unscaledTime += FrameTime;
             Time.realtimeSinceStartup += FrameTime;
             Time.time += Time.deltaTime;
 
@@ -285,18 +253,11 @@ namespace UnityEngine
             while (fixedAccumulator >= Time.fixedDeltaTime)
             {
                 fixedAccumulator -= Time.fixedDeltaTime;
-                Time.fixedTime += Time.fixedDeltaTime;
                 foreach (Behaviour b in LiveBehaviours()) if (b.started && Running(b)) Call(b, "FixedUpdate", null);
                 FixedStepped?.Invoke(Time.fixedDeltaTime);
             }
 
             foreach (Behaviour b in all) if (b.started && Running(b)) Call(b, "Update", null);
-            foreach (Invocation i in invokes.ToList())
-            {
-                if (Time.time < i.at || !invokes.Contains(i)) continue;
-                if (i.repeat < 0f) invokes.Remove(i); else i.at += Math.Max(i.repeat, FrameTime);
-                if (i.owner) Call(i.owner, i.method, null);
-            }
             Updated?.Invoke(Time.deltaTime);
             RunCoroutines();
             foreach (Behaviour b in all) if (b.started && Running(b)) Call(b, "LateUpdate", null);
@@ -369,12 +330,6 @@ namespace UnityEngine
             coroutines.Remove(co);
         }
 
-        // ---- Invoke ----
-        internal static void Schedule(MonoBehaviour owner, string method, float time, float repeat)
-        {
-            invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + time, repeat = repeat });
-        }
-
         // ---- destruction ----
         internal static void QueueDestroy(Object obj, float t)
         {
@@ -409,7 +364,7 @@ namespace UnityEngine
                 if (c.go.activeInHierarchy) Disable(b);
                 if (b.awoken) Call(b, "OnDestroy", null);
             }
-            if (c is MonoBehaviour m) { StopCoroutines(m, x => true); invokes.RemoveAll(i => i.owner == m); }
+            if (c is MonoBehaviour m) StopCoroutines(m, x => true);
             c.destroyed = true;
         }
 

@@ -46,7 +46,7 @@ namespace UnityEngine
         [SerializeField] float m_LinearDrag;
         [SerializeField] float m_AngularDrag = 0.05f;
         [SerializeField] float m_GravityScale = 1f;
-        [NonSerialized] internal Vector2 v, force, pos, start;
+        [NonSerialized] internal Vector2 v, force, pos, start, anchor;
         [NonSerialized] internal float w;
         [NonSerialized] internal bool sleeping, heldAsleep, inStep, moved, supported, pressed;
         [NonSerialized] internal int restSteps;
@@ -329,9 +329,11 @@ namespace UnityEngine
                     if (!b.heldAsleep && ((!b.supported && !free) || b.pressed)) b.WakeUp();
                     continue;
                 }
-                // At rest when it hardly moved this step (contacts may leave a velocity that only pushes into them).
-                bool slow = (b.pos - b.start).sqrMagnitude < SleepSpeed * SleepSpeed * dt * dt && Mathf.Abs(b.w) < SleepTurn;
-                b.restSteps = slow && (b.supported || free) ? b.restSteps + 1 : 0;
+                // At rest when supported and it drifted less than SleepSpeed on average over RestSteps steps
+                // (contacts may leave a velocity that only pushes into them, or a jiggle in place).
+                float drift = SleepSpeed * RestSteps * dt;
+                if ((b.supported || free) && Mathf.Abs(b.w) < SleepTurn && (b.pos - b.anchor).sqrMagnitude < drift * drift) b.restSteps++;
+                else { b.restSteps = 0; b.anchor = b.pos; }
                 if (b.restSteps >= RestSteps) { b.sleeping = true; b.v = Vector2.zero; b.w = 0f; }
             }
             Dispatch(now);

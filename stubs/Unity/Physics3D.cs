@@ -26,7 +26,7 @@ namespace UnityEngine
         [SerializeField] float m_AngularDrag = 0.05f;
         [SerializeField] bool m_UseGravity = true;
         [SerializeField] bool m_IsKinematic;
-        [NonSerialized] internal Vector3 v, w, force, torque, pos, start;
+        [NonSerialized] internal Vector3 v, w, force, torque, pos, anchor;
         [NonSerialized] internal bool sleeping, heldAsleep, inStep, moved, touched, supported, pressed;
         [NonSerialized] internal int restSteps;
         [NonSerialized] internal readonly List<Collider> cols = new List<Collider>();
@@ -184,7 +184,6 @@ namespace UnityEngine
                 b.inStep = Alive(b) && !b.isKinematic;
                 if (!b.inStep) continue;
                 b.moved = b.touched = b.supported = b.pressed = false;
-                b.start = b.transform.position;
                 if (!b.sleeping) Integrate(b, dt);
                 b.pos = b.transform.position;
                 live.Add(b);
@@ -222,9 +221,11 @@ namespace UnityEngine
                     if (!b.heldAsleep && ((!b.supported && !free) || b.pressed)) b.WakeUp();
                     continue;
                 }
-                // At rest when it hardly moved or turned this step (contacts may leave a velocity that only pushes into them).
-                bool slow = (b.pos - b.start).sqrMagnitude < SleepSpeed * SleepSpeed * dt * dt && b.w.sqrMagnitude < SleepTurn * SleepTurn;
-                b.restSteps = slow && (b.supported || free) ? b.restSteps + 1 : 0;
+                // At rest when supported, hardly turning, and it drifted less than SleepSpeed on average over RestSteps steps
+                // (contacts may leave a velocity that only pushes into them).
+                float drift = SleepSpeed * RestSteps * dt;
+                if ((b.supported || free) && b.w.sqrMagnitude < SleepTurn * SleepTurn && (b.pos - b.anchor).sqrMagnitude < drift * drift) b.restSteps++;
+                else { b.restSteps = 0; b.anchor = b.pos; }
                 if (b.restSteps >= RestSteps) Settle(b);
                 // Exactly zero means at rest (the dice read their side then), so a body still settling never shows it.
                 else if (b.v.x == 0f && b.v.y == 0f && b.v.z == 0f) b.v = new Vector3(0f, -1e-6f, 0f);
@@ -254,13 +255,16 @@ namespace UnityEngine
             return b.body != null && a.transform.IsChildOf(b.body.transform);
         }
 
-        /// <summary>Overlap of the two world boxes along the axis where it is least: normal from a toward b.</summary>
-        static float Overlap(Collider a, Collider b, int seed, out Vector3 n)
+        /// <summary>
+        /// Overlap of the two world boxes along the axis where it is least (only x or z when sideways): normal from a toward b.
+        /// </summary>
+        static float Overlap(Collider a, Collider b, int seed, bool sideways, out Vector3 n)
         {
             Vector3 d = b.box.center - a.box.center, ea = a.box.extents, eb = b.box.extents;
             float px = ea.x + eb.x - Mathf.Abs(d.x), py = ea.y + eb.y - Mathf.Abs(d.y), pz = ea.z + eb.z - Mathf.Abs(d.z);
-            if (py <= px && py <= pz) { n = new Vector3(0f, Side(d.y, seed), 0f); return py; }
-            if (px <= pz) { n = new Vector3(Side(d.x, seed), 0f, 0f); return px; }
+            if (sideways && (px <= 0f || py <= 0f || pz <= 0f)) { n = Vector3.up; return Mathf.Min(px, Mathf.Min(py, pz)); }
+            if (!sideways && py < px && py < pz) { n = new Vector3(0f, Side(d.y, seed), 0f); return py; }
+            if (px < pz || (px == pz && (seed & 2) == 0)) { n = new Vector3(Side(d.x, seed), 0f, 0f); return px; }
             n = new Vector3(0f, 0f, Side(d.z, seed)); return pz;
         }
         static float Side(float d, int seed) { return d > 0f ? 1f : d < 0f ? -1f : (seed & 1) == 0 ? 1f : -1f; }
@@ -275,9 +279,12 @@ namespace UnityEngine
         /// <summary>Pushes the pair apart, removes the approaching speed, bounces fast hits and applies friction.</summary>
         static void Solve(Collider a, Collider b, int seed)
         {
-            float depth = Overlap(a, b, seed, out Vector3 n);
-            if (depth <= 0f) return;
+            // Two bodies part sideways, a little each time: a die never comes to rest on another die.
             Rigidbody ra = a.body, rb = b.body;
+            bool sideways = ra != null && rb != null;
+            float depth = Overlap(a, b, seed, sideways, out Vector3 n);
+            if (depth <= 0f) return;
+            if (sideways) depth = Mathf.Min(depth, 0.2f * Mathf.Min(Smallest(a.box.extents), Smallest(b.box.extents)));
             Vector3 va = ra != null ? ra.v : Vector3.zero, vb = rb != null ? rb.v : Vector3.zero;
             Vector3 rel = vb - va;
             float vn = Vector3.Dot(rel, n);
@@ -312,7 +319,7 @@ namespace UnityEngine
                 {
                     if (j == i || Related(cols[i], cols[j])) continue;
                     Collider a = cols[i], b = cols[j];
-                    float depth = Overlap(a, b, i * 31 + j, out Vector3 n);
+                    float depth = Overlap(a, b, i * 31 + j, false, out Vector3 n);
                     float small = Mathf.Min(Smallest(a.box.extents), Smallest(b.box.extents));
                     if (depth <= -Mathf.Max(1e-4f, 0.02f * small)) continue;
                     if (Vector3.Dot(n, down) > 0.3f) r.supported = true;

@@ -40,7 +40,7 @@ public class OsttTests
         return ActiveBins(p).Except(before).Single();
     }
 
-    /// <summary>Opens the t test, lets the population land, takes a sample of n and clicks its bin.</summary>
+    /// <summary>Lets the population land, takes a sample of n and clicks its bin (analyse it).</summary>
     static OSTTSampleBin Analysed(Player p, int n)
     {
         p.Seconds(0.3f);
@@ -98,32 +98,38 @@ public class OsttTests
             float tStar = p.Find<CriticalTValueFinder>("CriticalTValueFinder").CriticalTValue;
             Assert.Equal(2.2010, tStar, 3);
             Assert.Equal("±" + tStar, Text(p, "CriticalTText"));
+            // the bars stand at the x of the curve's points at -t* and t* (as the p-value bounds do)
             Vector2[] bars = p.Find<WMG_Series>("CriticalValueSeries").pointValues.ToArray();
-            Assert.Equal(-tStar, gen.distributionXValues[(int)bars[0].x], 1);
-            Assert.Equal(tStar, gen.distributionXValues[(int)bars[1].x], 1);
+            Assert.Equal(-tStar, gen.distributionXValues[Array.FindIndex(curve, v => v.x == bars[0].x)], 1);
+            Assert.Equal(tStar, gen.distributionXValues[Array.FindIndex(curve, v => v.x == bars[1].x)], 1);
             Assert.Empty(p.Errors);
         }
     }
 
-    [Fact]
-    public void RunningTheTestGivesTPHalvedForOneTailTheDecisionAndShadesTheNamedSide()
+    /// <summary>"&lt;": one tail, p halved, the left tail shaded; "!=": two tails, both shaded.</summary>
+    [Theory]
+    [InlineData("<", 1.2)]
+    [InlineData("!=", -1.2)]
+    public void RunningTheTestGivesTPTheDecisionAndShadesTheSideTheSignNames(string sign, double offset)
     {
         using (Player p = Open("stat_oneSampleTTest"))
         {
             OSTTSampleBin bin = Analysed(p, 12);
             float[] sizes = Sizes(bin.sample);
             double mean = Mean(sizes), sd = Sd(sizes);
-            p.SetValue(p.Find("EqualityDropdown"), "<");
-            float mu0 = (float)Math.Round(mean + 1.2, 2);
+            p.SetValue(p.Find("EqualityDropdown"), sign);
+            float mu0 = (float)Math.Round(mean + offset, 2);
             p.SetValue(bin.popMeanSlider.gameObject, mu0.ToString(CultureInfo.InvariantCulture));
             p.Click(p.Find("RunTTestButton"));
             p.Seconds(0.5f);
 
+            // t*(0.05, df 11): 2.2010 for two tails, -1.7959 for "<"
+            Assert.Equal(sign == "<" ? -1.7959 : 2.2010, p.Find<CriticalTValueFinder>("CriticalTValueFinder").CriticalTValue, 3);
             TTestManager test = p.Find<TTestManager>("RunTTestButton");
             double t = (mean - mu0) / (sd / Math.Sqrt(12));
             Assert.Equal(t, test.TScore, 3);
-            Assert.True(t < -1 && t > -3.5, "t = " + t);
-            Assert.Equal(MathX.Student(test.TScore, 11) / 2, test.PValue, 10);
+            Assert.InRange(Math.Abs(t), 1, 3.5);
+            Assert.Equal(MathX.Student(test.TScore, 11) / (sign == "!=" ? 1 : 2), test.PValue, 10);
             Assert.Equal("T-Score: " + Mathf.Round((float)test.TScore * 100) / 100, Text(p, "TScoreText"));
             Assert.Equal("P-Value: " + Mathf.Round((float)test.PValue * 100000) / 100000, Text(p, "PValueText"));
             bool reject = test.PValue < 0.05;
@@ -131,12 +137,15 @@ public class OsttTests
             Assert.EndsWith(reject ? "\nCAN reject the null hypothesis." : "\nCANNOT reject the null hypothesis.", Text(p, "ShortResultsText"));
             Assert.Contains("sample mean equals " + Mathf.Round(bin.meanLineManager.realMean * 100f) / 100f, Text(p, "LongResultsText"));
 
-            // the p area: the left tail x <= -|t|, copied from the t curve, and nothing else
+            // the p area: the tail(s) beyond |t| copied from the t curve, and nothing else
             var xs = p.Find<OSTTTDistributionGenerator>("tDistributionGroup").distributionXValues;
             Vector2[] curve = p.Find<WMG_Series>("TSeries").pointValues.ToArray(), area = p.Find<WMG_Series>("PValueSeries").pointValues.ToArray();
             Assert.Contains(area, v => v.y > 0);
             for (int i = 0; i < xs.Count; i++)
-                Assert.Equal(xs[i] <= -Math.Abs(t) ? curve[i].y : 0f, area[i].y);
+            {
+                bool shaded = xs[i] <= -Math.Abs(t) || (sign == "!=" && xs[i] >= Math.Abs(t));
+                Assert.Equal(shaded ? curve[i].y : 0f, area[i].y);
+            }
             Assert.Empty(p.Errors);
         }
     }
@@ -175,7 +184,7 @@ public class OsttTests
     static Vector2[] Points(ConfidenceIntervalLineManager row) { return row.GetComponentInChildren<WMG_Series>().pointValues.ToArray(); }
 
     [Fact]
-    public void EachSampleAddsAnIntervalXBarPlusMinusZStarSOverRootNCountedAgainstMuAndClearResets()
+    public void EachSampleAddsAnIntervalXBarPlusMinusZStarSOverRootNCountedAgainstMu()
     {
         using (Player p = Open("stat_confidenceIntervals", seed: 4))
         {
@@ -219,6 +228,20 @@ public class OsttTests
             Assert.Equal((Mathf.Round((float)captured.Count(c => c) / total * 1000f) / 10f) + "%", Text(p, "CapturedPercentText"));
             for (int i = 0; i < rows.Length; i++)
                 Assert.Equal(captured[i] ? Color.green : Color.red, ((Image)Builder.Get(rows[i], "_meanCircle")).color);
+            Assert.Empty(p.Errors);
+        }
+    }
+
+    [Fact]
+    public void ClearRemovesTheIntervalsAndBinsAndResetsTheCounters()
+    {
+        using (Player p = Open("stat_confidenceIntervals", seed: 4))
+        {
+            p.Seconds(0.5f);
+            p.Click(p.Find("TakeSampleButton"));
+            p.Seconds(5f);
+            Assert.Single(Rows(p));
+            Assert.Equal("1", Text(p, "TotalIntervalsText"));
 
             p.Click(p.Find("ClearButton"));
             p.Seconds(0.5f);

@@ -27,7 +27,7 @@ public class OutsideTests
     {
         using (Player p = Open(Outside.DataTypes))
         {
-            for (int i = 0; i < 4; i++) p.Do("click:SpawnStatlingButton");
+            for (int i = 0; i < 4; i++) { p.Click(p.Find("SpawnStatlingButton")); p.Seconds(0.5f); }
             Assert.Equal("4", Text(p, "StatlingCountText"));
             Assert.Equal(4, p.Find<StatlingSpawner>("StatlingSpawner").statlings.Count);
 
@@ -50,6 +50,7 @@ public class OutsideTests
             Assert.Equal(s.size, s.transform.localScale.x < 5 ? Statling.Size.SMALL : s.transform.localScale.x < 7 ? Statling.Size.MEDIUM : Statling.Size.LARGE);
             Assert.Equal("1", Text(p, "StatlingCountText"));
 
+            Assert.Equal("0", Text(p, "ScaleText"));           // its first weighing ended long ago
             p.Do("click:GrabContinuousButton");
             p.Seconds(1f);
             s = Grabbed(p, "ContinuousBin");
@@ -76,30 +77,84 @@ public class OutsideTests
             DataCapsule[] capsules = p.Find<DataCapsuleManager>("DataCapsuleManager").dataCapsules.Where(c => c.activeSelf).Select(c => c.GetComponent<DataCapsule>()).ToArray();
             Assert.Equal(new[] { "(20.0, 22.5)", "(22.6, 25.0)", "(25.1, 27.5)", "(27.6, 30.0)" }, capsules.Select(c => c.intervalText.text));
 
-            p.Do("click:AutofillButton");
-            p.Seconds(2f);
+            p.Click(p.Find("AutofillButton"));
+            p.Seconds(3.5f);
             OldStatling[] statlings = UnityEngine.Object.FindObjectsOfType<OldStatling>();
+            Assert.Equal(12, statlings.Length);
             foreach (OldStatling s in statlings)
             {
                 DataCapsule c = s.transform.parent.GetComponent<DataCapsule>();
-                Console.WriteLine(s.number + " " + c.name + " " + s.inCorrectBin + " " + s.transform.position + " " + c.transform.position);
+                Assert.InRange(s.number, c.interval.x, c.interval.y);
+                Assert.True(s.inCorrectBin);
             }
-            p.Do("click:ChangeViewButton");
-            p.Seconds(3f);
-            Console.WriteLine(SimDirectorFTH.viewMode + " " + string.Join(",", capsules.Select(c => c.frequencyCount)) + " " + p.Find("FTHContainer").transform.eulerAngles);
+
+            p.Click(p.Find("ChangeViewButton"));
+            p.Seconds(8.5f);   // the turn, the stacking, then the bars rise one after another
+            Assert.Equal(SimDirectorFTH.ViewMode.HISTOGRAM, SimDirectorFTH.viewMode);
+            Assert.Equal(90f, p.Find("FTHContainer").transform.eulerAngles.z, 3);
+            Assert.Equal(new[] { 1, 5, 1, 5 }, capsules.Select(c => c.frequencyCount));
             foreach (DataCapsule c in capsules)
             {
-                Console.WriteLine(c.name + " start " + c.histogramStartPos.position + " bar " + c.histogramBar.transform.position + " " + c.histogramBarInPosition);
-                foreach (GameObject g in c.statlingsInBin) Console.WriteLine("   " + g.GetComponent<OldStatling>().number + " " + g.transform.position + " " + g.transform.lossyScale + " a=" + g.GetComponent<SpriteRenderer>().color.a);
+                Transform[] stack = c.statlingsInBin.Select(g => g.transform).ToArray();
+                Assert.Equal(stack.Select(t => t.GetComponent<OldStatling>().number).OrderBy(n => n), stack.Select(t => t.GetComponent<OldStatling>().number));
+                for (int i = 0; i < stack.Length; i++)
+                {
+                    Assert.Equal(c.histogramStartPos.position.x, stack[i].position.x, 3);
+                    Assert.Equal(c.histogramStartPos.position.y + 1f + 2f * i, stack[i].position.y, 3);   // 10 units / 5 / 1.5 high, 1.5 apart
+                }
+                Assert.Equal(stack.Last().position.y + 2f / 3f, c.histogramBar.transform.position.y, 3);
             }
-            var tw = (System.Collections.IList)typeof(LeanTween).GetField("tweens", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-            foreach (object t in tw) { var d = (LTDescr)t; Console.WriteLine("tween " + d.GetType().GetField("target", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(d) + " time " + d.GetType().GetField("time", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(d)+ " passed " + d.GetType().GetField("passed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(d)); }
-            Console.WriteLine("fake " + p.Find<UnityEngine.UI.Image>("FakeHistogram").color.a + " " + p.Find<UnityEngine.UI.Image>("FakeHistogram").enabled);
-            p.Do("click:ChangeViewButton");
+            Assert.Equal(1f, p.Find<UnityEngine.UI.Image>("FakeHistogram").color.a, 3);        // the histogram is complete
+            Assert.All(statlings, s => Assert.Equal(0f, s.GetComponent<SpriteRenderer>().color.a, 3));
+
+            p.Click(p.Find("ChangeViewButton"));
+            p.Seconds(2.5f);
+            Assert.Equal(SimDirectorFTH.ViewMode.FREQUENCY_TABLE, SimDirectorFTH.viewMode);
+            Assert.Equal(0f, p.Find("FTHContainer").transform.eulerAngles.z, 3);
+            Assert.All(capsules, c => Assert.Empty(c.statlingsInBin));
+            Assert.All(statlings, s => Assert.True(s.inCorrectBin && !s.frozen && !s.rb2D.isKinematic && s.coll2D.enabled));
+            Assert.All(statlings, s => Assert.Equal(0.8f, s.transform.lossyScale.x, 3));
+            Assert.Empty(p.Errors);
+        }
+    }
+
+    [Fact]
+    public void TheWordsLettersDropAndEachSplashMakesDroplets()
+    {
+        using (Player p = Open(Outside.RainingLetters))
+        {
+            Assert.Equal("CREATE", Text(p, "WordText"));
+            LetterDrop splashed = null;
+            for (int frame = 0; frame < 240 && splashed == null; frame++)
+            {
+                p.Frames(1);
+                splashed = UnityEngine.Object.FindObjectsOfType<LetterDrop>().FirstOrDefault(d => !d.GetComponent<CircleCollider2D>().enabled);
+            }
+            Assert.NotNull(splashed);
+            Assert.InRange(splashed.transform.position.y, -4.5f, -3.8f);   // on the ground
+            TMP_Text letter = splashed.transform.Find("LetterText").GetComponent<TMP_Text>();
+            Assert.Contains(letter.text, "CREATE");
+            Assert.Equal(Color.clear, letter.color);
+            SplashDroplet[] droplets = splashed.GetComponentsInChildren<SplashDroplet>();
+            Assert.Equal(11, droplets.Length);
+            Assert.All(droplets, d => Assert.Equal(letter.text.ToLower(), d.letterText.text));
+            Assert.Empty(p.Errors);
+        }
+    }
+
+    [Fact]
+    public void AGrabberPressedWithNoStatlingShowsTheAddAStatlingTip()
+    {
+        using (Player p = Open(Outside.DataTypes))
+        {
+            CanvasGroup tip = p.Find<CanvasGroup>("AddStatlingTip");
+            p.Click(p.Find("GrabOrderedButton"));
+            p.Seconds(0.5f);
+            Assert.Equal(1f, tip.alpha, 3);
+            Assert.Equal("0", Text(p, "StatlingCountText"));
+            Assert.Null(Grabbed(p, "OrderedBin"));
             p.Seconds(2f);
-            Console.WriteLine(SimDirectorFTH.viewMode + " " + string.Join(",", capsules.Select(c => c.frequencyCount)) + " " + p.Find("FTHContainer").transform.eulerAngles);
-            foreach (OldStatling s in statlings)
-                Console.WriteLine(s.number + " " + s.transform.parent.name + " " + s.inCorrectBin + " " + s.frozen + " " + s.rb2D.isKinematic + " " + s.transform.position + " " + s.transform.lossyScale);
+            Assert.Equal(0f, tip.alpha, 3);
             Assert.Empty(p.Errors);
         }
     }
