@@ -1,5 +1,4 @@
-// Stand-in for Unity's 2D physics (Rigidbody2D, Collider2D, BoxCollider2D, CircleCollider2D, Physics2D, Collision2D):
-// plain gravity and forces, axis-aligned box and circle contacts, sleeping bodies, trigger and collision messages. Not Unity's code.
+// Stand-in for Unity's 2D physics (Rigidbody2D, Collider2D, Box/CircleCollider2D, Physics2D, Collision2D): plain gravity, forces, box/circle contacts, sleep, trigger/collision messages. Not Unity's code.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -46,7 +45,7 @@ namespace UnityEngine
         [SerializeField] float m_LinearDrag;
         [SerializeField] float m_AngularDrag = 0.05f;
         [SerializeField] float m_GravityScale = 1f;
-        [NonSerialized] internal Vector2 v, force, pos, start, anchor;
+        [NonSerialized] internal Vector2 v, force, pos, anchor;
         [NonSerialized] internal float w;
         [NonSerialized] internal bool sleeping, heldAsleep, inStep, moved, supported, pressed;
         [NonSerialized] internal int restSteps;
@@ -268,7 +267,7 @@ namespace UnityEngine
                 b.cols.Clear();
                 b.inStep = Alive(b) && b.simulated && b.bodyType != RigidbodyType2D.Static;
                 if (!b.inStep) continue;
-                b.pos = b.start = b.transform.position;
+                b.pos = b.transform.position;
                 b.moved = b.supported = b.pressed = false;
                 live.Add(b);
             }

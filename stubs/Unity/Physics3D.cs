@@ -1,5 +1,4 @@
-// Stand-in for Unity's 3D physics as the dice use it (Rigidbody, Collider, BoxCollider, ForceMode, Physics.gravity):
-// gravity, forces and impulses, tumbling, axis-aligned box contacts, and a body at rest turned face up. Not Unity's code.
+// Stand-in for Unity's 3D physics as the dice use it (Rigidbody, Collider, BoxCollider, ForceMode, Physics.gravity): gravity, impulses, tumbling, box contacts, rest face up. Not Unity's code.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -255,17 +254,30 @@ namespace UnityEngine
             return b.body != null && a.transform.IsChildOf(b.body.transform);
         }
 
-        /// <summary>
-        /// Overlap of the two world boxes along the axis where it is least (only x or z when sideways): normal from a toward b.
-        /// </summary>
-        static float Overlap(Collider a, Collider b, int seed, bool sideways, out Vector3 n)
+        /// <summary>Overlap of the two world boxes along the axis where it is least: normal from a toward b.</summary>
+        static float Overlap(Collider a, Collider b, int seed, out Vector3 n)
         {
             Vector3 d = b.box.center - a.box.center, ea = a.box.extents, eb = b.box.extents;
             float px = ea.x + eb.x - Mathf.Abs(d.x), py = ea.y + eb.y - Mathf.Abs(d.y), pz = ea.z + eb.z - Mathf.Abs(d.z);
-            if (sideways && (px <= 0f || py <= 0f || pz <= 0f)) { n = Vector3.up; return Mathf.Min(px, Mathf.Min(py, pz)); }
-            if (!sideways && py < px && py < pz) { n = new Vector3(0f, Side(d.y, seed), 0f); return py; }
-            if (px < pz || (px == pz && (seed & 2) == 0)) { n = new Vector3(Side(d.x, seed), 0f, 0f); return px; }
+            if (py <= px && py <= pz) { n = new Vector3(0f, Side(d.y, seed), 0f); return py; }
+            if (px <= pz) { n = new Vector3(Side(d.x, seed), 0f, 0f); return px; }
             n = new Vector3(0f, 0f, Side(d.z, seed)); return pz;
+        }
+
+        /// <summary>
+        /// Two bodies part sideways: along the level line between their centres, turned a little one way or the other
+        /// (so a row of dice spreads out), by the distance that separates the boxes on x or z. Normal from a toward b.
+        /// </summary>
+        static float Apart(Collider a, Collider b, int seed, out Vector3 n)
+        {
+            Vector3 d = b.box.center - a.box.center, ea = a.box.extents, eb = b.box.extents;
+            float px = ea.x + eb.x - Mathf.Abs(d.x), py = ea.y + eb.y - Mathf.Abs(d.y), pz = ea.z + eb.z - Mathf.Abs(d.z);
+            n = Vector3.up;
+            if (px <= 0f || py <= 0f || pz <= 0f) return Mathf.Min(px, Mathf.Min(py, pz));
+            float angle = new Vector2(d.x, d.z).sqrMagnitude > 1e-8f ? Mathf.Atan2(d.z, d.x) : seed * 2.39996f;
+            angle += (seed & 1) == 0 ? 0.25f : -0.25f;
+            n = new Vector3(Mathf.Cos(angle), 0f, Mathf.Sin(angle));
+            return Mathf.Min(Mathf.Abs(n.x) > 1e-4f ? px / Mathf.Abs(n.x) : float.MaxValue, Mathf.Abs(n.z) > 1e-4f ? pz / Mathf.Abs(n.z) : float.MaxValue);
         }
         static float Side(float d, int seed) { return d > 0f ? 1f : d < 0f ? -1f : (seed & 1) == 0 ? 1f : -1f; }
 
@@ -282,7 +294,8 @@ namespace UnityEngine
             // Two bodies part sideways, a little each time: a die never comes to rest on another die.
             Rigidbody ra = a.body, rb = b.body;
             bool sideways = ra != null && rb != null;
-            float depth = Overlap(a, b, seed, sideways, out Vector3 n);
+            Vector3 n;
+            float depth = sideways ? Apart(a, b, seed, out n) : Overlap(a, b, seed, out n);
             if (depth <= 0f) return;
             if (sideways) depth = Mathf.Min(depth, 0.2f * Mathf.Min(Smallest(a.box.extents), Smallest(b.box.extents)));
             Vector3 va = ra != null ? ra.v : Vector3.zero, vb = rb != null ? rb.v : Vector3.zero;
@@ -319,7 +332,7 @@ namespace UnityEngine
                 {
                     if (j == i || Related(cols[i], cols[j])) continue;
                     Collider a = cols[i], b = cols[j];
-                    float depth = Overlap(a, b, i * 31 + j, false, out Vector3 n);
+                    float depth = Overlap(a, b, i * 31 + j, out Vector3 n);
                     float small = Mathf.Min(Smallest(a.box.extents), Smallest(b.box.extents));
                     if (depth <= -Mathf.Max(1e-4f, 0.02f * small)) continue;
                     if (Vector3.Dot(n, down) > 0.3f) r.supported = true;
