@@ -78,10 +78,8 @@ namespace StatSims.Host
             Resources.Register("MessageContainer", UnityEngine.Engine.MakePrefab(prefab));
         }
 
-        public static MasterScene Build(Player player) { return Build(player, new string[0]); }
-
-        /// <summary>The master scene, with the stand-in sim (MasterScenes.TestSim) in these sims' slots.</summary>
-        public static MasterScene Build(Player player, params string[] standIns)
+        /// <summary>The master scene, each built sim's prefab in its MasterDirector field.</summary>
+        public static MasterScene Build(Player player)
         {
             var scene = new MasterScene();
             var roots = new List<GameObject>();
@@ -182,12 +180,6 @@ namespace StatSims.Host
                 }
             }
             foreach (GameObject root in roots) UnityEngine.Engine.Activate(root);
-            foreach (string tag in standIns)
-            {
-                GameObject prefab;
-                using (UnityEngine.Engine.Build()) prefab = MasterScenes.TestSim(player);
-                scene.Director.simTagLocales[tag] = UnityEngine.Engine.MakePrefab(prefab);
-            }
             return scene;
         }
 

@@ -11,8 +11,7 @@ namespace StatSims.Host
     /// dotnet run --project host -- [options] [simTag] [action ...]
     /// Options: --profile JSON (start inside a page that answers "join" with this profile),
     /// --page (inside a page that doesn't answer), --deeplink URL, --seed N, --data FOLDER,
-    /// --scene NAME (start one of the small scenes instead: GameScribeTest, Login, Messages, Registry),
-    /// --testsim SIMTAG (a stand-in sim prefab in that sim's slot, where its own isn't built).
+    /// --scene NAME (start one of the small scenes instead: GameScribeTest, Login, Messages, Registry).
     /// --dataset ID COLUMN: fetch a dataset through CSLEngine, print its length and the column's mean.
     /// Besides the player's actions: page:closeRequest (the page asks the app to close),
     /// send:Object.Method=arg (a native SendMessage, e.g. send:MasterDirector.OpenLocale=stat_dice-u42),
@@ -24,7 +23,7 @@ namespace StatSims.Host
         {
             var options = new PlayerOptions();
             var rest = new List<string>();
-            string sceneName = null, testSim = null;
+            string sceneName = null;
             string[] dataset = null;
             for (int i = 0; i < args.Length; i++)
             {
@@ -36,7 +35,6 @@ namespace StatSims.Host
                     case "--seed": options.Seed = int.Parse(args[++i]); break;
                     case "--data": options.DataFolder = args[++i]; break;
                     case "--scene": sceneName = args[++i]; break;
-                    case "--testsim": testSim = args[++i]; break;
                     case "--dataset": dataset = new[] { args[++i], args[++i] }; break;
                     default: rest.Add(args[i]); break;
                 }
@@ -45,7 +43,6 @@ namespace StatSims.Host
             using (var player = new Player(options))
             {
                 if (sceneName != null) { MasterScenes.Build(sceneName, player); player.Seconds(1f); }
-                else if (testSim != null) { player.Master = MasterScene.Build(player, testSim); player.Seconds(1f); }
                 else player.Start();
                 if (options.InPage) player.Seconds(6f);
                 if (dataset != null) { Datasets.PrintFetch(player, dataset[0], dataset[1]); return 0; }
@@ -53,7 +50,7 @@ namespace StatSims.Host
                 {
                     string simTag = rest[0];
                     rest.RemoveAt(0);
-                    if (!MasterScene.Prefabs().ContainsKey(simTag) && simTag != testSim) Console.WriteLine("sim " + simTag + ": its prefab is not built here");
+                    if (!MasterScene.Prefabs().ContainsKey(simTag)) Console.WriteLine("sim " + simTag + ": its prefab is not built here");
                     player.Choose(simTag);
                 }
                 foreach (string action in rest) Do(player, action);

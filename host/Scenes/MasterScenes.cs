@@ -11,9 +11,7 @@ namespace StatSims.Host
     /// <summary>
     /// Small scenes of their own for the start-up parts that no sim holds: the GameScribe test calls
     /// (TestCallManager), the login form, the tooltip messenger over a canvas, and the registry
-    /// objects (GUIDChecker, UniqueIDGenerator). Also a stand-in sim prefab (SimDirector, camera,
-    /// tooltips, a tracked slider, a local theme) that takes a real sim's slot where that sim's
-    /// prefab isn't built. The inspector values are the table at the top.
+    /// objects (GUIDChecker, UniqueIDGenerator). The inspector values are the table at the top.
     /// </summary>
     public static class MasterScenes
     {
@@ -22,9 +20,6 @@ namespace StatSims.Host
         const float LoginFieldGap = 2f;
         static readonly Vector2 PopulationLabelSize = new Vector2(100, 40);
         static readonly Vector3 PopulationLabelAt = new Vector3(-3, 2, 0);                 // upper left of the canvas
-        static readonly Vector3 TestSimCameraAt = new Vector3(30, 2, -10);
-        static readonly string[] TestSimTips = { "TooltipPanel1", "TooltipPanel2", "TooltipPanel3" };
-        static readonly (float min, float max, float value) TestSimSlider = (0, 100, 50);
 
         public static readonly Dictionary<string, Func<Player, GameObject>> Scenes = new Dictionary<string, Func<Player, GameObject>>
         {
@@ -80,53 +75,6 @@ namespace StatSims.Host
             GameObject root = Go("Registry", null, false);
             Add<GUIDChecker>(Go("GUIDChecker", root, false), new { _guid = "" });
             Add<UniqueIDGenerator>(Go("UniqueIDGenerator", root, false));
-            return root;
-        }
-
-        /// <summary>
-        /// A stand-in sim: what the master director and the shared sim parts use (SimDirector with its
-        /// camera and tooltip toggle; a "TooltipCanvas" with the dice tooltip classes; a slider with a
-        /// SliderTracker; a LocalThemeManager), for a slot whose real prefab isn't built yet.
-        /// </summary>
-        public static GameObject TestSim(Player p)
-        {
-            GameObject root = Go("TestSim", null, false);
-            Add<DiceEventManager>(root);
-            Camera cam = Add<Camera>(Go("SimCamera", root, false), new { orthographic = true });
-            cam.transform.position = TestSimCameraAt;
-
-            GameObject canvas = Go("TooltipCanvas", root);
-            canvas.tag = "TooltipCanvas";
-            Toggle toggle = Make<Toggle>("TooltipToggle", canvas);
-            Button next = Make<Button>("NextTooltipButton", canvas);
-            Image mask = Make<Image>("TooltipButtonMask", canvas);
-            TextMeshProUGUI count = Make<TextMeshProUGUI>("TooltipCountText", canvas);
-            var panels = new List<DiceTooltipPanel>();
-            foreach (string name in TestSimTips)
-            {
-                GameObject panel = Go(name, canvas);
-                panels.Add(Add<DiceTooltipPanel>(panel, new { _canvasGroup = Add<CanvasGroup>(panel, new { alpha = 0f }) }));
-            }
-            for (int i = 0; i < panels.Count; i++)
-                Set(panels[i], new { isFirstPanel = i == 0, isLastPanel = i == panels.Count - 1, _nextPanel = i + 1 < panels.Count ? panels[i + 1] : null });
-            DiceTooltipManager tips = Add<DiceTooltipManager>(canvas, new
-            {
-                _tooltipToggle = toggle, firstTooltipPanel = panels[0], _nextTooltipButton = next, _tooltipButtonMask = mask, _tooltipCountText = count,
-            });
-            toggle.onValueChanged.AddVoidPersistentListener(tips.toggleTooltips);
-            next.onClick.AddListener(tips.showNextTip);
-
-            Slider slider = Make<Slider>("TestSlider", root, new { minValue = TestSimSlider.min, maxValue = TestSimSlider.max, value = TestSimSlider.value });
-            Add<SliderTracker>(slider.gameObject);
-
-            Image localPanel = Make<Image>("LocalPanel", root);
-            Add<LocalThemeManager>(root, new
-            {
-                textMeshProObjects = new[] { count }, panelImages = new[] { localPanel }, backgroundPanelImages = new Image[0],
-                buttonBackgroundImages = new Image[0], buttonIconImages = new Image[0],
-            });
-
-            Add<SimDirector>(root, new { simCamera = cam, _tooltipToggle = toggle });
             return root;
         }
     }

@@ -14,7 +14,7 @@ namespace UnityEngine
         [NonSerialized] string _name = "";
         [NonSerialized] internal bool destroyed;
         [NonSerialized] internal bool destroyQueued;
-        [NonSerialized] static int nextId;
+        [NonSerialized] internal static int nextId;
         [NonSerialized] readonly int id = ++nextId;
 
         public virtual string name { get { return _name; } set { _name = value ?? ""; } }

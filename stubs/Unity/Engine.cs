@@ -92,6 +92,7 @@ namespace UnityEngine
             foreach (GameObject g in roots.ToList()) { g.keepOnLoad = false; DestroyNow(g); }
             roots.Clear(); coroutines.Clear(); destroyQueue.Clear();
             building = 0; fixedAccumulator = 0f;
+            Object.nextId = 0;   // ids (and what the physics derives from them) repeat from run to run
             Time.timeScale = 1f; Time.time = 0f; Time.realtimeSinceStartup = 0f;
             Time.deltaTime = 0f; Time.frameCount = 0;
             ResetHooks?.Invoke();

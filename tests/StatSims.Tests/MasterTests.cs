@@ -10,25 +10,19 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 3: the start-up. The master scene as the host builds it; where a job needs a sim, the
-// stand-in sim (MasterScenes.TestSim) takes a sim's slot.
+// Issue 3: the start-up. The master scene as the host builds it, with the sims' own prefabs: the
+// dice and single die (tooltips, choosing, the page path, deep links) and the central limit
+// theorem (its sample-size slider's SliderTracker).
 public class MasterTests
 {
-    const string Sim = "stat_dice", Sim2 = "stat_singleDie";
+    const string Sim = "stat_dice", Sim2 = "stat_singleDie", SliderSim = "stat_centralLimitTheorem";
     const string Profile = "{\"user_id\":\"u7\",\"context_id\":\"course1\",\"roles\":\"Learner\",\"custom_simulation_tag\":\"stat_dice\","
         + "\"gsMode\":\"trace\",\"gsURL\":\"http://localhost/gamescribe/api.php\"}";
 
     static PlayerOptions Options(string data = null) { return new PlayerOptions { Quiet = true, Seed = 3, DataFolder = data }; }
     static string NewFolder() { return Path.Combine(Path.GetTempPath(), "statsims-test-" + Guid.NewGuid().ToString("N")); }
 
-    /// <summary>Player.Start, with the stand-in sim in these slots.</summary>
-    static Player Start(PlayerOptions o, params string[] standIns)
-    {
-        var p = new Player(o);
-        p.Master = MasterScene.Build(p, standIns);
-        p.Seconds(1f);
-        return p;
-    }
+    static Player Start(PlayerOptions o) { return new Player(o).Start(); }
 
     static Player StartScene(PlayerOptions o, string scene)
     {
@@ -63,7 +57,7 @@ public class MasterTests
         var o = Options();
         o.InPage = true;
         o.Profile = Profile;
-        using (Player p = Start(o, Sim))
+        using (Player p = Start(o))
         {
             Assert.Equal(CSLEngine.Environment.JS, p.Master.Engine.Env);
             Assert.Equal(Sim, p.Master.Director.currentSimTag);
@@ -107,7 +101,7 @@ public class MasterTests
     [Fact]
     public void ChoosingSims_SwapsTheLocale_MovesTheCamera_LogsLoads_HidesAndShowsTheMenu()
     {
-        using (Player p = Start(Options(), Sim, Sim2))
+        using (Player p = Start(Options()))
         {
             p.Choose(Sim);
             Assert.Equal(Sim, p.Master.Director.currentSimTag);
@@ -138,7 +132,7 @@ public class MasterTests
     {
         var o = Options();
         o.DeepLink = "statsims://open?simName=" + Sim + "&userID=u42";
-        using (Player p = Start(o, Sim, Sim2))
+        using (Player p = Start(o))
         {
             p.Settle();
             Assert.Equal(Sim, p.Master.Director.currentSimTag);
@@ -158,25 +152,24 @@ public class MasterTests
     public void Tooltips_OpenOnTheFirstVisit_NextShowsKOfN_TheVisitIsRememberedNextRun()
     {
         string data = NewFolder();
-        using (Player p = Start(Options(data), Sim))
+        using (Player p = Start(Options(data)))
         {
             p.Choose(Sim);
             Assert.True(p.Find<Toggle>("TooltipToggle").isOn);
-            Assert.Equal("1 of 3", p.Find<TextMeshProUGUI>("TooltipCountText").text);
-            Assert.Equal(1f, p.Find<CanvasGroup>("TooltipPanel1").alpha);
-            // StartTooltips: the other panels hidden, the first one bobbing.
-            Assert.False(p.Find("TooltipPanel2").activeSelf);
-            Assert.False(p.Find("TooltipPanel3").activeSelf);
-            Assert.True(LeanTween.isTweening(p.Find("TooltipPanel1")));
+            Assert.Equal("1 of 2", p.Find<TextMeshProUGUI>("TooltipCountText").text);
+            Assert.Equal(1f, p.Find<CanvasGroup>("Tooltip1").alpha);
+            // StartTooltips (DiceTooltipManager on the dice bus): the other panel hidden, the first one bobbing.
+            Assert.False(p.Find("Tooltip2").activeSelf);
+            Assert.True(LeanTween.isTweening(p.Find("Tooltip1")));
 
             p.Do("click:NextTooltipButton");
-            Assert.Equal("2 of 3", p.Find<TextMeshProUGUI>("TooltipCountText").text);
-            Assert.False(p.Find("TooltipPanel1").activeSelf);
-            Assert.Equal(1f, p.Find<CanvasGroup>("TooltipPanel2").alpha);
+            Assert.Equal("2 of 2", p.Find<TextMeshProUGUI>("TooltipCountText").text);
+            Assert.False(p.Find("Tooltip1").activeSelf);
+            Assert.Equal(1f, p.Find<CanvasGroup>("Tooltip2").alpha);
             Assert.True(p.Master.Learner.tooltipViewTracker[Sim]);
         }
         Assert.Contains(Sim, File.ReadAllText(Path.Combine(data, "learnerData.dat")));
-        using (Player p = Start(Options(data), Sim))
+        using (Player p = Start(Options(data)))
         {
             p.Choose(Sim);
             Assert.True(p.Master.Learner.tooltipViewTracker[Sim]);
@@ -188,10 +181,13 @@ public class MasterTests
     [Fact]
     public void ThemeKeys_RecolourTheRegisteredTextsAndPanels()
     {
-        using (Player p = Start(Options(), Sim))
+        using (Player p = Start(Options()))
         {
             p.Choose(Sim);
             ThemeManager themes = p.Master.Themes;
+            // What a sim's LocalThemeManager listens to: "SetTheme", raised once the theme is current.
+            var raised = new System.Collections.Generic.List<System.Collections.Generic.List<Color>>();
+            CLTEventManager.StartListening("SetTheme", () => raised.Add(themes.currentTheme));
             foreach (var (key, theme) in new[] { (KeyCode.Alpha2, themes.Theme2), (KeyCode.Alpha3, themes.Theme3), (KeyCode.Alpha1, themes.Theme1) })
             {
                 p.Key(key);
@@ -200,24 +196,24 @@ public class MasterTests
                 Assert.Equal(theme[1], p.Find<Image>("NavigationBackground").color);
                 Assert.Equal(theme[3], p.Find<Image>(Sim2).color);
                 Assert.Equal(theme[4], p.Find("OpenNavigationButton").transform.Find("Icon").GetComponent<Image>().color);
-                // The sim's own LocalThemeManager, through "SetTheme".
-                Assert.Equal(theme[1], p.Find<Image>("LocalPanel").color);
-                Assert.Equal(theme[0], p.Find<TextMeshProUGUI>("TooltipCountText").color);
+                Assert.Same(theme, raised.Last());
             }
+            Assert.Equal(3, raised.Count);
+            Assert.Empty(p.Errors);
         }
     }
 
     [Fact]
     public void MovingASlider_LogsMoveSlider()
     {
-        using (Player p = Start(Options(), Sim))
+        using (Player p = Start(Options()))
         {
-            p.Choose(Sim);
-            p.Do("set:TestSlider=70");
+            p.Choose(SliderSim);
+            p.Do("set:SampleSizeSlider=20");
             JsonElement r = Record(p, GScode.MOVE_SLIDER);
-            Assert.Equal(Sim, r.GetProperty("writer").GetString());
-            Assert.Equal(new[] { 50.0, 70.0, 1.0 }, r.GetProperty("values").EnumerateArray().Skip(1).Select(v => v.GetDouble()));
-            Assert.Equal("TestSlider", Values(r)[0]);
+            Assert.Equal(SliderSim, r.GetProperty("writer").GetString());
+            Assert.Equal(new[] { 10.0, 20.0, 1.0 }, r.GetProperty("values").EnumerateArray().Skip(1).Select(v => v.GetDouble()));
+            Assert.Equal("SampleSizeSlider", Values(r)[0]);
         }
     }
 
@@ -335,7 +331,7 @@ public class MasterTests
         var o = Options();
         o.InPage = true;
         o.Profile = "{\"user_id\":\"u7\",\"custom_simulation_tag\":\"stat_dice\"}";
-        using (Player p = Start(o, Sim))
+        using (Player p = Start(o))
         {
             Assert.Equal(Sim, p.Master.Director.currentSimTag);
             Assert.Empty(p.Services.Registrations);
