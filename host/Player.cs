@@ -68,6 +68,14 @@ namespace StatSims.Host
             return this;
         }
 
+        /// <summary>Builds one of the scenes outside the menu instead, and lets its first frames run.</summary>
+        public Player StartScene(string name)
+        {
+            MasterScenes.Build(name, this);
+            Seconds(1f);
+            return this;
+        }
+
         /// <summary>Chooses a sim from the menu: presses its navigation button.</summary>
         public void Choose(string simTag)
         {

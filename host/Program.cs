@@ -42,7 +42,7 @@ namespace StatSims.Host
             if (options.DataFolder == null) options.DataFolder = Path.Combine(Path.GetTempPath(), "statsims-" + Guid.NewGuid().ToString("N"));
             using (var player = new Player(options))
             {
-                if (sceneName != null) { MasterScenes.Build(sceneName, player); player.Seconds(1f); }
+                if (sceneName != null) player.StartScene(sceneName);
                 else player.Start();
                 if (options.InPage) player.Seconds(6f);
                 if (dataset != null) { Datasets.PrintFetch(player, dataset[0], dataset[1]); return 0; }

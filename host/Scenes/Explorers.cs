@@ -37,7 +37,7 @@ namespace StatSims.Host
         [SimPrefab("stat_distExpNormal", "localeNDExplorerPrefab")]
         static GameObject BuildNormal(Player p)
         {
-            GameObject root = Root("NDExplorer", out SimDirector director);
+            GameObject root = SimRoot("NDExplorer", out SimDirector director);
             Add<NDEEventManager>(root);
             var (graph, series) = Graph("NDGraph", root, NDGraph, WMG_Axis_Graph.graphTypes.bar);
             Slider n = SliderWithText<NDESliderTextManager>("SampleSizeSlider", root, NDSampleSize);
@@ -78,7 +78,7 @@ namespace StatSims.Host
         [SimPrefab("stat_distExpBinomial", "localeBDExplorerPrefab")]
         static GameObject BuildBinomial(Player p)
         {
-            GameObject root = Root("BDExplorer", out SimDirector director);
+            GameObject root = SimRoot("BDExplorer", out SimDirector director);
             Add<BDEEventManager>(root);
             var (graph, series) = Graph("BDGraph", root, BDGraph, WMG_Axis_Graph.graphTypes.bar);
             Slider trials = SliderWithText<SliderTextManager>("TrialsSlider", root, BDTrials);
@@ -101,7 +101,7 @@ namespace StatSims.Host
         [SimPrefab("stat_distExpF", "localeFDExplorerPrefab")]
         static GameObject BuildF(Player p)
         {
-            GameObject root = Root("FDExplorer", out SimDirector director);
+            GameObject root = SimRoot("FDExplorer", out SimDirector director);
             Add<FDEEventManager>(root);
             var (graph, series) = Graph("FDGraph", root, FDGraph, WMG_Axis_Graph.graphTypes.line);
             Slider d1 = SliderWithText<SliderTextManager>("D1Slider", root, FD1);
@@ -132,7 +132,7 @@ namespace StatSims.Host
         [SimPrefab("stat_distExpT", "localeTDExplorerPrefab")]
         static GameObject BuildT(Player p)
         {
-            GameObject root = Root("TDExplorer", out SimDirector director);
+            GameObject root = SimRoot("TDExplorer", out SimDirector director);
             Add<TDEEventManager>(root);
             var (graph, series) = Graph("TDGraph", root, TDGraph, WMG_Axis_Graph.graphTypes.line);
             Slider n = SliderWithText<TDESliderTextManager>("SampleSizeSlider", root, TDSampleSize);
@@ -169,7 +169,7 @@ namespace StatSims.Host
         [SimPrefab("stat_distExpXS", "localeXSDExplorerPrefab")]
         static GameObject BuildChiSquared(Player p)
         {
-            GameObject root = Root("XSDExplorer", out SimDirector director);
+            GameObject root = SimRoot("XSDExplorer", out SimDirector director);
             Add<XSEEventManager>(root);
             var (graph, series) = Graph("XSGraph", root, XSGraph, WMG_Axis_Graph.graphTypes.line);
             Slider df = SliderWithText<SliderTextManager>("DegreesOfFreedomSlider", root, XSDf);
@@ -205,20 +205,6 @@ namespace StatSims.Host
         }
 
         // ---- parts ----
-        /// <summary>The prefab root: its SimDirector with the sim camera and the tooltip toggle.</summary>
-        static GameObject Root(string name, out SimDirector director)
-        {
-            GameObject root = Go(name);
-            GameObject cam = Go("SimCamera", root, false);
-            cam.transform.localPosition = new Vector3(0, 0, -10);
-            director = Add<SimDirector>(root, new
-            {
-                simCamera = Add<Camera>(cam, new { orthographic = true }),
-                simCameraParent = cam,
-                _tooltipToggle = Make<Toggle>("TooltipToggle", root),
-            });
-            return root;
-        }
 
         static (WMG_Axis_Graph, WMG_Series) Graph(string name, GameObject parent,
             (int groups, int skip, float xMin, float xMax, float yMax) v, WMG_Axis_Graph.graphTypes type)

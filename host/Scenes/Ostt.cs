@@ -60,7 +60,7 @@ namespace StatSims.Host
         [SimPrefab("stat_oneSampleTTest", "localeOneSampleTTest")]
         static GameObject BuildOneSampleTTest(Player p)
         {
-            GameObject root = Root("OneSampleTTest", out SimDirector director);
+            GameObject root = SimRoot("OneSampleTTest", out SimDirector director);
             Add<OSTTEventManager>(root);
 
             // the t curve and its overlays (found by name: "tDistributionGroup")
@@ -221,7 +221,7 @@ namespace StatSims.Host
         [SimPrefab("stat_confidenceIntervals", "localeConfidenceIntervals")]
         static GameObject BuildConfidenceIntervals(Player p)
         {
-            GameObject root = Root("ConfidenceIntervals", out SimDirector director);
+            GameObject root = SimRoot("ConfidenceIntervals", out SimDirector director);
             Add<CIEventManager>(root);
 
             // the critical z on the N(0,1) curve (found by name: "CriticalZValueGraph")
@@ -391,20 +391,6 @@ namespace StatSims.Host
         }
 
         // ---- parts ----
-        /// <summary>The prefab root: its SimDirector with the sim camera and the tooltip toggle.</summary>
-        static GameObject Root(string name, out SimDirector director)
-        {
-            GameObject root = Go(name);
-            GameObject cam = Go("SimCamera", root, false);
-            cam.transform.localPosition = new Vector3(0, 0, -10);
-            director = Add<SimDirector>(root, new
-            {
-                simCamera = Add<Camera>(cam, new { orthographic = true }),
-                simCameraParent = cam,
-                _tooltipToggle = Make<Toggle>("TooltipToggle", root),
-            });
-            return root;
-        }
 
         /// <summary>A falling data item: sprite, body and circle collider (the code turns them off while it flies).</summary>
         static GameObject DataItem<T>(string name) where T : Component

@@ -155,15 +155,7 @@ namespace StatSims.Host
         // ---- parts ----
         static GameObject Root(string name, out GameObject canvas)
         {
-            GameObject root = Go(name);
-            GameObject cam = Go("SimCamera", root, false);
-            cam.transform.localPosition = new Vector3(0, 0, -10);
-            Add<SimDirector>(root, new
-            {
-                simCamera = Add<Camera>(cam, new { orthographic = true }),
-                simCameraParent = cam,
-                _tooltipToggle = Make<Toggle>("TooltipToggle", root),
-            });
+            GameObject root = SimRoot(name, out _);
             canvas = Go("Canvas", root);
             canvas.transform.localScale = new Vector3(CanvasScale, CanvasScale, 1);
             return root;

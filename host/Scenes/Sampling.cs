@@ -61,8 +61,7 @@ namespace StatSims.Host.Scenes
             GameObject circle = RSItem("RSCircle", RSDataItem.ItemShape.CIRCLE), square = RSItem("RSSquare", RSDataItem.ItemShape.SQUARE);
             GameObject sampleBin = RSSampleBinPrefab();
 
-            GameObject root = Go("RandomSampling", null, false);
-            SimDirector director = Director(root);
+            GameObject root = SimRoot("RandomSampling", out SimDirector director, false);
             Make<RSEventManager>("RSEventManager", root);
             GameObject canvas = MakeCanvas(root);
 
@@ -159,8 +158,7 @@ namespace StatSims.Host.Scenes
         {
             GameObject ball = FTHBall();
 
-            GameObject root = Go("FrequencyTableHistogram", null, false);
-            SimDirector director = Director(root);
+            GameObject root = SimRoot("FrequencyTableHistogram", out SimDirector director, false);
             Make<FTHEventManager>("FTHEventManager", root);
             GameObject canvas = MakeCanvas(root);
 
@@ -263,16 +261,6 @@ namespace StatSims.Host.Scenes
         }
 
         // ---------------- shared pieces ----------------
-        /// <summary>The sim's director with its camera (looking at the sim's origin) and its tooltip toggle.</summary>
-        static SimDirector Director(GameObject root)
-        {
-            GameObject cam = Go("SimCamera", root, false);
-            cam.transform.localPosition = new Vector3(0, 0, -10);
-            Camera camera = Add<Camera>(cam, new { orthographic = true, orthographicSize = 5f });
-            Toggle tooltips = Make<Toggle>("TooltipToggle", root);
-            return Add<SimDirector>(root, new { simCamera = camera, _tooltipToggle = tooltips });
-        }
-
         static GameObject MakeCanvas(GameObject root)
         {
             GameObject canvas = Go("Canvas", root);

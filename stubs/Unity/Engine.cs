@@ -56,8 +56,6 @@ namespace UnityEngine
         public static event Action<float> FixedStepped;
         /// <summary>Runs each frame after Update (tweens).</summary>
         public static event Action<float> Updated;
-        /// <summary>Any exception a message or coroutine threw, as Unity logs it.</summary>
-        public static event Action<Exception> ExceptionThrown;
 
         // ---- building scenes and prefabs ----
         /// <summary>Objects made inside this scope take no messages until Activate or MakePrefab.</summary>
@@ -218,7 +216,6 @@ namespace UnityEngine
         internal static void Report(Exception ex)
         {
             Debug.LogException(ex);
-            ExceptionThrown?.Invoke(ex);
         }
 
         /// <summary>Sends a message to every live script, e.g. OnApplicationQuit.</summary>
@@ -290,7 +287,6 @@ namespace UnityEngine
             if (w is WaitForSeconds) return Time.time >= co.resumeAt;
             if (w is Coroutine nested) return nested.done;
             if (w is IEnumerator e) return !SafeMoveNext(co, e);
-            if (w is IReady r) return r.Ready;
             return true;
         }
 
@@ -320,7 +316,7 @@ namespace UnityEngine
                 if (co.done) return;
                 if (!more) { co.stack.Pop(); continue; }
                 object y = top.Current;
-                if (y is IEnumerator inner && !(y is CustomYieldInstruction) && !(y is IReady)) { co.stack.Push(inner); continue; }
+                if (y is IEnumerator inner && !(y is CustomYieldInstruction)) { co.stack.Push(inner); continue; }
                 co.waiting = y;
                 // Timed waits resume in the order they were yielded (Unity queues them by time), so
                 // a wait yielded inside a coroutine started by another resumes before the starter's.
@@ -480,7 +476,4 @@ namespace UnityEngine
             return current;
         }
     }
-
-    /// <summary>A yield value that the stand-in waits on until Ready (a web request, an async load).</summary>
-    public interface IReady { bool Ready { get; } }
 }

@@ -45,11 +45,7 @@ namespace UnityEngine.Events
                 try { call.DynamicInvoke(argument); }
                 catch (System.Reflection.TargetInvocationException ex) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException).Throw(); }
             }
-            public Delegate CloneFor(Dictionary<object, object> map)
-            {
-                Delegate c = call.Target is Object o && map.TryGetValue(o, out object t) ? Delegate.CreateDelegate(call.GetType(), t, call.Method) : call;
-                return (UnityAction)new ArgumentCall(c, argument).Invoke;
-            }
+            public Delegate CloneFor(Dictionary<object, object> map) { return (UnityAction)new ArgumentCall(Retarget(call, map), argument).Invoke; }
         }
         protected void Fire(params object[] args)
         {
@@ -63,14 +59,14 @@ namespace UnityEngine.Events
         internal UnityEventBase CloneFor(Dictionary<object, object> map)
         {
             var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
-            foreach (Delegate d in persistent)
-            {
-                if (d.Target is ArgumentCall a) copy.persistent.Add(a.CloneFor(map));
-                else if (d.Target is Object o && map.TryGetValue(o, out object target))
-                    copy.persistent.Add(Delegate.CreateDelegate(d.GetType(), target, d.Method));
-                else copy.persistent.Add(d);
-            }
+            foreach (Delegate d in persistent) copy.persistent.Add(d.Target is ArgumentCall a ? a.CloneFor(map) : Retarget(d, map));
             return copy;
+        }
+
+        /// <summary>The same call on the clone of its target, where the target was cloned.</summary>
+        static Delegate Retarget(Delegate d, Dictionary<object, object> map)
+        {
+            return d.Target is Object o && map.TryGetValue(o, out object target) ? Delegate.CreateDelegate(d.GetType(), target, d.Method) : d;
         }
     }
 

@@ -129,12 +129,6 @@ namespace UnityEngine
         internal float Friction { get { return m_Material != null ? m_Material.friction : 0.4f; } }
         internal float Bounciness { get { return m_Material != null ? m_Material.bounciness : 0f; } }
         internal float MinHalf { get { return Mathf.Min(half.x, half.y); } }
-        internal bool Contains(Vector2 p)
-        {
-            Vector2 d = p - center;
-            if (Round) return d.sqrMagnitude <= half.x * half.x;
-            return Mathf.Abs(d.x) <= half.x && Mathf.Abs(d.y) <= half.y;
-        }
     }
 
     public sealed class BoxCollider2D : Collider2D
@@ -184,32 +178,6 @@ namespace UnityEngine
                 if (World2D.CircleDepth(point, radius, c) > 0f) return c;
             }
             return null;
-        }
-
-        /// <summary>
-        /// For the host (mouse picking for OnMouseDown/Drag/Up): the GameObject nearest the camera (smallest z) whose
-        /// enabled 2D collider contains the world point, or whose 3D collider's bounds do in x and y; null if none.
-        /// </summary>
-        public static GameObject PickAt(Vector2 worldPoint)
-        {
-            GameObject best = null;
-            float bestZ = float.PositiveInfinity;
-            foreach (Collider2D c in World2D.colliders)
-            {
-                if (!World2D.Live(c)) continue;
-                c.Measure();
-                float z = c.transform.position.z;
-                if (c.Contains(worldPoint) && z <= bestZ) { best = c.gameObject; bestZ = z; }
-            }
-            foreach (Collider c in World3D.colliders)
-            {
-                if (!World3D.Live(c)) continue;
-                Bounds b = c.WorldBounds();
-                Vector3 lo = b.min, hi = b.max;
-                if (worldPoint.x >= lo.x && worldPoint.x <= hi.x && worldPoint.y >= lo.y && worldPoint.y <= hi.y && lo.z <= bestZ)
-                { best = c.gameObject; bestZ = lo.z; }
-            }
-            return best;
         }
     }
 

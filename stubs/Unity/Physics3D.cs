@@ -156,7 +156,7 @@ namespace UnityEngine
         internal static void Add(Collider c) { colliders.Add(c); }
 
         static bool Alive(Component c) { return !c.destroyed && c.gameObject != null && !c.gameObject.destroyed && c.gameObject.live && c.gameObject.activeInHierarchy; }
-        internal static bool Live(Collider c) { return Alive(c) && c.enabled; }
+        static bool Live(Collider c) { return Alive(c) && c.enabled; }
 
         /// <summary>The 24 rotations that put a body's axes on the world axes.</summary>
         static Quaternion[] FaceUpRotations()

@@ -10,13 +10,7 @@ using Xunit;
 // Issue 6: the Central Limit Theorem and the Histogram Explorer, played from the menu.
 public class CltTests
 {
-    static Player Open(string simTag, int seed = 6)
-    {
-        var p = new Player(new PlayerOptions { Quiet = true, Seed = seed });
-        p.Start();
-        p.Choose(simTag);
-        return p;
-    }
+    static Player Open(string simTag, int seed = 6) { return Sims.Open(simTag, seed); }
 
     static Vector2[] Points(Player p, string series) { return p.Find<WMG_Series>(series).pointValues.ToArray(); }
     static string Text(Player p, string name) { return p.Find<TextMeshProUGUI>(name).text; }

@@ -9,13 +9,7 @@ using Xunit;
 // Issue 7: the single-die and dice sims, played from the menu.
 public class DiceTests
 {
-    static Player Open(string simTag, int seed = 7)
-    {
-        var p = new Player(new PlayerOptions { Quiet = true, Seed = seed });
-        p.Start();
-        p.Choose(simTag);
-        return p;
-    }
+    static Player Open(string simTag, int seed = 7) { return Sims.Open(simTag, seed); }
 
     static DieManager Manager(Player p) { return p.Find<DieManager>("DieManager"); }
     static Vector2[] Bars(Player p) { return p.Find<WMG_Series>("BarSeries").pointValues.ToArray(); }

@@ -10,13 +10,7 @@ using Xunit;
 // the density computed here from the same slider values, at the axis value of each point.
 public class ExplorersTests
 {
-    static Player Open(string simTag)
-    {
-        var p = new Player(new PlayerOptions { Quiet = true, Seed = 5 });
-        p.Start();
-        p.Choose(simTag);
-        return p;
-    }
+    static Player Open(string simTag) { return Sims.Open(simTag, 5); }
 
     static Vector2[] Points(Player p, string series) { return p.Find<WMG_Series>(series).pointValues.ToArray(); }
     static string Text(Player p, string name) { return p.Find<TextMeshProUGUI>(name).text; }

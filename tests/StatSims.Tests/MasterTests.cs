@@ -24,13 +24,7 @@ public class MasterTests
 
     static Player Start(PlayerOptions o) { return new Player(o).Start(); }
 
-    static Player StartScene(PlayerOptions o, string scene)
-    {
-        var p = new Player(o);
-        MasterScenes.Build(scene, p);
-        p.Seconds(1f);
-        return p;
-    }
+    static Player StartScene(PlayerOptions o, string scene) { return new Player(o).StartScene(scene); }
 
     static JsonElement[] Records(Player p) { return p.Services.Records.Select(r => JsonDocument.Parse(r).RootElement).ToArray(); }
     static int[] Codes(Player p) { return Records(p).Select(r => r.GetProperty("code").GetInt32()).ToArray(); }

@@ -12,13 +12,7 @@ using Xunit;
 // z* and intervals are recomputed here from the items the code put in each bin.
 public class OsttTests
 {
-    static Player Open(string simTag, int seed = 3)
-    {
-        var p = new Player(new PlayerOptions { Quiet = true, Seed = seed });
-        p.Start();
-        p.Choose(simTag);
-        return p;
-    }
+    static Player Open(string simTag, int seed = 3) { return Sims.Open(simTag, seed); }
 
     static string Text(Player p, string name) { return p.Find<TextMeshProUGUI>(name).text; }
     static float[] Sizes(List<GameObject> items) { return items.Select(i => i.GetComponent<OSTTDataItem>()?.size ?? i.GetComponent<CIDataItem>().size).ToArray(); }

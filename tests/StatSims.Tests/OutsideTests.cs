@@ -10,13 +10,7 @@ using Xunit;
 // table, the raining letters.
 public class OutsideTests
 {
-    static Player Open(string scene, int seed = 5)
-    {
-        var p = new Player(new PlayerOptions { Quiet = true, Seed = seed });
-        MasterScenes.Build(scene, p);
-        p.Seconds(1f);
-        return p;
-    }
+    static Player Open(string scene, int seed = 5) { return new Player(new PlayerOptions { Quiet = true, Seed = seed }).StartScene(scene); }
 
     static string Text(Player p, string name) { return p.Find<TMP_Text>(name).text; }
 

@@ -12,13 +12,7 @@ using Xunit;
 // menu. The sims' r, slopes and intercepts are checked against least squares on their points.
 public class RegressionTests
 {
-    static Player Open(string simTag, int seed = 11)
-    {
-        var p = new Player(new PlayerOptions { Quiet = true, Seed = seed });
-        p.Start();
-        p.Choose(simTag);
-        return p;
-    }
+    static Player Open(string simTag, int seed = 11) { return Sims.Open(simTag, seed); }
 
     /// <summary>A click, then a second for the sim's short waits and tweens.</summary>
     static void Press(Player p, string name) { p.Click(p.Find(name)); p.Seconds(1f); }

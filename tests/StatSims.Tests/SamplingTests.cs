@@ -12,9 +12,7 @@ public class SamplingTests
 {
     static Player Open(string simTag, int seed = 8)
     {
-        var p = new Player(new PlayerOptions { Quiet = true, Seed = seed });
-        p.Start();
-        p.Choose(simTag);
+        Player p = Sims.Open(simTag, seed);
         p.Seconds(1.5f);   // RS: 50 items drop one per 0.05 s after 1 s; FTH: 10 balls one per 0.1 s
         return p;
     }
