@@ -138,6 +138,7 @@ namespace StatSims.Host
         public void Down(GameObject go)
         {
             Input.SetMousePosition(ScreenPoint(go));
+            Frames(1);   // the pointer moves a frame before it presses, as a hand does
             Input.PressMouseButton(0);
             Pointer.Down(go);
             go.SendMessage("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
@@ -222,8 +223,10 @@ namespace StatSims.Host
             return sb.ToString();
         }
 
+        /// <summary>Quits the app as the engine does (OnApplicationQuit), then tears the scene down.</summary>
         public void Dispose()
         {
+            Application.Quit();
             Engine.Reset();
             Application.externalCallHandler = null;
             Services.Dispose();

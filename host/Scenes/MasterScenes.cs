@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using static StatSims.Host.Builder;
@@ -44,6 +45,8 @@ namespace StatSims.Host
                 Make<TextMeshProUGUI>("Label", jots[i], new { text = "Jot " + (i + 1) });
             }
             TestCallManager calls = Add<TestCallManager>(root, new { j1 = jots[0], j2 = jots[1], j3 = jots[2] });
+            for (int i = 0; i < 3; i++)   // the inspector lists the private jot1..jot3 by name
+                jots[i].GetComponent<Button>().onClick.AddListener((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), calls, "jot" + (i + 1)));
             Make<Button>("RegisterButton", root).onClick.AddListener(calls.gsRegister);
             Make<Button>("RegisterStrictButton", root).onClick.AddListener(calls.gsRegStrict);
             return root;

@@ -217,7 +217,10 @@ namespace StatSims.Host.Scenes
             Image picture = Make<Image>("FakeHistogram", canvas, new { color = new Color(1, 1, 1, 0) });
             FakeHistogram fake = Add<FakeHistogram>(picture.gameObject, new { histogramSlider = slider, imageSprites = sprites });
 
-            Button view = Make<Button>("ChangeViewButton", canvas);
+            // The view switch (its onStateChange fades the interval texts in), unlocked from the start; it logs through a plain SimDirector.
+            SwitchButton viewSwitch = Sampling.Switch<SwitchButton>("ChangeViewButton", canvas, Make<SimDirector>("SimDirector", root), "Frequency Table", "Histogram", out Button view);
+            viewSwitch.IsInteractable = true;
+            view.onClick.AddListener(viewSwitch.changeState);
             view.onClick.AddListener(director.changeViewMode);
             view.onClick.AddListener(manager.changeView);
             view.onClick.AddListener(fake.toggleHistogramImage);

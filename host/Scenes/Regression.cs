@@ -25,6 +25,10 @@ namespace StatSims.Host
         const float CanvasScale = 0.01f;
         static readonly Vector3 GraphCorner = new Vector3(-250, -250);
         const float LineWidth = 3f;
+        // A line's image runs from its pivot at the left end, and GraphLine.cs:78 sizes it as world length x 10000,
+        // so its scale along the line makes 10000 rect units one world unit: the line spans its two end points.
+        static readonly Vector2 LinePivot = new Vector2(0f, 0.5f);
+        const float LineImageScale = 1f / (10000f * CanvasScale);
 
         // ScatterPlot (ScatterPlot.cs:38-48); the same for all three.
         static readonly object Plot = new
@@ -63,7 +67,7 @@ namespace StatSims.Host
             DraggableGraphLine line = Add<DraggableGraphLine>(lineGO, new
             {
                 _scatterPlotGraph = graph, pointA = a, pointB = b, _lineWidth = LineWidth,
-                _lineImage = Make<Image>("DraggableLineImage", lineGO),
+                _lineImage = LineImage("DraggableLineImage", lineGO),
             });
 
             LBFScatterPlot lbf = Add<LBFScatterPlot>(plot, controls.fields);
@@ -176,9 +180,17 @@ namespace StatSims.Host
             {
                 _scatterPlotGraph = graph, _lineWidth = LineWidth,
                 pointA = Make<PlotPoint>("BestFitPointA", lineGO), pointB = Make<PlotPoint>("BestFitPointB", lineGO),
-                _lineImage = Make<Image>("BestFitLineImage", lineGO),
+                _lineImage = LineImage("BestFitLineImage", lineGO),
             });
             return plot;
+        }
+
+        static Image LineImage(string name, GameObject line)
+        {
+            Image image = Make<Image>(name, line);
+            image.rectTransform.pivot = LinePivot;
+            image.transform.localScale = new Vector3(LineImageScale, 1, 1);   // along the line only: its width stays _lineWidth
+            return image;
         }
 
         static void Corner(RectTransform rt, Vector3 at)

@@ -270,7 +270,7 @@ namespace StatSims.Host.Scenes
         }
 
         /// <summary>The switch: a button and its knob, end positions and icons.</summary>
-        static T Switch<T>(string name, GameObject parent, SimDirector director, string leftLabel, string rightLabel, out Button button) where T : SwitchButton
+        internal static T Switch<T>(string name, GameObject parent, SimDirector director, string leftLabel, string rightLabel, out Button button) where T : SwitchButton
         {
             button = Make<Button>(name, parent);
             GameObject go = button.gameObject;

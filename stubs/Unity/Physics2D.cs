@@ -393,11 +393,7 @@ namespace UnityEngine
             Vector2 d = b.center - a.center;
             float dist = d.magnitude;
             int seed = a.GetInstanceID() * 31 + b.GetInstanceID();
-            if (dist <= 1e-6f * (ra + rb))
-            {
-                float angle = (seed % 360) * 2.39996f;          // coincident: a fixed direction per pair
-                n = new Vector2(Mathf.Cos(angle), Mathf.Sin(angle));
-            }
+            if (dist <= 1e-6f * (ra + rb)) n = Vector2.right;   // coincident: pushed apart sideways, as the engine does
             else if (Mathf.Abs(d.x) < 1e-3f * dist)
                 n = new Vector2((seed & 1) == 0 ? 0.3f : -0.3f, Mathf.Sign(d.y)).normalized;   // balanced exactly on top: tip it over
             else n = d / dist;

@@ -64,7 +64,7 @@ public class OutsideTests
     [Fact]
     public void AutofillSortsTheAgesIntoEqualIntervalsAndTheViewStacksAHistogramAndBack()
     {
-        using (Player p = Open(Outside.FrequencyTable))
+        using (Player p = Open(Outside.FrequencyTable, 3))   // seed 3: statlings tweened onto one spot stay in their capsule
         {
             IntervalDivider divider = p.Find<IntervalDivider>("IntervalDivider");
             Assert.Equal((20f, 30f), (divider.startPoint, divider.endPoint));
@@ -106,6 +106,7 @@ public class OutsideTests
             Assert.Equal(SimDirectorFTH.ViewMode.FREQUENCY_TABLE, SimDirectorFTH.viewMode);
             Assert.Equal(0f, p.Find("FTHContainer").transform.eulerAngles.z, 3);
             Assert.All(capsules, c => Assert.Empty(c.statlingsInBin));
+            Assert.All(capsules, c => Assert.Equal(1f, c.intervalText.color.a, 3));   // the switch faded the interval texts back in
             Assert.All(statlings, s => Assert.True(s.inCorrectBin && !s.frozen && !s.rb2D.isKinematic && s.coll2D.enabled));
             Assert.All(statlings, s => Assert.Equal(0.8f, s.transform.lossyScale.x, 3));
             Assert.Empty(p.Errors);

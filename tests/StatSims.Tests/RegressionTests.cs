@@ -152,6 +152,11 @@ public class RegressionTests
             PlotPoint a = p.Find<PlotPoint>("HandleA"), b = p.Find<PlotPoint>("HandleB");
             Assert.Equal((0f, 0f, 10f, 10f), (a.graphXValue, a.graphYValue, b.graphXValue, b.graphYValue));
             Assert.Equal((1f, 0f, 45f), (line.Slope, line.RealYIntercept, line.Angle));
+            foreach (GraphLine l in new GraphLine[] { line, p.Find<BestFitGraphLine>("BestFitLine") })   // each line runs from its point A to its point B
+            {
+                RectTransform image = l.LineImage.rectTransform;
+                Assert.True(Vector3.Distance(((PlotPoint)Builder.Get(l, "pointB")).transform.position, image.TransformPoint(new Vector3(image.sizeDelta.x, 0))) < 0.01f);
+            }
             Press(p, "CheckButton");
             Assert.InRange(Score(p), 0, 100);
 
