@@ -41,8 +41,7 @@ public class PValueManager : SupplementalGraph
     public void showPValue1Tail(float tScore, string eqSign)
     {
         resetGraph(_pValueGraph, _pValueSeries);
-        // The sign of the score is dropped, so the side shaded depends only on eqSign.
-        tScore = Mathf.Abs(tScore);
+        // The score keeps its sign: "<" shades at or below it, any other sign at or above it.
 
         if (eqSign == "<")//when doing a less than (<) sign, we want the left side
         {
@@ -51,7 +50,7 @@ public class PValueManager : SupplementalGraph
             for (int i = 0; i < _tDistributionGenerator.distributionXValues.Count; i++)
             {
                 float x = _tDistributionGenerator.distributionXValues[i];
-                if (x <= -tScore)
+                if (x <= tScore)
                 {
                     _pValueSeries.pointValues[i] = new Vector2(_targetSeries.pointValues[i].x, _targetSeries.pointValues[i].y);
                 }
@@ -59,11 +58,11 @@ public class PValueManager : SupplementalGraph
             bool foundIndex = false;
             float lowerBoundIndex = 0;
             // Walks from the right end down to index 1, and the flag keeps the first match, so the
-            // bound is the largest x at or below -tScore. Index 0 is never checked.
+            // bound is the largest x at or below tScore. Index 0 is never checked.
             for (int i = _tDistributionGenerator.distributionXValues.Count - 1; i > 0; i--) //we will iterate through the data backwards
             {
                 float x = _tDistributionGenerator.distributionXValues[i];
-                if (!foundIndex && x <= -tScore && x < 0)
+                if (!foundIndex && x <= tScore)
                 {
                     lowerBoundIndex = _targetSeries.pointValues[i].x;
                     foundIndex = true;
@@ -88,7 +87,7 @@ public class PValueManager : SupplementalGraph
             for (int i = 0; i < _tDistributionGenerator.distributionXValues.Count; i++)
             {
                 float x = _tDistributionGenerator.distributionXValues[i];
-                if (!foundIndex && x >= tScore && x > 0)
+                if (!foundIndex && x >= tScore)
                 {
                     upperBoundIndex = _targetSeries.pointValues[i].x;
                     foundIndex = true;

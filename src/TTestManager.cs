@@ -97,8 +97,10 @@ public class TTestManager : MonoBehaviour
         _pValue = -1;
         if (numTails == 1)
         {
-            // The one-tailed p-value is half of the value returned for two tails.
+            // The one-tailed p-value is the area beyond t on the side of the sign: half of the value
+            // returned for two tails when t lies on that side, one minus that half when it does not.
             _pValue = MathX.Student(_tScore, _degreesOfFreedom) / 2;
+            _pValue = (equalitySign == "<") == (_tScore > 0) ? 1 - _pValue : _pValue;
         }
         else if (numTails == 2)
         {
@@ -163,6 +165,7 @@ public class TTestManager : MonoBehaviour
         string nullHypMeanText = (Mathf.Round(targetSampleBin.popMeanSlider.value * 100) / 100).ToString();
         _nullHypMeanText.text = "= " + nullHypMeanText;
         _alternativeHypMeanText.text = _equalityDropdown.options[_equalityDropdown.value].text + " " + nullHypMeanText;
+        setHypothesisFieldsInteractable();
     }
 
     private void resetHypText()
@@ -179,6 +182,7 @@ public class TTestManager : MonoBehaviour
 
     public void matchAlternativeHypMeanText()
     {
+        setHypText();
     }
 
     public void clearSupplementalGraphs()

@@ -28,7 +28,7 @@ public class UniqueIDGenerator : MonoBehaviour
         string uniqueID = Application.systemLanguage +
                             "-" + Application.platform +
                             "-" + string.Format("{0:X}", System.Convert.ToInt32(timestamp)) +
-                            "-" + string.Format("{0:X}", System.Convert.ToInt32(Time.time * 1000000)) +
+                            "-" + string.Format("{0:X}", System.Convert.ToInt64(Time.time * 1000000)) +
                             "-" + string.Format("{0:X}", random.Next(1000000000));
 
         Debug.Log("Generated Unique ID: " + uniqueID);

@@ -26,7 +26,7 @@ namespace StatSims.Host
             PopMean = (0, 20, 10, false),              // μ0, re-centred on x̄ ± 4 by OSTTPopulationMeanSliderManager
             CiSampleSize = (2, 50, 10, true),
             Confidence = (80, 99, 95, true);           // percent; CriticalZValueManager divides by 100
-        static readonly string[] EqualitySigns = { "!=", "<", ">" };   // TTestManager.cs:144, PValueManager.cs:47
+        static readonly string[] EqualitySigns = { "!=", "<", ">" };   // TTestManager.cs:146, PValueManager.cs:46
 
         // Graphs: (groups, labels shown every (skip + 1)-th, x axis min, max, y axis max).
         static readonly (int groups, int skip, float xMin, float xMax, float yMax)
@@ -100,8 +100,10 @@ namespace StatSims.Host
 
             // the hypothesis, the test and its results
             Dropdown sign = Make<Dropdown>("EqualityDropdown", root, new { m_Options = EqualitySigns.Select(s => new Dropdown.OptionData(s)).ToArray() });
+            // Run and α start off; TTestManager.setHypothesisFieldsInteractable turns them on once a bin is analysed.
             Slider alpha = SliderOf("SignificanceLevelSlider", root, Alpha);
-            Button run = Make<Button>("RunTTestButton", root);
+            alpha.interactable = false;
+            Button run = Make<Button>("RunTTestButton", root, new { m_Interactable = false });
             GameObject panel = Go("ResultsPanel", root);
             CanvasGroup panelGroup = Add<CanvasGroup>(panel, new { alpha = 0f });
             GameObject longPanel = Go("LongResultsPanel", panel);
@@ -129,6 +131,7 @@ namespace StatSims.Host
                 changed.AddVoidPersistentListener(tTest.getCriticalTValues);
                 changed.AddVoidPersistentListener(tTest.clearSupplementalGraphs);
             }
+            sign.onValueChanged.AddVoidPersistentListener(tTest.matchAlternativeHypMeanText);
 
             // sampling: the population, the samples group with its bin prefab, the controls
             GameObject takeGroup = Go("TakeSampleGroup", root);
@@ -142,7 +145,7 @@ namespace StatSims.Host
             {
                 ceiling = At("Ceiling", samplesGO, new Vector3(0, OsttGroupHeight * SimCanvasAttributes.canvasScale)),
                 sampleGroupSpawnPos = At("SpawnPos", samplesGO, Vector3.zero).transform,
-                _sampleBinPrefab = OsttSampleBin(),
+                _sampleBinPrefab = OsttSampleBin(root, tTest),
             });
             OSTTInteractablesManager interactables = Add<OSTTInteractablesManager>(Go("InteractablesManager", root), new
             {
@@ -179,10 +182,13 @@ namespace StatSims.Host
             return root;
         }
 
-        /// <summary>The OSTT sample bin: the bin image, its histogram, mean graph and line, the μ0 slider.</summary>
-        static GameObject OsttSampleBin()
+        /// <summary>
+        /// The OSTT sample bin: the bin image, its histogram, mean graph and line, the μ0 slider. An inactive
+        /// template inside the sim, so that its μ0 slider can refresh the H0/Ha texts of the sim's TTestManager.
+        /// </summary>
+        static GameObject OsttSampleBin(GameObject root, TTestManager tTest)
         {
-            GameObject bin = Go("OSTTSampleBin");
+            GameObject bin = Go("OSTTSampleBin", root);
             ((RectTransform)bin.transform).sizeDelta = new Vector2(300, OsttBinHeight);
             Floor("BinFloor", bin, new Vector3(0, -1.2f), BinFloorSize);
             var (barGraph, barSeries) = Graph("BarGraph", bin, Histogram, WMG_Axis_Graph.graphTypes.bar, HistogramPoints());
@@ -204,6 +210,7 @@ namespace StatSims.Host
                 _sampleMeanTextBubble = bubble, _popMeanSlider = popMean,
             });
             popMean.onValueChanged.AddVoidPersistentListener(popMeanManager.clearResultsText);
+            popMean.onValueChanged.AddVoidPersistentListener(tTest.matchAlternativeHypMeanText);
             OSTTSampleMeanLineManager meanLine = Add<OSTTSampleMeanLineManager>(Go("MeanLineManager", bin), new
             {
                 _osttSampleBin = sampleBin, _targetGraph = barGraph, _targetSeries = barSeries,
@@ -214,7 +221,8 @@ namespace StatSims.Host
             });
             Set(sampleBin, new { meanLineManager = meanLine, popMeanSlider = popMean, _popMeanSliderManager = popMeanManager });
             OnPointer(bin, EventTriggerType.PointerDown, sampleBin.onPointerDown);
-            return Engine.MakePrefab(bin);
+            bin.SetActive(false);
+            return bin;
         }
 
         // ---- Confidence Intervals ----

@@ -100,9 +100,13 @@ public class OsttTests
         }
     }
 
-    /// <summary>"&lt;": one tail, p halved, the left tail shaded; "!=": two tails, both shaded.</summary>
+    /// <summary>
+    /// μ0 below x̄ (t &gt; 0): "&lt;" and "&gt;" give the area at or below / at or above t, that side shaded;
+    /// "!=" both tails. H0/Ha follow the sign and μ0.
+    /// </summary>
     [Theory]
-    [InlineData("<", 1.2)]
+    [InlineData("<", -1.2)]
+    [InlineData(">", -1.2)]
     [InlineData("!=", -1.2)]
     public void RunningTheTestGivesTPTheDecisionAndShadesTheSideTheSignNames(string sign, double offset)
     {
@@ -117,13 +121,15 @@ public class OsttTests
             p.Click(p.Find("RunTTestButton"));
             p.Seconds(0.5f);
 
-            // t*(0.05, df 11): 2.2010 for two tails, -1.7959 for "<"
-            Assert.Equal(sign == "<" ? -1.7959 : 2.2010, p.Find<CriticalTValueFinder>("CriticalTValueFinder").CriticalTValue, 3);
+            // t*(0.05, df 11): 2.2010 for two tails, -1.7959 for "<", 1.7959 for ">"
+            Assert.Equal(sign == "!=" ? 2.2010 : sign == "<" ? -1.7959 : 1.7959, p.Find<CriticalTValueFinder>("CriticalTValueFinder").CriticalTValue, 3);
             TTestManager test = p.Find<TTestManager>("RunTTestButton");
             double t = (mean - mu0) / (sd / Math.Sqrt(12));
             Assert.Equal(t, test.TScore, 3);
             Assert.InRange(Math.Abs(t), 1, 3.5);
-            Assert.Equal(MathX.Student(test.TScore, 11) / (sign == "!=" ? 1 : 2), test.PValue, 10);
+            double half = MathX.Student(test.TScore, 11) / 2;
+            Assert.Equal(sign == "!=" ? 2 * half : sign == "<" ? 1 - half : half, test.PValue, 10);
+            Assert.Equal(new[] { "= " + mu0, sign + " " + mu0 }, new[] { Text(p, "NullHypMeanText"), Text(p, "AlternativeHypMeanText") });
             Assert.Equal("T-Score: " + Mathf.Round((float)test.TScore * 100) / 100, Text(p, "TScoreText"));
             Assert.Equal("P-Value: " + Mathf.Round((float)test.PValue * 100000) / 100000, Text(p, "PValueText"));
             bool reject = test.PValue < 0.05;
@@ -131,13 +137,13 @@ public class OsttTests
             Assert.EndsWith(reject ? "\nCAN reject the null hypothesis." : "\nCANNOT reject the null hypothesis.", Text(p, "ShortResultsText"));
             Assert.Contains("sample mean equals " + Mathf.Round(bin.meanLineManager.realMean * 100f) / 100f, Text(p, "LongResultsText"));
 
-            // the p area: the tail(s) beyond |t| copied from the t curve, and nothing else
+            // the p area: the side(s) of t the sign names copied from the t curve, and nothing else
             var xs = p.Find<OSTTTDistributionGenerator>("tDistributionGroup").distributionXValues;
             Vector2[] curve = p.Find<WMG_Series>("TSeries").pointValues.ToArray(), area = p.Find<WMG_Series>("PValueSeries").pointValues.ToArray();
             Assert.Contains(area, v => v.y > 0);
             for (int i = 0; i < xs.Count; i++)
             {
-                bool shaded = xs[i] <= -Math.Abs(t) || (sign == "!=" && xs[i] >= Math.Abs(t));
+                bool shaded = sign == "<" ? xs[i] <= t : sign == ">" ? xs[i] >= t : Math.Abs(xs[i]) >= Math.Abs(t);
                 Assert.Equal(shaded ? curve[i].y : 0f, area[i].y);
             }
             Assert.Empty(p.Errors);
