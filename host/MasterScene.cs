@@ -174,7 +174,7 @@ namespace StatSims.Host
                 foreach (var p in Prefabs().Values)
                 {
                     GameObject prefab;
-                    using (UnityEngine.Engine.Build()) prefab = (GameObject)p.build.Invoke(null, new object[] { player });
+                    using (UnityEngine.Engine.Build()) Themed(prefab = (GameObject)p.build.Invoke(null, new object[] { player }));
                     UnityEngine.Engine.MakePrefab(prefab);
                     Set(scene.Director, p.sim.Field, prefab);
                 }

@@ -65,6 +65,8 @@ namespace StatSims.Host
                     int theme = Array.IndexOf(new[] { themes.Theme1, themes.Theme2, themes.Theme3 }, themes.currentTheme) + 1;
                     if (theme > 0) Console.WriteLine("theme " + theme + ": texts " + themes.textMeshProObjects[0].color + ", panels " + themes.panelImages[0].color
                         + ", buttons " + themes.buttonBackgroundImages[0].color + ", icons " + (themes.buttonIconImages.Count > 0 ? themes.buttonIconImages[0].color.ToString() : "none"));
+                    TMPro.TextMeshProUGUI[] simTexts = UnityEngine.Object.FindObjectOfType<LocalThemeManager>()?.transform.root.GetComponentsInChildren<TMPro.TextMeshProUGUI>();
+                    if (theme > 0 && simTexts != null) Console.WriteLine("sim texts: " + simTexts.Count(t => t.color == themes.currentTheme[0]) + " of " + simTexts.Length + " in the theme's text colour");
                     if (player.Master.Director.openedFromOtherApp) Console.WriteLine("opened from another app, user " + player.Master.Native.UserID);
                 }
                 GameObject selected = EventSystem.current.currentSelectedGameObject;

@@ -190,6 +190,7 @@ public class MasterTests
                 Assert.Equal(theme[1], p.Find<Image>("NavigationBackground").color);
                 Assert.Equal(theme[3], p.Find<Image>(Sim2).color);
                 Assert.Equal(theme[4], p.Find("OpenNavigationButton").transform.Find("Icon").GetComponent<Image>().color);
+                Assert.Equal(theme[0], p.Find<TextMeshProUGUI>("RolledValueText").color);   // the open sim's LocalThemeManager
                 Assert.Same(theme, raised.Last());
             }
             Assert.Equal(3, raised.Count);
