@@ -226,8 +226,7 @@ public class MasterTests
             p.Settle();
             Assert.Equal("a", p.Services.Records.Last());
             Assert.Equal(new[] { "b", "c" }, connector.gsDObjs.Select(d => d.dataToRecord));
-            Application.Quit();
-        }
+        }   // the player quits the app as it ends
         using (Player p = Start(Options(data)))
         {
             var connector = UnityEngine.Object.FindObjectOfType<GameScribeConnector>();
@@ -263,6 +262,8 @@ public class MasterTests
             Assert.False(p.Find("Jot1Button").activeSelf);
             p.Do("click:RegisterButton");
             Assert.True(p.Find("Jot1Button").activeSelf && p.Find("Jot2Button").activeSelf && p.Find("Jot3Button").activeSelf);
+            p.Do("wait:2"); p.Do("click:Jot1Button"); p.Do("click:Jot3Button"); p.Do("wait:3");
+            Assert.Equal(new[] { "jot1", "jot3" }, p.Services.Records.Select(r => JsonDocument.Parse(r).RootElement.GetProperty("writer").GetString()).Where(w => w.StartsWith("jot")));
             p.Do("click:RegisterStrictButton");
             Assert.Equal(new[] { "YOUR_GAME_KEY|trace|", "YOUR_GAME_KEY|strict|" }, p.Services.Registrations);
         }
