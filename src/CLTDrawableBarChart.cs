@@ -94,6 +94,8 @@ public class CLTDrawableBarChart : DrawableBarChart
                     _increm++;
                     series.pointValues[index] = new Vector2(_drawPosX,_drawPosY);
                     posText.text = _drawPosX + ", " + _drawPosY;
+                    CLTEventManager.TriggerEvent("Clear");
+                    CLTEventManager.TriggerEvent("OnNewPopulation");
                 }
 			}
 			else {
@@ -114,10 +116,6 @@ public class CLTDrawableBarChart : DrawableBarChart
 					_drawingHisto = false;
 				}
 			}
-            // Fires on every in-bounds frame, pressed or not, so results are cleared and the
-            // population rebuilt while hovering too.
-            CLTEventManager.TriggerEvent("Clear");
-			CLTEventManager.TriggerEvent("OnNewPopulation");
 		}
 	}
 

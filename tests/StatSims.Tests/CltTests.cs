@@ -154,6 +154,20 @@ public class CltTests
     }
 
     [Fact]
+    public void HoveringOverThePopulationChartKeepsTheSamples()
+    {
+        using (Player p = Open("stat_centralLimitTheorem"))
+        {
+            TakeOne(p);
+            var panel = (RectTransform)p.Find("DrawPanel").transform;
+            p.PointAt(panel.TransformPoint(new Vector3(panel.rect.width / 4, panel.rect.height / 4)));   // over the bars, button up
+            p.Seconds(1f);
+            Assert.Equal("0001", Text(p, "SampleCountText"));
+            Assert.Empty(p.Errors);
+        }
+    }
+
+    [Fact]
     public void ClearAndSliderReleaseResetTheSamplesSaveAndTheGallery()
     {
         using (Player p = Open("stat_centralLimitTheorem"))
