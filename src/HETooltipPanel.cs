@@ -19,14 +19,14 @@ public class HETooltipPanel : TooltipPanel
     }
 
     /// <summary>
-    /// Closing the last panel raises "changeTooltipStatus"; other panels only close.
+    /// Closing the last panel raises "changeTooltipStatus"; other panels close and show the next one.
     /// </summary>
     public override void showNextPanel()
     {
         closePanel();
         if (!isLastPanel)
         {
-            
+            base.showNextPanel();
         }
         else//last panel was closed
         {
