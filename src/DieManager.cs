@@ -343,10 +343,10 @@ public class DieManager : MonoBehaviour
 
         float highest = findGraphPointWithHighestYValue();
         // The y axis grows by 10 over 5 seconds whenever the tallest bar comes within 10 of its
-        // top, and a running tween on this object blocks a second one.
-        if (highest >= graph.yAxis.AxisMaxValue - 10 && !LeanTween.isTweening(gameObject))
+        // top, and a running tween on the graph's object blocks a second one.
+        if (highest >= graph.yAxis.AxisMaxValue - 10 && !LeanTween.isTweening(graph.gameObject))
         {
-            LeanTween.value(gameObject, graph.yAxis.AxisMaxValue, graph.yAxis.AxisMaxValue + 10, 5f)
+            LeanTween.value(graph.gameObject, graph.yAxis.AxisMaxValue, graph.yAxis.AxisMaxValue + 10, 5f)
                 .setOnUpdate((float yMax) =>
             {
                 graph.yAxis.AxisMaxValue = yMax;
@@ -436,8 +436,7 @@ public class DieManager : MonoBehaviour
 
     void tweenTimeScaleAndPitch(float tScale, float pitch, float time)
     {
-        // When this object already has a tween running, such as the y-axis tween, the call does
-        // nothing.
+        // When this object already has a tween running, the call does nothing.
         if (!LeanTween.isTweening(gameObject))
         {
             // Both tweens start from 1, not from the current value.
