@@ -85,11 +85,11 @@ public class FDistributionGenerator: DistributionGenerator
         var denominator2 = System.Math.Sqrt(numerator / denominator1);
         var denominator3 = x * MathX.beta (_d1 / 2f, _d2 / 2f);
         var denominator = denominator2 / denominator3;
-	// A NaN result, such as 0 divided by 0 at x = 0, is plotted as 1 so the series gets no NaN
-	// point.
+	// A NaN result, 0 divided by 0 at x = 0, is plotted as the density's limit there: 0 for
+	// d1 > 2, 1 for d1 = 2 (and 1 in place of the infinite limit for d1 = 1).
 	if (double.IsNaN(denominator))
 	    {
-		    return 1;
+		    return _d1 > 2 ? 0 : 1;
 	    }
 	else
 	    {

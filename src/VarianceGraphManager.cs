@@ -102,11 +102,11 @@ public class VarianceGraphManager : SupplementalGraph
         // Floor and ceiling of Mean + StandardDeviation
         int _floor = Mathf.FloorToInt(_nDGeneratorNDisExp.Mean - (_nDGeneratorNDisExp.StandardDeviation * z));
         // Example: mean 50, deviation 10, z 2 gives floor 30 and ceiling 70. The loop then covers
-        // x 30 to 68.
+        // x 30 to 70.
         int _ceiling = Mathf.CeilToInt(_nDGeneratorNDisExp.Mean + (_nDGeneratorNDisExp.StandardDeviation * z));
 
         // Highlight z standard deviations counting the x values
-        for (int i = _floor; i < _ceiling - 1; i++)
+        for (int i = _floor; i <= _ceiling; i++)
         {
             float _i = i;
 

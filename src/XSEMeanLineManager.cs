@@ -31,12 +31,6 @@ public class XSEMeanLineManager : MeanLineManager
         // If all y values are zero, the result is NaN.
         _weightedMean = _sumOfWeightedValues / _sumOfWeights;
 
-        // Maps from the first-to-last point x range onto the axis range, so points must be in x
-        // order and there must be at least one. With points 0 to 20 and an axis of 0 to 100, 2.5
-        // becomes 12.5.
-        _weightedMean = _weightedMean.Remap(_targetSeries.pointValues[0].x, _targetSeries.pointValues[_targetSeries.pointValues.Count - 1].x,
-                                                    _targetGraph.xAxis.AxisMinValue, _targetGraph.xAxis.AxisMaxValue);
-
         return _weightedMean;
     }
 

@@ -21,10 +21,10 @@ public class ExplorersTests
     static double Normal(double x, double mean, double variance) { return Math.Exp(-0.5 * (x - mean) * (x - mean) / variance) / Math.Sqrt(2 * Math.PI * variance); }
 
     /// <summary>Each point at index i has x = i (or i + 1) and y = the density at that index's axis value.</summary>
-    static void AssertCurve(Vector2[] points, int count, Func<int, double> xAxis, Func<double, double> density, int xOffset = 0, int from = 0)
+    static void AssertCurve(Vector2[] points, int count, Func<int, double> xAxis, Func<double, double> density, int xOffset = 0)
     {
         Assert.Equal(count, points.Length);
-        for (int i = from; i < count; i++)
+        for (int i = 0; i < count; i++)
         {
             Assert.Equal(i + xOffset, points[i].x);
             double want = density(xAxis(i));
@@ -48,9 +48,8 @@ public class ExplorersTests
                 Vector2[] band = Points(p, z + "SDSeries");
                 Assert.Equal(curve[40], band[40]);
                 Assert.All(Enumerable.Range(0, 100), i => Assert.Equal(band[i].y == 0 ? 0 : curve[i].y, band[i].y));
-                Assert.All(Enumerable.Range(0, 100).Where(i => band[i].y != 0), i => Assert.InRange(i, 40 - 5 * z, 40 + 5 * z));
+                Assert.Equal(Enumerable.Range(40 - 5 * z, 10 * z + 1), Enumerable.Range(0, 100).Where(i => band[i].y != 0));   // mean +- z SD
             }
-            Assert.True(Points(p, "3SDSeries").Count(v => v.y != 0) > Points(p, "1SDSeries").Count(v => v.y != 0));
 
             p.Do("click:ClearButton");
             Assert.Equal(new[] { 100f, 50f, 100f }, new[] { "SampleSizeSlider", "MeanSlider", "VarianceSlider" }.Select(s => p.Find<UnityEngine.UI.Slider>(s).value));
@@ -121,14 +120,12 @@ public class ExplorersTests
         using (Player p = Open("stat_distExpF"))
         {
             foreach (string a in new[] { "set:MeanToggle=true", "set:D1Slider=5", "set:D2Slider=20" }) p.Do(a);
-            // x = 0 is left out: there the code plots its NaN placeholder (1).
-            AssertCurve(Points(p, "FDSeries"), 100, i => i * 5.0 / 100, x => F(x, 5, 20), from: 1);
+            AssertCurve(Points(p, "FDSeries"), 100, i => i * 5.0 / 100, x => x == 0 ? 0 : F(x, 5, 20));   // 0 at x = 0 for d1 > 2
             Assert.Equal(("5", "20"), (Text(p, "D1Text"), Text(p, "D2Text")));
-            // The mean in axis units, a little under the known d2 / (d2 - 2): the curve is cut at
-            // x = 5 and its x = 0 point weighs in.
+            // The mean in axis units, a little under the known d2 / (d2 - 2): the curve is cut at x = 5.
             Assert.InRange(Number(Text(p, "MeanText")), 20 / 18f - 0.15f, 20 / 18f);
             p.Do("set:D2Slider=10");
-            Assert.InRange(Number(Text(p, "MeanText")), 10 / 8f - 0.2f, 10 / 8f);
+            Assert.Equal("1.2", Text(p, "MeanText"));
             Assert.Empty(p.Errors);
         }
     }
@@ -175,7 +172,7 @@ public class ExplorersTests
         {
             p.Do("set:DegreesOfFreedomSlider=20");
             AssertCurve(Points(p, "XSSeries"), 100, i => i, x => ChiSquared(x, 20));   // axis 0..100 over 100 groups
-            Assert.InRange(Number(Text(p, "MeanText")), 19.9f, 20.25f);   // df; the mean manager maps over the points' first..last x (x 1.01)
+            Assert.Equal("MEAN: 20", Text(p, "MeanText"));   // df
             float mean = p.Find<XSEMeanLineManager>("MeanLineManager").WeightedMean;
             AssertCurve(Points(p, "NormalCurveSeries"), 100, i => i, x => 1.75 * 0.65 * Normal(x, mean, 350));   // the overlay at that mean
 
