@@ -99,6 +99,7 @@ public class FTHPopulationBin: MonoBehaviour
 			    Destroy(di);
 		    }
 		    activePopulation.Clear();
+		    _fthInteractablesManager.activeDataItems.Clear();
         }
 		
 		StartCoroutine(

@@ -221,6 +221,25 @@ public class SamplingTests
     }
 
     [Fact]
+    public void HandSortingANewPopulationUnlocksTheSwitch()
+    {
+        using (Player p = Open("stat_histograms"))
+        {
+            p.Do("set:FTHPopExponential=true");
+            p.Seconds(6f);   // the floor slides out and back, then the new balls drop
+            List<FTHDataItem> balls = p.Find<FTHPopulationBin>("PopulationBin").activePopulation.Select(b => b.GetComponent<FTHDataItem>()).ToList();
+            foreach (FTHSampleGroup g in Table(p).sampleGroups)
+            {
+                int k = 0;
+                foreach (FTHDataItem b in balls.Where(b => b.correctSampleGroup == g.gameObject)) DragInto(p, b, g, k++);
+            }
+            Assert.All(balls, b => Assert.True(b.inCorrectGroup));
+            Assert.True(p.Find<FTHSwitchButton>("FTHViewSwitch").IsInteractable);
+            Assert.Empty(p.Errors);
+        }
+    }
+
+    [Fact]
     public void AutofillPutsEveryBallInItsGroupAndTheCountsAreTheDatasetsFrequencies()
     {
         using (Player p = Open("stat_histograms"))
