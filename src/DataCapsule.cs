@@ -94,12 +94,11 @@ public class DataCapsule : MonoBehaviour
     public void updateFrequencyCount()
     {
         var count = 0;
+        statlingsInBin.Clear();
         foreach (OldStatling child in GetComponentsInChildren<OldStatling>())
         {
             if (child.inCorrectBin == true)
             {
-                // This appends to the list without clearing it, so callers are expected to clear
-                // it first.
                 statlingsInBin.Add(child.gameObject);
                 count += 1;
             }

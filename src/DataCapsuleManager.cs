@@ -162,8 +162,7 @@ public class DataCapsuleManager : MonoBehaviour
                 else
                 {
                     dc.enterFrequencyTableView();
-                    // The list is cleared after leaving histogram mode, because
-                    // updateFrequencyCount appends on the next freeze.
+                    // The list is cleared after leaving histogram mode; the next freeze refills it.
                     dc.statlingsInBin.Clear();
                 }
             }

@@ -206,9 +206,12 @@ public class OldStatling : MonoBehaviour
             {
                 DataCapsule prevCapsule = transform.parent.GetComponent<DataCapsule>();
                 // The item is unparented before the old capsule recounts, so the count leaves it
-                // out.
+                // out. An item still in the main bin has no capsule to recount.
                 transform.parent = null;
-                prevCapsule.updateFrequencyCount();
+                if (prevCapsule != null)
+                {
+                    prevCapsule.updateFrequencyCount();
+                }
             }
 
             moveBackToMainBin();
