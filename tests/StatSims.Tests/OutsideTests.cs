@@ -117,15 +117,16 @@ public class OutsideTests
     {
         using (Player p = Open(Outside.FrequencyTable))
         {
-            OldStatling s24 = p.Find<OldStatling>("Statling24"), s27 = p.Find<OldStatling>("Statling27");
+            OldStatling s24 = p.Find<OldStatling>("Statling24"), s23 = p.Find<OldStatling>("Statling23");
             p.Drag(s24.gameObject, new Vector3(-6f, -3f));                   // in no capsule
             p.Seconds(1.5f);
             Assert.True(Vector3.Distance(p.Find("MainBin").transform.position, s24.transform.position) < 0.5f);
 
-            foreach (OldStatling s in new[] { s24, s27 }) { p.Drag(s.gameObject, s.correctCapsule.transform.position); p.Seconds(1.5f); }
-            p.Click(p.Find("ChangeViewButton"));
-            p.Seconds(8.5f);
-            Assert.All(new[] { s24, s27 }, s => Assert.Equal(new[] { s.gameObject }, s.correctCapsule.GetComponent<DataCapsule>().statlingsInBin));
+            DataCapsule capsule = s24.correctCapsule.GetComponent<DataCapsule>();
+            p.Drag(s24.gameObject, capsule.transform.position);
+            p.Drag(s23.gameObject, capsule.transform.position + new Vector3(1f, 0f));
+            p.Seconds(1.5f);
+            Assert.Equal(new[] { s24.gameObject, s23.gameObject }, capsule.statlingsInBin);   // what its histogram stacks
             Assert.Empty(p.Errors);
         }
     }
