@@ -27,7 +27,7 @@ namespace StatSims.Host
             BDGraph = (31, 4, 0, 31, 1),         // k = 0..30 (trials below 34: BinomialDistributionGenerator.cs:97)
             FDGraph = (100, 19, 0, 5, 1),        // 100 groups on 0..5 (FDistributionGenerator.cs:31)
             TDGraph = (80, 9, -4, 4, 0.5f),      // -4..4 (TDistributionGenerator.cs:38)
-            XSGraph = (100, 9, 0, 100, 0.5f);    // 0..100 (XSEMeanLineManager.cs:35)
+            XSGraph = (100, 9, 0, 100, 0.5f);    // 0..100, the points at their own x
 
         static readonly Vector2 GraphSize = new Vector2(800, 400), MeanLineSize = new Vector2(4, 200);
         static readonly Color MuColor = Color.white, TextColor = Color.white, CurveColor = Color.blue;
