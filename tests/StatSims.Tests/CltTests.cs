@@ -223,6 +223,8 @@ public class CltTests
     {
         using (Player p = Open("stat_histogramExplorer"))
         {
+            p.Do("click:NextTooltipButton");                               // the first visit's tooltips: Next shows the second panel
+            Assert.Equal((true, 1f), (p.Find("Tooltip2").activeSelf, p.Find<CanvasGroup>("Tooltip2").alpha));
             Draw(p, (2, 3), (5, 4));
             p.Seconds(1);
 
