@@ -457,18 +457,10 @@ namespace StatSims.Host
             return Make<Slider>(name, parent, new { m_MinValue = v.min, m_MaxValue = v.max, m_WholeNumbers = v.whole, m_Value = v.value });
         }
 
-        /// <summary>The bins/histograms switch: a button calling changeState, its knob, end points and icons.</summary>
+        /// <summary>The bins/histograms switch (the sampling sims' switch), its button calling changeState.</summary>
         static T Switch<T>(GameObject root, SimDirector director) where T : SwitchButton
         {
-            Button button = Make<Button>("SwitchButton", root);
-            T sw = Add<T>(button.gameObject, new
-            {
-                switchCircle = Make<Image>("SwitchCircle", button.gameObject),
-                leftPos = Go("LeftPos", button.gameObject), rightPos = Go("RightPos", button.gameObject),
-                leftImage = Make<Image>("LeftImage", button.gameObject), rightImage = Make<Image>("RightImage", button.gameObject),
-                seenIcon = Make<Image>("SeenIcon", button.gameObject),
-                leftLabel = "bins", rightLabel = "histograms", _simDirector = director,
-            });
+            T sw = Scenes.Sampling.Switch<T>("SwitchButton", root, director, "bins", "histograms", out Button button);
             button.onClick.AddListener(sw.changeState);
             return sw;
         }
