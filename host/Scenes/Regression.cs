@@ -26,9 +26,10 @@ namespace StatSims.Host
         static readonly Vector3 GraphCorner = new Vector3(-250, -250);
         const float LineWidth = 3f;
         // A line's image runs from its pivot at the left end, and GraphLine.cs:78 sizes it as world length x 10000,
-        // so its scale along the line makes 10000 rect units one world unit: the line spans its two end points.
+        // counting on the sims' canvas scale (SimCanvasAttributes.canvasScale): its scale along the line makes up
+        // for this canvas's, so the best-fit line's 2 plot units (BestFitGraphLine.cs:22) span the plot's width.
         static readonly Vector2 LinePivot = new Vector2(0f, 0.5f);
-        const float LineImageScale = 1f / (10000f * CanvasScale);
+        static readonly float LineImageScale = SimCanvasAttributes.canvasScale / CanvasScale;
 
         // ScatterPlot (ScatterPlot.cs:38-48); the same for all three.
         static readonly object Plot = new

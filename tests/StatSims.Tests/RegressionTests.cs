@@ -152,11 +152,13 @@ public class RegressionTests
             PlotPoint a = p.Find<PlotPoint>("HandleA"), b = p.Find<PlotPoint>("HandleB");
             Assert.Equal((0f, 0f, 10f, 10f), (a.graphXValue, a.graphYValue, b.graphXValue, b.graphYValue));
             Assert.Equal((1f, 0f, 45f), (line.Slope, line.RealYIntercept, line.Angle));
-            foreach (GraphLine l in new GraphLine[] { line, p.Find<BestFitGraphLine>("BestFitLine") })   // each line runs from its point A to its point B
-            {
-                RectTransform image = l.LineImage.rectTransform;
-                Assert.True(Vector3.Distance(((PlotPoint)Builder.Get(l, "pointB")).transform.position, image.TransformPoint(new Vector3(image.sizeDelta.x, 0))) < 0.01f);
-            }
+            // The draggable line runs from handle A through handle B; the best-fit line spans the plot's width.
+            RectTransform image = line.LineImage.rectTransform;
+            Vector3 start = image.position, end = image.TransformPoint(new Vector3(image.sizeDelta.x, 0));
+            Assert.True(Vector3.Distance(start, a.transform.position) < 0.01f && end.x > b.transform.position.x);
+            Assert.True(Vector3.Cross((end - start).normalized, b.transform.position - start).magnitude < 0.01f);   // B lies on the line
+            image = p.Find<BestFitGraphLine>("BestFitLine").LineImage.rectTransform;
+            Assert.Equal((-2.5f, 2.5f), (Mathf.Round(image.position.x * 100) / 100, Mathf.Round(image.TransformPoint(new Vector3(image.sizeDelta.x, 0)).x * 100) / 100));
             Press(p, "CheckButton");
             Assert.InRange(Score(p), 0, 100);
 
