@@ -153,12 +153,13 @@ public class RegressionTests
             Assert.Equal((0f, 0f, 10f, 10f), (a.graphXValue, a.graphYValue, b.graphXValue, b.graphYValue));
             Assert.Equal((1f, 0f, 45f), (line.Slope, line.RealYIntercept, line.Angle));
             // The draggable line runs from handle A through handle B; the best-fit line spans the plot's width.
-            RectTransform image = line.LineImage.rectTransform;
-            Vector3 start = image.position, end = image.TransformPoint(new Vector3(image.sizeDelta.x, 0));
+            Vector3 End(RectTransform image) { return image.TransformPoint(new Vector3(image.sizeDelta.x, 0)); }
+            Vector3 start = line.LineImage.rectTransform.position, end = End(line.LineImage.rectTransform);
             Assert.True(Vector3.Distance(start, a.transform.position) < 0.01f && end.x > b.transform.position.x);
             Assert.True(Vector3.Cross((end - start).normalized, b.transform.position - start).magnitude < 0.01f);   // B lies on the line
-            image = p.Find<BestFitGraphLine>("BestFitLine").LineImage.rectTransform;
-            Assert.Equal((-2.5f, 2.5f), (Mathf.Round(image.position.x * 100) / 100, Mathf.Round(image.TransformPoint(new Vector3(image.sizeDelta.x, 0)).x * 100) / 100));
+            RectTransform bestFit = p.Find<BestFitGraphLine>("BestFitLine").LineImage.rectTransform;
+            Assert.Equal(-2.5, bestFit.position.x, 2);
+            Assert.Equal(2.5, End(bestFit).x, 2);
             Press(p, "CheckButton");
             Assert.InRange(Score(p), 0, 100);
 
