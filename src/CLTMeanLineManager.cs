@@ -144,6 +144,7 @@ public class CLTMeanLineManager : MonoBehaviour
         while (_meanSeriesPopMeanBar == null)
         {   
             nodes = _meanSeriesNodeParent.transform.GetComponentsInChildren<WMG_Node>();
+            if (nodes.Length < 1) { yield return null; continue; }
             _meanSeriesPopMeanBar = nodes[0].gameObject;
             _meanSeriesPopMeanBarImage = _meanSeriesPopMeanBar.GetComponent<Image>();
             yield return null;

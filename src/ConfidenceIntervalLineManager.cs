@@ -75,10 +75,9 @@ public class ConfidenceIntervalLineManager : SupplementalGraph {
         _intervalConnectorLine.rectTransform.sizeDelta = Vector2.zero;
 		_meanCircle.transform.localScale = Vector2.zero;
 		
-		// The x scale of each line is taken from the other one; both are kept and only y is
-		// zeroed.
-		_lowerBoundLine.transform.localScale = new Vector2(_upperBoundLine.transform.localScale.x, 0);
-		_upperBoundLine.transform.localScale = new Vector2(_lowerBoundLine.transform.localScale.x,0);
+		// Each line keeps its own x scale; only y is zeroed.
+		_lowerBoundLine.transform.localScale = new Vector2(_lowerBoundLine.transform.localScale.x, 0);
+		_upperBoundLine.transform.localScale = new Vector2(_upperBoundLine.transform.localScale.x,0);
 		
         // Points sit at half the y axis so the interval draws in the middle band.
         _barHeight = _targetConfidenceIntervalGraph.yAxis.AxisMaxValue * 0.5f;
@@ -202,8 +201,9 @@ public class ConfidenceIntervalLineManager : SupplementalGraph {
 		WMG_Node[] nodes = new WMG_Node[1];
 		
 		while (_confIntSeriesMeanBar == null || _confIntSeriesLowerBoundBar == null || _confIntSeriesUpperBoundBar == null) {
-			// Needs at least three nodes, or indexing throws; they are taken in child order.
+			// Waits a frame until the graph has built all three nodes; they are taken in child order.
 			nodes = _confIntLineSeriesNodeParent.transform.GetComponentsInChildren<WMG_Node>();
+			if (nodes.Length < 3) { yield return null; continue; }
 		
 			_confIntSeriesMeanBar = nodes[0].gameObject;
 			_confIntSeriesMeanBarImage = _confIntSeriesMeanBar.GetComponent<Image>();

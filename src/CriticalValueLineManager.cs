@@ -162,6 +162,7 @@ public class CriticalValueLineManager : SupplementalGraph
         while (_lowerBoundBar == null || _upperBoundBar == null)
         {
             nodes = _critValLineSeriesNodeParent.transform.GetComponentsInChildren<WMG_Node>();
+            if (nodes.Length < 2) { yield return null; continue; }
             _lowerBoundBar = nodes[0].gameObject;
             _lowerBoundBarImage = _lowerBoundBar.GetComponent<Image>();
             _upperBoundBar = nodes[1].gameObject;

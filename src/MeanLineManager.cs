@@ -203,6 +203,7 @@ public class MeanLineManager : SupplementalGraph
         {
             // Retries every frame until the graph has created its first node. Only node 0 is used.
             _nodes = _meanSeriesNodeParent.transform.GetComponentsInChildren<WMG_Node>();
+            if (_nodes.Length < 1) { yield return null; continue; }
 			_meanSeriesPopMeanBar = _nodes[0].gameObject;
 			_meanSeriesPopMeanBarImage = _meanSeriesPopMeanBar.GetComponent<Image>();
 			yield return null;

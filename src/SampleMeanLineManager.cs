@@ -123,8 +123,8 @@ public class SampleMeanLineManager : CLTMeanLineManager {
 		WMG_Node[] nodes = new WMG_Node[2];
 		while(_meanSeriesSampleMeanBar == null || _meanSeriesPopMeanBar == null) {
 			nodes = _meanSeriesNodeParent.transform.GetComponentsInChildren<WMG_Node>();
-			// This indexes nodes[1] without a length check, so it expects at least two nodes under
-			// nodeParent.
+			// Until the graph has built both nodes under nodeParent, the lookup waits a frame.
+			if (nodes.Length < 2) { yield return null; continue; }
 			_meanSeriesSampleMeanBar = nodes[0].gameObject;
 			_meanSeriesPopMeanBar = nodes[1].gameObject;
 			_meanSeriesSampleBarImage = _meanSeriesSampleMeanBar.GetComponent<Image>();
