@@ -130,7 +130,7 @@ public class GraphMeanLine : MonoBehaviour
 
         if (!isPopulationLine)
         {
-            _localMeanLine.color = _populationSeries.pointColor;
+            _remoteMeanLine.color = _populationSeries.pointColor;
 
             _remoteMeanLine.transform.parent = _meanSeriesRemoteMeanBar.transform;
             Vector3 remoteMoveTo = new Vector3(_meanSeriesRemoteMeanBarImage.rectTransform.rect.width / 2, _remoteMeanLine.transform.localPosition.y);
@@ -152,6 +152,7 @@ public class GraphMeanLine : MonoBehaviour
             while (_meanSeriesLocalMeanBar == null)
             {
                 nodes = meanSeriesNodeParent.transform.GetComponentsInChildren<WMG_Node>();
+                if (nodes.Length < 1) { yield return null; continue; }
                 _meanSeriesLocalMeanBar = nodes[0].gameObject;
                 _meanSeriesLocalMeanBarImage = _meanSeriesLocalMeanBar.GetComponent<Image>();
                 yield return null;
@@ -162,6 +163,7 @@ public class GraphMeanLine : MonoBehaviour
             while (_meanSeriesLocalMeanBar == null || _meanSeriesRemoteMeanBar == null)
             {
                 nodes = meanSeriesNodeParent.transform.GetComponentsInChildren<WMG_Node>();
+                if (nodes.Length < 2) { yield return null; continue; }
                 _meanSeriesLocalMeanBar = nodes[0].gameObject;
                 _meanSeriesRemoteMeanBar = nodes[1].gameObject;
                 _meanSeriesLocalMeanBarImage = _meanSeriesLocalMeanBar.GetComponent<Image>();
