@@ -114,7 +114,7 @@ public class VarianceGraphManager : SupplementalGraph
             // maps to 15.
             _i = _i.Remap(_targetGraph.xAxis.AxisMinValue, _targetGraph.xAxis.AxisMaxValue, 0, _targetSeries.pointValues.Count);
 
-            if (_i > 0 && _i < _targetSeries.pointValues.Count)
+            if (_i >= 0 && _i < _targetSeries.pointValues.Count - 0.5f)
             {
                 int _index = Mathf.RoundToInt(_i);
 

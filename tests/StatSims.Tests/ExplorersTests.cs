@@ -50,6 +50,9 @@ public class ExplorersTests
                 Assert.All(Enumerable.Range(0, 100), i => Assert.Equal(band[i].y == 0 ? 0 : curve[i].y, band[i].y));
                 Assert.Equal(Enumerable.Range(40 - 5 * z, 10 * z + 1), Enumerable.Range(0, 100).Where(i => band[i].y != 0));   // mean +- z SD
             }
+            p.Do("set:MeanSlider=5");   // the bands reach the axis' left end: index 0 is in each
+            for (int z = 1; z <= 3; z++)
+                Assert.Equal(Enumerable.Range(0, 5 + 5 * z + 1), Enumerable.Range(0, 100).Where(i => Points(p, z + "SDSeries")[i].y != 0));
 
             p.Do("click:ClearButton");
             Assert.Equal(new[] { 100f, 50f, 100f }, new[] { "SampleSizeSlider", "MeanSlider", "VarianceSlider" }.Select(s => p.Find<UnityEngine.UI.Slider>(s).value));
