@@ -16,9 +16,10 @@ public class BDEMeanLineManager : MeanLineManager
     public override void OnEnable()
     {        
         BDEEventManager.StartListening("GetPopulationMean", getPopulationMean);
-        // The inspector colour is replaced by the text's current colour, and the text starts
-        // hidden until the toggle shows it.
-        meanTextOrigColor = meanText.color;
+        // The inspector colour is replaced by the text's current colour (unless the text is already
+        // hidden, as on a re-enable with the toggle off), and the text starts hidden until the toggle
+        // shows it.
+        if (meanText.color.a > 0) meanTextOrigColor = meanText.color;
         meanText.color = Color.clear;
     }
 

@@ -27,9 +27,10 @@ public class FDEMeanLineManager: MeanLineManager
         // slider values.
         FDEEventManager.StartListening("GetPopulationMean", getPopulationMean);
 
-        // Keeps the inspector colour so the toggle can fade back to it, then hides the text until
-        // the toggle is first turned on.
-        meanTextOrigColor = meanText.color;
+        // Keeps the inspector colour so the toggle can fade back to it (unless the text is already
+        // hidden, as on a re-enable with the toggle off), then hides the text until the toggle is
+        // first turned on.
+        if (meanText.color.a > 0) meanTextOrigColor = meanText.color;
         meanText.color = Color.clear;
     }
 

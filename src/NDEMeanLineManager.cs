@@ -22,7 +22,8 @@ public class NDEMeanLineManager : MeanLineManager
     public override void OnEnable()
     {
         NDEEventManager.StartListening("GetPopulationMean", getPopulationMean);
-        meanTextOrigColor = meanText.color;
+        // A text already hidden (a re-enable with the toggle off) keeps the colour stored before.
+        if (meanText.color.a > 0) meanTextOrigColor = meanText.color;
         meanText.color = Color.clear;
     }
 

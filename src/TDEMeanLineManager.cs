@@ -17,8 +17,9 @@ public class TDEMeanLineManager : MeanLineManager
     public override void OnEnable()
     {
         TDEEventManager.StartListening("GetPopulationMean", getPopulationMean);
-        // Stores the inspector colour before hiding the text, so it can fade back later.
-        meanTextOrigColor = meanText.color;
+        // Stores the inspector colour before hiding the text, so it can fade back later; a text
+        // already hidden (a re-enable with the toggle off) keeps the colour stored before.
+        if (meanText.color.a > 0) meanTextOrigColor = meanText.color;
         meanText.color = new Color(0, 0, 0, 0);
     }
 

@@ -95,6 +95,12 @@ public class ExplorersTests
             Assert.Equal(Color.clear, p.Find<TextMeshProUGUI>("MeanText").color);
             Assert.Equal(Vector2.zero, Points(p, "MeanSeries")[0]);
             Assert.Contains(p.Services.Records, r => r.Contains("\"toggle_mean\",\"on\",\"off\""));
+
+            GameObject manager = p.Find("MeanLineManager");   // disabled and enabled again while the text is hidden
+            manager.SetActive(false);
+            manager.SetActive(true);
+            p.Do("set:MeanToggle=true");
+            Assert.Equal(Color.white, p.Find<TextMeshProUGUI>("MeanText").color);
         }
     }
 
