@@ -186,9 +186,9 @@ public class PValueManager : SupplementalGraph
             dfm_x_ln = dfm * UnityEngine.Mathf.Log((float)(1 + tsq_div_df));
         else
         {
-            corf = 0.8 * UnityEngine.Mathf.Pow((float)dfm_x_ln, 2) + 100 + x48dfmsq;
             dfm_x_ln = dfm * ((((1 - tsq_div_df * 0.75) * tsq_div_df / 3.0 - 0.5) * tsq_div_df + 1) * tsq_div_df);
         }
+        corf = 0.8 * UnityEngine.Mathf.Pow((float)dfm_x_ln, 2) + 100 + x48dfmsq;
         s = ((0.4 * dfm_x_ln + 3.3) * dfm_x_ln + 24) * dfm_x_ln + 85.5;
         z = (1 + (-s / corf + dfm_x_ln + 3) / x48dfmsq) * UnityEngine.Mathf.Sqrt((float)dfm_x_ln);
 

@@ -151,6 +151,17 @@ public class OsttTests
     }
 
     [Fact]
+    public void PValueManagersPValueIsTheTwoTailedAreaBeyondTOrHalfOfItForOneTail()
+    {
+        using (Player p = Open("stat_oneSampleTTest"))
+        {
+            PValueManager pValues = p.Find<PValueManager>("PValueGraph");
+            Assert.Equal(MathX.Student(2.2010, 11), pValues.getPVal(2.2010f, 11, 2), 3);   // about 0.05
+            Assert.Equal(MathX.Student(2.2010, 11) / 2, pValues.getPVal(2.2010f, 11, 1), 3);
+        }
+    }
+
+    [Fact]
     public void TakeSampleAndABinPressedWhileSamplingChangeNothing()
     {
         using (Player p = Open("stat_oneSampleTTest"))
