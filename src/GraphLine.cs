@@ -78,7 +78,7 @@ public class GraphLine : MonoBehaviour
         _lineImage.rectTransform.sizeDelta = new Vector2(_differenceVector.magnitude * 10000, _lineWidth);
 
         //set the line's position in space by setting it from the positino of one of the points
-        _lineImage.rectTransform.position = a.transform.position; //anchored to A
+        _lineImage.rectTransform.position = a.transform.position.x < b.transform.position.x ? a.transform.position : b.transform.position; //anchored to the left one, where the difference vector starts
 
         _angle = Mathf.Atan2(_differenceVector.y, _differenceVector.x) * Mathf.Rad2Deg;       //dis gives you the angle of the line. awesome
         _lineImage.rectTransform.rotation = Quaternion.Euler(0, 0, _angle);                     //assign that angle to the line. nice one!

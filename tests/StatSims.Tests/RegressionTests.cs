@@ -163,6 +163,14 @@ public class RegressionTests
             Press(p, "CheckButton");
             Assert.InRange(Score(p), 0, 100);
 
+            // Handle A right of handle B: the line runs from B through A.
+            p.Drag(p.Find("HandleA"), World(8, 2));
+            p.Drag(p.Find("HandleB"), World(2, 8));
+            start = line.LineImage.rectTransform.position;
+            end = End(line.LineImage.rectTransform);
+            Assert.True(Vector3.Distance(start, b.transform.position) < 0.01f && end.x > a.transform.position.x);
+            Assert.True(Vector3.Cross((end - start).normalized, a.transform.position - start).magnitude < 0.01f);
+
             // Both past the left edge: one above the other at x = 0, the score is still a number.
             Press(p, "NextButton");
             p.Drag(p.Find("HandleA"), new Vector3(-9, 0));
