@@ -79,8 +79,10 @@ public class FDistributionGenerator: DistributionGenerator
     {
 	_d1  = D1Slider.value;
 	_d2 = D2Slider.value;
-	var numerator= (System.Math.Pow(_d1 * x,_d1)* System.Math.Pow(_d2, _d2));
-	var denominator1 = System.Math.Pow((_d1 * x + _d2), (_d1 + _d2));
+	// The powers are taken of ratios, (d1 x / (d1 x + d2))^d1 over ((d1 x + d2) / d2)^d2, so large
+	// d1 and d2 don't overflow to infinity over infinity.
+	var numerator= System.Math.Pow(_d1 * x / (_d1 * x + _d2), _d1);
+	var denominator1 = System.Math.Pow((_d1 * x + _d2) / _d2, _d2);
 		
         var denominator2 = System.Math.Sqrt(numerator / denominator1);
         var denominator3 = x * MathX.beta (_d1 / 2f, _d2 / 2f);
