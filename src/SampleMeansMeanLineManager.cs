@@ -29,16 +29,21 @@ public class SampleMeansMeanLineManager : CLTMeanLineManager {
 		// StartListening registered.
 		updateGraphListener = new UnityAction(updateGraph);
         clearListener = new UnityAction(Clear);
+		// Clear is registered once, here, and removed at destroy: the sample taker adds to
+		// sampleMeans while this is disabled too, so a Clear must still empty it then.
+		CLTEventManager.StartListening("Clear", clearListener);
 	}
 
 	public override void OnEnable() {
 		CLTEventManager.StartListening("UpdateMeanSampleMeansGraph", updateGraphListener);
-		// Clear is registered here, but only the update listener is removed in OnDisable.
-		CLTEventManager.StartListening("Clear", clearListener);
 	}
 
 	public override void OnDisable() {
 		CLTEventManager.StopListening("UpdateMeanSampleMeansGraph", updateGraphListener);
+	}
+
+	void OnDestroy() {
+		CLTEventManager.StopListening("Clear", clearListener);
 	}
 
 	void Start() {
