@@ -277,7 +277,7 @@ namespace ObveNex
 				}
 				
 				// remove top header row if applicable before loading the csv data into the set item properties
-				if (data [0] [0] == curAttrOrder [0]) {
+				if (data.Count > 0 && curAttrOrder.Count > 0 && data [0] [0] == curAttrOrder [0]) {
 					data.RemoveAt (0);
 				}
 				
@@ -613,8 +613,8 @@ namespace ObveNex
 						attr.mean = attr.min + ((attr.max - attr.min) * 0.5f);
 						attr.stDev = System.Math.Abs ((attr.mean - attr.min) / 3);
 					} else {
-						// no provided values.  Let's standardize on a Z value of i
-						attr.mean = 0;
+						// no provided values.  Let's standardize on a Z value of i, centred on the one bound if only one is given
+						attr.mean = attr.hasMin ? attr.min : (attr.hasMax ? attr.max : 0);
 						attr.stDev = 1;
 					}
 				}
@@ -635,18 +635,19 @@ namespace ObveNex
 					// we have a mean -- proceed to calculate
 				} else {
 					if (attr.hasMin && attr.hasMax) {
-						// The mean is half the width, ignoring min. For example, 0..50 gives mean
+						// The mean is half the width, above min. For example, 0..50 gives mean
 						// 25.
 						attr.mean = ((attr.max - attr.min) * 0.5f);
 					} else {
-						// no provided values.  Let's start at 0
-						attr.mean = 0;
+						// no provided values, or one bound.  Let's take the standard exponential (a mean of 0 throws)
+						attr.mean = 1;
 					}
 			    }
 					// get value from exponential dist
 					do {
 						do {
-							rand = External.SimpleRNG.GetExponential (attr.mean); // scaling happens in here (see attr.mean)
+							// The exponential is memoryless, so a draw above a positive min is min plus a fresh draw
+							rand = (attr.hasMin && attr.min > 0 ? attr.min : 0) + External.SimpleRNG.GetExponential (attr.mean); // scaling happens in here (see attr.mean)
 								
 						} while (attr.hasMin && rand < attr.min);
 					} while (attr.hasMax && rand > attr.max);

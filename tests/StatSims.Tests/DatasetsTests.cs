@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Threading.Tasks;
 using ObveNex;
 using StatSims.Host;
 using Xunit;
@@ -67,6 +68,36 @@ public class DatasetsTests
         var values = Enumerable.Range(0, ds.setLength).Select(i => ds.itemByIndex(i).valueOf<string>("shape")).ToList();
         Assert.Equal(300, values.Count);
         Assert.Equal(new[] { "circle", "square", "triangle" }, values.Distinct().OrderBy(v => v));
+    }
+
+    [Fact(Timeout = 20000)]   // a draw that can't meet its bound loops on
+    public async Task NumbersFromOneBoundAFarMinimumOrNoBoundsAreDrawn()
+    {
+        await Task.Run(() =>
+        {
+            var sp = new SetParam { n = 50 };
+            sp.addAttr(new Attr { keyName = "score", dataType = "n", distribution = "normal", min = 8 });
+            sp.addAttr(new Attr { keyName = "wait", dataType = "n", distribution = "exponential", min = 100, max = 110 });
+            sp.addAttr(new Attr { keyName = "gap", dataType = "n", distribution = "exponential" });
+            var ds = new Dataset();
+            ds.generateNewSet(sp);
+            Assert.Equal(50, ds.setLength);
+            Assert.InRange(ds.min("score"), 8, 9);
+            Assert.InRange(ds.max("score"), 9, 14);   // a normal with deviation 1 above its one bound
+            Assert.InRange(ds.min("wait"), 100, 102);
+            Assert.InRange(ds.max("wait"), 104, 110);
+            Assert.InRange(ds.min("gap"), 0, 1);
+        });
+    }
+
+    [Theory]
+    [InlineData("<~,Header\ntitle,Pets\n~>,Header\n<~,Attributes\n1,pet,s\n~>,Attributes\n<~,Data\n~>,Data", 0)]   // no data rows
+    [InlineData("<~,Header\ntitle,Pets\n~>,Header\n<~,Attributes\n1,pet\n~>,Attributes\n<~,Data\ncat\n~>,Data", 1)]   // no usable attribute row
+    public void ACsvWithoutDataRowsOrAttributesStillLoads(string csv, int length)
+    {
+        Dataset ds = Load(csv);
+        Assert.True(ds.ready);
+        Assert.Equal(length, ds.setLength);
     }
 
     [Fact]
