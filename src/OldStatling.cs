@@ -120,6 +120,9 @@ public class OldStatling : MonoBehaviour
 
     public void findCapsule()
     {
+        // A number that no active capsule holds is left without one, not with the previous one.
+        correctCapsule = null;
+        _dataCapsule = null;
         foreach (GameObject cap in _dataCapsuleManager.dataCapsules)
         {
             Vector2 capInterval = cap.GetComponent<DataCapsule>().interval;
@@ -138,8 +141,9 @@ public class OldStatling : MonoBehaviour
 
     void checkIfInCorrectBin()
     {
-        // The whole sprite, not just its centre, must lie strictly inside all four capsule walls.
-        if (inLeftWallBounds() && inRightWallBounds() && inFloorBounds() && inCeilingBounds())
+        // The whole sprite, not just its centre, must lie strictly inside all four capsule walls;
+        // with no capsule for its number it is in no correct bin.
+        if (_dataCapsule != null && inLeftWallBounds() && inRightWallBounds() && inFloorBounds() && inCeilingBounds())
         {
             inCorrectBin = true;
             _spriteRenderer.color = inBinColor;
@@ -179,7 +183,9 @@ public class OldStatling : MonoBehaviour
 
     void moveToCorrectBin()
     {
-        StartCoroutine(moveToCorrectBinCoroutine());
+        // A statling whose number no capsule holds stays where it is.
+        if (correctCapsule != null)
+            StartCoroutine(moveToCorrectBinCoroutine());
     }
 
     IEnumerator moveToCorrectBinCoroutine()
@@ -231,7 +237,13 @@ public class OldStatling : MonoBehaviour
 
         if (transform.position.y < _fallBounds)
         {
+            // As in moveToAppropriatePosition, the capsule it leaves recounts without it.
+            DataCapsule prevCapsule = transform.parent != null ? transform.parent.GetComponent<DataCapsule>() : null;
             transform.parent = null;
+            if (prevCapsule != null)
+            {
+                prevCapsule.updateFrequencyCount();
+            }
             // Items that fall below y = −15 are detached and sent back to the main bin.
             moveBackToMainBin();
 

@@ -128,6 +128,19 @@ public class OutsideTests
             p.Drag(s23.gameObject, capsule.transform.position + new Vector3(1f, 0f));
             p.Seconds(1.5f);
             Assert.Equal(new[] { s24.gameObject, s23.gameObject }, capsule.statlingsInBin);   // what its histogram stacks
+
+            s23.transform.position = new Vector3(-6f, -16f);                 // fallen below the fall limit
+            p.Frames(1);
+            Assert.Equal(new[] { s24.gameObject }, capsule.statlingsInBin);
+
+            s24.number = 99;                                                 // as if new intervals left it in none
+            s24.findCapsule();
+            p.Drag(s24.gameObject, capsule.transform.position + new Vector3(0.5f, 0f));
+            p.Seconds(1.5f);
+            Assert.Empty(capsule.statlingsInBin);
+            p.Click(p.Find("AutofillButton"));
+            p.Seconds(2.5f);
+            Assert.Null(s24.transform.parent);                               // autofill left it out of the capsules
             Assert.Empty(p.Errors);
         }
     }
