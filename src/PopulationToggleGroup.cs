@@ -126,6 +126,8 @@ public class PopulationToggleGroup : MonoBehaviour
             // arrives.
             Destroy(population[i], 1f);
         }
+        // The recalled statlings are on their way out; a later recall must not touch them again.
+        population = new GameObject[0];
         toggleBox.GetComponent<Toggle>().interactable = true;
 
     }
