@@ -176,10 +176,9 @@ public class DataCapsuleManager : MonoBehaviour
     {
         float containerRotation = SimDirectorFTH.viewMode == SimDirectorFTH.ViewMode.FREQUENCY_TABLE ? _frequencyTableRotation : _histogramRotation;
 
-        // rotation.x and rotation.y are quaternion components, but they are passed as Euler angles
-        // here.
-        LeanTween.rotate(FTHRotater.gameObject, new Vector3(FTHRotater.rotation.x, FTHRotater.rotation.y, containerRotation), 1).setEase(LeanTweenType.easeInOutExpo);
-        LeanTween.rotate(FTHContainer.gameObject, new Vector3(FTHContainer.rotation.x, FTHContainer.rotation.y, containerRotation), 1).setEase(LeanTweenType.easeInOutExpo);
+        // Only z turns; x and y keep their Euler angles.
+        LeanTween.rotate(FTHRotater.gameObject, new Vector3(FTHRotater.eulerAngles.x, FTHRotater.eulerAngles.y, containerRotation), 1).setEase(LeanTweenType.easeInOutExpo);
+        LeanTween.rotate(FTHContainer.gameObject, new Vector3(FTHContainer.eulerAngles.x, FTHContainer.eulerAngles.y, containerRotation), 1).setEase(LeanTweenType.easeInOutExpo);
 
         while (LeanTween.isTweening(FTHContainer.gameObject))
         {

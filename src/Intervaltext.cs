@@ -12,9 +12,8 @@ public class IntervalText : MonoBehaviour {
     void Start ()
     {
         _freqTableRotation = transform.rotation.eulerAngles;
-        // Uses the quaternion's x and y components, not Euler angles, for the histogram view
-        // rotation.
-        _histogramRotation = new Vector3(transform.rotation.x, transform.rotation.y, -90);
+        // The histogram view keeps the x and y angles and turns z to -90.
+        _histogramRotation = new Vector3(_freqTableRotation.x, _freqTableRotation.y, -90);
         _text = GetComponent<TextMeshProUGUI>();
 	}
 
