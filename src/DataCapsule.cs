@@ -197,7 +197,9 @@ public class DataCapsule : MonoBehaviour
 
             scaleFactor = Mathf.Clamp(scaleFactor, 0.01f, 2f);
 
-            _statlingOriginalScale = statlingsInBin[0].transform.localScale;
+            // Kept from the first stacking only: a reset stacks statlings that are already shrunk.
+            if (_statlingOriginalScale == Vector3.zero)
+                _statlingOriginalScale = statlingsInBin[0].transform.localScale;
 
             for (int i = 0; i < statlingsInBin.Count; i++)
             {

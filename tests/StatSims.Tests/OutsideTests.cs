@@ -100,6 +100,8 @@ public class OutsideTests
             }
             Assert.Equal(1f, p.Find<UnityEngine.UI.Image>("FakeHistogram").color.a, 3);        // the histogram is complete
             Assert.All(statlings, s => Assert.Equal(0f, s.GetComponent<SpriteRenderer>().color.a, 3));
+            foreach (DataCapsule c in capsules) c.resetStatlings();                           // restacks the shrunk statlings
+            p.Seconds(8f);
 
             p.Click(p.Find("ChangeViewButton"));
             p.Seconds(2.5f);
