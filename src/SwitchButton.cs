@@ -56,9 +56,10 @@ public class SwitchButton : MonoBehaviour
                 GameScribe.Sheet.jotDown(GScode.FLIP_SWITCH, _simDirector.gsWriter, gameObject.name, leftLabel);
                 switchLeft();
             }
-            // Throws when there are no subscribers; switchLeft and switchRight called directly
-            // raise no event.
-            onStateChange();
+            // Raised only when someone listens; switchLeft and switchRight called directly raise
+            // no event.
+            if (onStateChange != null)
+                onStateChange();
         }
     }
 
