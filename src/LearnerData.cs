@@ -22,6 +22,8 @@ public class LearnerData : MonoBehaviour
     public string[] locales;
     public bool[] tooltipViewBooleans;
 
+    // The saved text itself, left out of what is saved, so a save never holds the one before it.
+    [NonSerialized]
     public string learnerDataJson;
 
     private TextMeshProUGUI reachabilityDebugText;

@@ -170,6 +170,7 @@ public class MasterTests
             Assert.False(p.Find<Toggle>("TooltipToggle").isOn);
             Assert.Equal("", p.Find<TextMeshProUGUI>("TooltipCountText").text);
         }
+        Assert.DoesNotContain("learnerDataJson", File.ReadAllText(Path.Combine(data, "learnerData.dat")));   // no save nests the one before
     }
 
     [Fact]
