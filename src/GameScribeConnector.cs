@@ -18,6 +18,7 @@ public class GameScribeConnector : MonoBehaviour {
     /// attempt.
     /// </summary>
     private int numDataObjsToRemove = 0;
+    private bool _tryingToSend;
 
     [System.Serializable]
 	public class GameScribeDataObj
@@ -78,6 +79,11 @@ public class GameScribeConnector : MonoBehaviour {
 
     IEnumerator TrySendData()
     {
+        // A send started while another is still out waits for it, so no record goes twice and
+        // each removes only what it sent.
+        while (_tryingToSend)
+            yield return null;
+        _tryingToSend = true;
         numDataObjsToRemove = 0;
         yield return StartCoroutine(TrySendDataObjs());
         // Only the leading run of successful sends is removed. Removing from the end of that run
@@ -86,6 +92,7 @@ public class GameScribeConnector : MonoBehaviour {
         {
             gsDObjs.Remove(gsDObjs[i]);
         }
+        _tryingToSend = false;
     }
 
     IEnumerator TrySendDataObjs()

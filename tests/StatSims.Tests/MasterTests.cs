@@ -238,6 +238,21 @@ public class MasterTests
     }
 
     [Fact]
+    public void ConnectorQueue_ASecondSendWaitsForTheFirst()
+    {
+        using (Player p = Start(Options()))
+        {
+            var connector = UnityEngine.Object.FindObjectOfType<GameScribeConnector>();
+            foreach (string d in new[] { "a", "b", "c", "d" }) connector.recordData(d, "http://records.example/development/lasttext/api.php");
+            p.Key(KeyCode.S);
+            p.Key(KeyCode.S);   // while the first send is still out
+            p.Settle();
+            Assert.Equal(new[] { "a", "b", "c", "d" }, p.Services.Records.Where(r => r.Length == 1));
+            Assert.Empty(connector.gsDObjs);
+        }
+    }
+
+    [Fact]
     public void GuidAndUniqueId_AreMadeOnceAndKept()
     {
         string data = NewFolder(), guid, id;
