@@ -320,8 +320,8 @@ public class MasterDirector : MonoBehaviour
 
 
 	/// <summary>
-	/// When connected, u is "lti_" plus the profile userID. Standalone runs instead use a new GUID,
-	/// which differs from _userID.
+	/// When connected, u is "lti_" plus the profile userID. Otherwise it is _userID, the ID the
+	/// direct registration was made with.
 	/// </summary>
 	private void handleGamescribeRegistered( bool success )
 	{
@@ -338,7 +338,7 @@ public class MasterDirector : MonoBehaviour
 				r = cslEngine.profile.role;
 			}
 			else {
-				u = System.Guid.NewGuid().ToString();
+				u = _userID;
 			}
 			GameScribe.Sheet.launch(u);
 			GameScribe.Sheet.jotDown( GScode.START_GAME, "general", "statSims", "v1p0" );

@@ -132,6 +132,7 @@ public class MasterTests
             Assert.Equal(Sim, p.Master.Director.currentSimTag);
             Assert.Equal("u42", p.Master.Director.userID);
             Assert.Equal(new[] { "statSims|trace|u42" }, p.Services.Registrations);
+            Assert.All(Records(p), r => Assert.Equal("u42", r.GetProperty("user").GetString()));   // the session is logged under it too
             Assert.False(p.Master.MenuShown);
 
             p.Find("MasterDirector").SendMessage("OpenLocale", Sim2 + "-u43");
