@@ -403,7 +403,7 @@ namespace ObveNex
 		{
 			// apples the attributes assigned to this set, namely _attr, to vacant set (sample(), splitBy...). Essentialyl treats the target set like a fake class constructor
 			for (int i = 0; i < _attr.Count; i++) {
-				set.setAttr (_attr [i].keyName, _attr [i].dataType, _attr [i].units);
+				set.setAttr (_attr [i].keyName, _attr [i].dataType, _attr [i].units, _attr [i].fullName);
 			}
 		}
 		
