@@ -64,9 +64,9 @@ public class Messenger : MonoBehaviour {
 				GameObject messageContainerGO = GetPooledMessageObject();
 				messageContainerGO.SetActive(true);
 				MessageContainer messageContainer = messageContainerGO.GetComponent<MessageContainer>();
-				// Each shown container gets a new, increasing id, so a REMOVED signal can find the
-				// container that carries it.
-				messageContainer.id = messageID;
+				// Each shown container and its message get a new, increasing id, so a REMOVED signal
+				// can find the container that carries it.
+				messageContainer.id = toPost.id = messageID;
 				messageID++;
 				// Reparenting to the tooltip canvas comes before the scale and position are reset,
 				// so both values end up relative to that canvas.
