@@ -159,7 +159,7 @@ namespace StatSims.Host
                 Button open = Make<Button>("OpenNavigationButton", scene.NavCanvas);
                 OpenNavigationButton openNav = Add<OpenNavigationButton>(open.gameObject);
                 open.onClick.AddListener(openNav.showNavButtons);
-                Add<ThemeRegisterer>(Make<Image>("Icon", open.gameObject).gameObject, new { themeID = ThemeRegisterer.ThemeID.BACKGROUND });
+                Add<ThemeRegisterer>(Make<Image>("Background", open.gameObject).gameObject, new { themeID = ThemeRegisterer.ThemeID.BACKGROUND });
 
                 scene.Themes = Add<ThemeManager>(themeGO, new
                 {

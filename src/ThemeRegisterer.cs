@@ -47,9 +47,10 @@ public class ThemeRegisterer : MonoBehaviour
             case ThemeID.TEXT:
                 _themeManager.textMeshProObjects.Add(GetComponent<TextMeshProUGUI>());
                 break;
-            // BACKGROUND entries go into buttonIconImages and take theme colour index 4.
+            // BACKGROUND entries go into backgroundPanelImages and take theme colour index 2
+            // (ThemeColorKey.BACKGROUND).
             case ThemeID.BACKGROUND:
-                _themeManager.buttonIconImages.Add(GetComponent<Image>());
+                _themeManager.backgroundPanelImages.Add(GetComponent<Image>());
                 break;
         }
     }

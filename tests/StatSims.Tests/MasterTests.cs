@@ -191,7 +191,7 @@ public class MasterTests
                 Assert.Equal(theme[0], p.Find("NavigationToggleButton").transform.Find("Label").GetComponent<TextMeshProUGUI>().color);
                 Assert.Equal(theme[1], p.Find<Image>("NavigationBackground").color);
                 Assert.Equal(theme[3], p.Find<Image>(Sim2).color);
-                Assert.Equal(theme[4], p.Find("OpenNavigationButton").transform.Find("Icon").GetComponent<Image>().color);
+                Assert.Equal(theme[2], p.Find("OpenNavigationButton").transform.Find("Background").GetComponent<Image>().color);   // registered as BACKGROUND
                 Assert.Equal(theme[0], p.Find<TextMeshProUGUI>("RolledValueText").color);   // the open sim's LocalThemeManager
                 Assert.Same(theme, raised.Last());
             }
