@@ -19,6 +19,10 @@ public class TooltipHoverZone : MonoBehaviour
     private bool mouseExit;
     public Toggle _tooltipToggle;
     private bool isShowingTooltip;
+    /// <summary>
+    /// The close under way, kept so that coming back into the zone stops that very one.
+    /// </summary>
+    private IEnumerator _closeCoroutine;
 
     // Start is called before the first frame update
     void Start()
@@ -52,7 +56,8 @@ public class TooltipHoverZone : MonoBehaviour
         if(isShowingTooltip == true)
         {
             _tooltipPanel.closePanel();
-            StartCoroutine(closeTooltipPanelCoroutine());
+            _closeCoroutine = closeTooltipPanelCoroutine();
+            StartCoroutine(_closeCoroutine);
         }
     }
 
@@ -80,7 +85,8 @@ public class TooltipHoverZone : MonoBehaviour
          mousePos.y > _rectTransform.position.y - (_rectTransform.rect.height * _canvasScale / 2)   
           )
         {
-            StopCoroutine(closeTooltipPanelCoroutine());
+            if (_closeCoroutine != null)
+                StopCoroutine(_closeCoroutine);
             showTooltipPanel();
         }
         else
