@@ -29,9 +29,8 @@ public class SliderPopup : MonoBehaviour, IPointerUpHandler, IPointerDownHandler
 
     //hides popup cloud
     public void hidePopup(){
-        // The fade always starts from 1, so hiding a popup shown at 0.8 jumps to full opacity
-        // first.
-        LeanTween.value(_popupCanvasGroup.gameObject, 1f, 0f, 0.1f).setOnUpdate((float _a) => { _popupCanvasGroup.alpha = _a; });
+        // The fade starts from the popup's current opacity, so a hidden popup stays hidden.
+        LeanTween.value(_popupCanvasGroup.gameObject, _popupCanvasGroup.alpha, 0f, 0.1f).setOnUpdate((float _a) => { _popupCanvasGroup.alpha = _a; });
         LeanTween.moveLocalY(_popupImage.gameObject, 0f, .1f);
     }
 

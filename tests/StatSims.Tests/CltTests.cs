@@ -107,6 +107,19 @@ public class CltTests
     }
 
     [Fact]
+    public void PressingTheLockedSampleSizeSliderShowsNoPopup()
+    {
+        using (Player p = Open("stat_centralLimitTheorem"))
+        {
+            Click(p, "TakeSampleButton", 0.2f);                // the slider locks while the sample plays
+            Assert.False(p.Find<Slider>("SampleSizeSlider").interactable);
+            p.Down(p.Find("SampleSizeSlider"));
+            p.Up(p.Find("SampleSizeSlider"));
+            Assert.Equal(0f, p.Find<CanvasGroup>("SliderPopup").alpha);   // the hidden popup doesn't flash
+        }
+    }
+
+    [Fact]
     public void HoldingTakeSampleSpeedsUpAndTheMeanOfMeansNearsThePopulationMean()
     {
         using (Player p = Open("stat_centralLimitTheorem"))
