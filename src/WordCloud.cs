@@ -31,11 +31,11 @@ public class WordCloud : MonoBehaviour
     void Start()
     {
         setWord();
-        StartCoroutine(rain());
 
         // Extents are half the sprite width. So extents 1.5 give 3, and drops land up to 3 units
-        // either side of the spawn point.
+        // either side of the spawn point. Set before the rain, whose first letter drops at once.
         _dropRange = _spriteRenderer.sprite.bounds.extents.x * 2;
+        StartCoroutine(rain());
         _rb2D.velocity = new Vector2(0.1f, 0);
     }
 

@@ -153,6 +153,7 @@ public class OutsideTests
         using (Player p = Open(Outside.RainingLetters))
         {
             Assert.Equal("CREATE", Text(p, "WordText"));
+            Assert.NotEqual(-3f, p.Find<ObjectPoolerScript>("LetterPool").pooledObjects[0].transform.position.x);   // the first letter too drops off the cloud's centre
             LetterDrop splashed = null;
             for (int frame = 0; frame < 240 && splashed == null; frame++)
             {
