@@ -18,7 +18,8 @@ public class Magnet : MonoBehaviour
         attractedTo = GameObject.Find("FlushTarget");
     }
 
-	void Update ()
+	// Forces are added once per physics step, so the pull doesn't depend on the frame rate.
+	void FixedUpdate ()
     {
         if (isOn)
         {
