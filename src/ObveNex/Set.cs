@@ -366,9 +366,9 @@ namespace ObveNex
 			// get a non-repetitive series of random indicies for the new set
 			List<int> indices = new List<int> ();
 			int tPopulation = setLength ();
-			// Without replacement, n is capped at the population size. With replacement and an
-			// empty Set, the loop never ends because no index can be produced.
-			int n = (withReplacement || sampleSize < tPopulation) ? sampleSize : tPopulation; // if withReplacement is false, and the sample size is greater than the population size, cut the process short at the population length
+			// Without replacement, n is capped at the population size. An empty Set gives an empty
+			// sample, as no index can be produced.
+			int n = ((withReplacement && tPopulation > 0) || sampleSize < tPopulation) ? sampleSize : tPopulation; // if withReplacement is false, and the sample size is greater than the population size, cut the process short at the population length
 			while (indices.Count < n) {
 				// generate random index
 				int i = Math.Min ((int)(External.SimpleRNG.GetUniform () * tPopulation), tPopulation - 1);

@@ -16,6 +16,8 @@ public class DatasetsTests
         "<~,Header\ntitle,Pets\n~>,Header\n<~,Attributes\n1,pet,s\n2,age,i:years\n3,weight,n:kg\n~>,Attributes\n<~,Data\n" +
         "pet,age,weight\ncat,3,4.5\ndog,9,20\ncat,1,3.5\n,4,\nbird,2,0.5\ndog,12,30\n~>,Data";
 
+    const string NoPets = "<~,Header\ntitle,Pets\n~>,Header\n<~,Attributes\n1,pet,s\n~>,Attributes\n<~,Data\n~>,Data";
+
     static Dataset Load(string csv) { var ds = new Dataset(); ds.loadFromCSV(new CSV(csv)); return ds; }
 
     [Fact]
@@ -91,13 +93,19 @@ public class DatasetsTests
     }
 
     [Theory]
-    [InlineData("<~,Header\ntitle,Pets\n~>,Header\n<~,Attributes\n1,pet,s\n~>,Attributes\n<~,Data\n~>,Data", 0)]   // no data rows
+    [InlineData(NoPets, 0)]   // no data rows
     [InlineData("<~,Header\ntitle,Pets\n~>,Header\n<~,Attributes\n1,pet\n~>,Attributes\n<~,Data\ncat\n~>,Data", 1)]   // no usable attribute row
     public void ACsvWithoutDataRowsOrAttributesStillLoads(string csv, int length)
     {
         Dataset ds = Load(csv);
         Assert.True(ds.ready);
         Assert.Equal(length, ds.setLength);
+    }
+
+    [Fact]
+    public void SamplingAnEmptySetGivesAnEmptySample()
+    {
+        Assert.Equal(0, Load(NoPets).sample(3).setLength);
     }
 
     [Fact]
