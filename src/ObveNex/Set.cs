@@ -366,9 +366,9 @@ namespace ObveNex
 			// get a non-repetitive series of random indicies for the new set
 			List<int> indices = new List<int> ();
 			int tPopulation = setLength ();
-			// Without replacement, n is capped at the population size. With replacement and an
-			// empty Set, the loop never ends because no index can be produced.
-			int n = (withReplacement || sampleSize < tPopulation) ? sampleSize : tPopulation; // if withReplacement is false, and the sample size is greater than the population size, cut the process short at the population length
+			// Without replacement, n is capped at the population size. An empty Set gives an empty
+			// sample, as no index can be produced.
+			int n = ((withReplacement && tPopulation > 0) || sampleSize < tPopulation) ? sampleSize : tPopulation; // if withReplacement is false, and the sample size is greater than the population size, cut the process short at the population length
 			while (indices.Count < n) {
 				// generate random index
 				int i = Math.Min ((int)(External.SimpleRNG.GetUniform () * tPopulation), tPopulation - 1);
@@ -403,7 +403,7 @@ namespace ObveNex
 		{
 			// apples the attributes assigned to this set, namely _attr, to vacant set (sample(), splitBy...). Essentialyl treats the target set like a fake class constructor
 			for (int i = 0; i < _attr.Count; i++) {
-				set.setAttr (_attr [i].keyName, _attr [i].dataType, _attr [i].units);
+				set.setAttr (_attr [i].keyName, _attr [i].dataType, _attr [i].units, _attr [i].fullName);
 			}
 		}
 		

@@ -132,6 +132,7 @@ public class MasterTests
             Assert.Equal(Sim, p.Master.Director.currentSimTag);
             Assert.Equal("u42", p.Master.Director.userID);
             Assert.Equal(new[] { "statSims|trace|u42" }, p.Services.Registrations);
+            Assert.All(Records(p), r => Assert.Equal("u42", r.GetProperty("user").GetString()));   // the session is logged under it too
             Assert.False(p.Master.MenuShown);
 
             p.Find("MasterDirector").SendMessage("OpenLocale", Sim2 + "-u43");
@@ -170,6 +171,7 @@ public class MasterTests
             Assert.False(p.Find<Toggle>("TooltipToggle").isOn);
             Assert.Equal("", p.Find<TextMeshProUGUI>("TooltipCountText").text);
         }
+        Assert.DoesNotContain("learnerDataJson", File.ReadAllText(Path.Combine(data, "learnerData.dat")));   // no save nests the one before
     }
 
     [Fact]
@@ -189,7 +191,7 @@ public class MasterTests
                 Assert.Equal(theme[0], p.Find("NavigationToggleButton").transform.Find("Label").GetComponent<TextMeshProUGUI>().color);
                 Assert.Equal(theme[1], p.Find<Image>("NavigationBackground").color);
                 Assert.Equal(theme[3], p.Find<Image>(Sim2).color);
-                Assert.Equal(theme[4], p.Find("OpenNavigationButton").transform.Find("Icon").GetComponent<Image>().color);
+                Assert.Equal(theme[2], p.Find("OpenNavigationButton").transform.Find("Background").GetComponent<Image>().color);   // registered as BACKGROUND
                 Assert.Equal(theme[0], p.Find<TextMeshProUGUI>("RolledValueText").color);   // the open sim's LocalThemeManager
                 Assert.Same(theme, raised.Last());
             }
@@ -233,6 +235,21 @@ public class MasterTests
             Assert.Equal(new[] { "b", "c" }, connector.gsDObjs.Take(2).Select(d => d.dataToRecord));
             Assert.Equal(bad, connector.gsDObjs[0].URL);
             Assert.Empty(p.Services.Records);   // the start records wait behind the unsent ones
+        }
+    }
+
+    [Fact]
+    public void ConnectorQueue_ASecondSendWaitsForTheFirst()
+    {
+        using (Player p = Start(Options()))
+        {
+            var connector = UnityEngine.Object.FindObjectOfType<GameScribeConnector>();
+            foreach (string d in new[] { "a", "b", "c", "d" }) connector.recordData(d, "http://records.example/development/lasttext/api.php");
+            p.Key(KeyCode.S);
+            p.Key(KeyCode.S);   // while the first send is still out
+            p.Settle();
+            Assert.Equal(new[] { "a", "b", "c", "d" }, p.Services.Records.Where(r => r.Length == 1));
+            Assert.Empty(connector.gsDObjs);
         }
     }
 

@@ -100,6 +100,8 @@ public class OutsideTests
             }
             Assert.Equal(1f, p.Find<UnityEngine.UI.Image>("FakeHistogram").color.a, 3);        // the histogram is complete
             Assert.All(statlings, s => Assert.Equal(0f, s.GetComponent<SpriteRenderer>().color.a, 3));
+            foreach (DataCapsule c in capsules) c.resetStatlings();                           // restacks the shrunk statlings
+            p.Seconds(8f);
 
             p.Click(p.Find("ChangeViewButton"));
             p.Seconds(2.5f);
@@ -128,6 +130,19 @@ public class OutsideTests
             p.Drag(s23.gameObject, capsule.transform.position + new Vector3(1f, 0f));
             p.Seconds(1.5f);
             Assert.Equal(new[] { s24.gameObject, s23.gameObject }, capsule.statlingsInBin);   // what its histogram stacks
+
+            s23.transform.position = new Vector3(-6f, -16f);                 // fallen below the fall limit
+            p.Frames(1);
+            Assert.Equal(new[] { s24.gameObject }, capsule.statlingsInBin);
+
+            s24.number = 99;                                                 // as if new intervals left it in none
+            s24.findCapsule();
+            p.Drag(s24.gameObject, capsule.transform.position + new Vector3(0.5f, 0f));
+            p.Seconds(1.5f);
+            Assert.Empty(capsule.statlingsInBin);
+            p.Click(p.Find("AutofillButton"));
+            p.Seconds(2.5f);
+            Assert.Null(s24.transform.parent);                               // autofill left it out of the capsules
             Assert.Empty(p.Errors);
         }
     }
@@ -138,6 +153,7 @@ public class OutsideTests
         using (Player p = Open(Outside.RainingLetters))
         {
             Assert.Equal("CREATE", Text(p, "WordText"));
+            Assert.NotEqual(-3f, p.Find<ObjectPoolerScript>("LetterPool").pooledObjects[0].transform.position.x);   // the first letter too drops off the cloud's centre
             LetterDrop splashed = null;
             for (int frame = 0; frame < 240 && splashed == null; frame++)
             {
