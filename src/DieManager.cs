@@ -150,10 +150,12 @@ public class DieManager : MonoBehaviour
     public IEnumerator removeDieCoroutine()
     {
         // The last added die is removed first, and it leaves _dice at once so a second click picks
-        // the next one.
+        // the next one; the buttons follow the new count at once, so the last die cannot go.
         GameObject dieToRemove = _dice[_dice.Count - 1];
         LeanTween.scale(dieToRemove, Vector3.zero, .1f);
         _dice.Remove(dieToRemove);
+        int dCnt = _dice.Count;
+        checkAddRemoveButtonsIneteractable();
 
         // Deactivating before the shrink tween finishes would leave the pooled object at a partial
         // scale.
@@ -163,9 +165,7 @@ public class DieManager : MonoBehaviour
         }
 
         dieToRemove.SetActive(false);
-        checkAddRemoveButtonsIneteractable();
 
-        int dCnt = _dice.Count;
         GameScribe.Sheet.jotDown(GScode.UPDATE_VALUE, gsWriter,
             "dice", dCnt + 1, dCnt);
         updateGraphAndSeriesRange();
@@ -334,8 +334,9 @@ public class DieManager : MonoBehaviour
         }
         
         // The total is read once every die is still, and it is passed by value, so later rolls
-        // don't change it.
-        StartCoroutine(updateGraphPointValues(getTotalDiceValue()));
+        // don't change it. The buttons come back only once it is counted, so the dice can't
+        // change while its numbers fly to the graph.
+        yield return StartCoroutine(updateGraphPointValues(getTotalDiceValue()));
 
         _allRolling = false;
         setButtonsInteractable(true);

@@ -103,6 +103,35 @@ public class DiceTests
     }
 
     [Fact]
+    public void TheDiceCannotChangeWhileADieShrinksOrTheNumbersFlyToTheGraph()
+    {
+        using (Player p = Open("stat_dice"))
+        {
+            Click(p, "AddDieButton", 1f);
+            Click(p, "AddDieButton", 1f);
+            p.Click(p.Find("RemoveDieButton"));                    // twice within the 0.1 s shrink: 3, 2, 1
+            Click(p, "RemoveDieButton", 1f);
+            List<string> counts = Records(p, GScode.UPDATE_VALUE);
+            Assert.Contains("[\"dice\",3,2]", counts[counts.Count - 2]);
+            Assert.Contains("[\"dice\",2,1]", counts.Last());
+
+            Click(p, "AddDieButton", 1f);
+            p.Click(p.Find("RemoveDieButton"));                    // 2, 1 and the last die stays
+            Click(p, "RemoveDieButton", 1f);
+            Assert.Single(Manager(p).allDice);
+
+            Click(p, "AddDieButton", 1f);
+            p.Click(p.Find("RollButton"));
+            for (int i = 0; i < 600 && !(bool)Builder.Get(Manager(p), "_moveNumbersIsRunning"); i++) p.Frames(1);
+            Click(p, "AddDieButton", 4f);                          // while the numbers fly to the graph
+            Assert.Equal(2, Manager(p).allDice.Length);
+            int total = Manager(p).allDice.Sum(d => d.rolledValue);
+            Assert.Equal(Enumerable.Range(2, 11).Select(x => x == total ? 1f : 0f), Bars(p).Select(b => b.y));
+            Assert.Empty(p.Errors);
+        }
+    }
+
+    [Fact]
     public void TheLastDieCannotBeRemovedNorAThirteenthAdded()
     {
         using (Player p = Open("stat_dice"))
