@@ -207,6 +207,7 @@ public class CISampleTaker : MonoBehaviour {
     }
 
     public void setButtonHeldTrue() {
+        _buttonHeldTimer = 0f;
         _buttonHeld = true;
     }
 

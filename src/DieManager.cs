@@ -408,6 +408,7 @@ public class DieManager : MonoBehaviour
         // The count at press time is kept so the release log can report how many rolls this hold
         // added.
         gsSpiggotCnt = _timesRolled;
+        _buttonHeldTimer = 0;
 
         LeanTween.cancelAll(false);
 
@@ -420,7 +421,7 @@ public class DieManager : MonoBehaviour
                 timesToRollText.text = "Times Rolled: " + _timesRolled;
             }
 
-            // _buttonHeldTimer is never reset here, so later holds speed up at once.
+            // _buttonHeldTimer starts at 0 with each hold, so every hold waits 0.1 s to speed up.
             _buttonHeldTimer += Time.deltaTime;
 
             if (_buttonHeldTimer >= 0.1f && Time.timeScale < 99)

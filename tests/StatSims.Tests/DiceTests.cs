@@ -98,6 +98,9 @@ public class DiceTests
             Assert.Equal(rolls, Bars(p).Sum(b => b.y));
             string spiggot = Assert.Single(Records(p, GScode.SPIGGOT_ACTION));
             Assert.Contains("[\"rollDice\"," + rolls + "," + rolls + ",", spiggot);
+
+            p.Down(p.Find("RollButton"));                          // a second hold too starts at 1x
+            Assert.Equal(1f, Time.timeScale);
             Assert.Empty(p.Errors);
         }
     }

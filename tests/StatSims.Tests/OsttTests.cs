@@ -228,6 +228,9 @@ public class OsttTests
             Assert.Equal((Mathf.Round((float)captured.Count(c => c) / total * 1000f) / 10f) + "%", Text(p, "CapturedPercentText"));
             for (int i = 0; i < rows.Length; i++)
                 Assert.Equal(captured[i] ? Color.green : Color.red, ((Image)Builder.Get(rows[i], "_meanCircle")).color);
+
+            p.Down(take);                                                // a second hold too starts at 1x
+            Assert.Equal(1f, Time.timeScale);
             Assert.Empty(p.Errors);
         }
     }
