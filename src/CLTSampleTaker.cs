@@ -243,6 +243,13 @@ public class CLTSampleTaker : MonoBehaviour
     {
         for (int i = 0; i < sampleGroupsList.Count; i++)
         {
+            // A group scrolled above the ceiling goes back to the pool here as well, since a run of
+            // 10 samples takes its groups before the check at the end of the run.
+            if (sampleGroupsList[i].transform.position.y > _sampleGroupsCeiling.transform.position.y)
+            {
+                sampleGroupsList[i].SetActive(false);
+            }
+
             if (!sampleGroupsList[i].activeInHierarchy)
             {
                 return sampleGroupsList[i];
@@ -432,8 +439,8 @@ public class CLTSampleTaker : MonoBehaviour
 
         _interactablesManager.setDistributionTogglesInteractable(true);
 
-        // Logs once, after release, how many samples were taken since the last log entry and how
-        // long the button was held.
+        // Logs once, after release, how many samples were taken since the press and how long the
+        // button was held.
         if (gsLastSample)
         {
             int pressTime = GameScribe.Sheet.getTimer() - gsBtnPressStartTime;
@@ -522,8 +529,10 @@ public class CLTSampleTaker : MonoBehaviour
 
     public void setButtonHeldTrue()
     {
-        // Starts the hold timer that the logging block at the end of takeSampleCoroutine reads.
+        // Starts the hold timer and the sample count that the logging block at the end of
+        // takeSampleCoroutine reads; a Clear since the last press restarts sampleCount at 0.
         gsBtnPressStartTime = GameScribe.Sheet.getTimer();//*************** Gallery Scene
+        gsSpiggotCnt = sampleCount;
         GameScribe.Sheet.jotDown(GScode.PRESS_BUTTON, gsWriter, "takeSample", ++gsSampleCnt);//*** Gallery Scene
         buttonHeld = true;
     }

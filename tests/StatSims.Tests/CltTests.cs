@@ -181,6 +181,7 @@ public class CltTests
 
             TakeOne(p);
             Assert.Equal("0001", Text(p, "SampleCountText"));
+            Assert.Contains("[\"takeSample\",1,1,", Records(p, 5001).Last());      // this press's sample, of the one since the clear
             Click(p, "ClearButton");                                      // ... and the population
             Assert.Equal("0000", Text(p, "SampleCountText"));
             Assert.All(Points(p, "PopulationSeries"), v => Assert.Equal(0, v.y));
