@@ -43,9 +43,10 @@ public class RSDataItem : MonoBehaviour
     public ItemSize itemSize;
 
     /// <summary>
-    /// References are filled here, so they are null until Start has run.
+    /// References are filled here, as the item is made, so the pool can colour and reset it before
+    /// it is first activated.
     /// </summary>
-    private void Start()
+    private void Awake()
     {
         spriteRenderer = GetComponent<SpriteRenderer>();
         rb2D = GetComponent<Rigidbody2D>();
