@@ -43,8 +43,8 @@ public class Die : MonoBehaviour
         {
             int side = WhichSide();
 
-            // If no face points within about 37 degrees of up, the old rolledValue stays
-            // unchanged.
+            // A die resting tilted reads the face nearest up, so -1 would mean no face above the
+            // horizon; then the old rolledValue stays unchanged.
             if (side == -1) //sometimes the dice don't fall flat, this checks to see if they fall flat
             {
                 Debug.Log("at an angle");
@@ -80,16 +80,20 @@ public class Die : MonoBehaviour
 
     private int WhichSide()
     {
+        int side = -1;
+        float nearestDot = 0f;
         for (int i = 0; i < faces.Length; i++)
         {
-            // A dot product above 0.8 means the face normal is within about 37 degrees of world
-            // up.
-            if (Vector3.Dot(Vector3.up, transform.TransformDirection(faces[i])) > 0.8f)
+            // The face whose normal has the largest dot product with world up is on top: 1 on a
+            // die lying flat, less on one leaning on a wall or another die.
+            float dot = Vector3.Dot(Vector3.up, transform.TransformDirection(faces[i]));
+            if (dot > nearestDot)
             {
-                return i + 1;
+                nearestDot = dot;
+                side = i + 1;
             }
         }
-        return -1;
+        return side;
     }
 
     public bool checkIfStill()
