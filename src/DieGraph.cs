@@ -15,10 +15,8 @@ public class DieGraph : MonoBehaviour
     }
     void Start()
     {
-        // This adds a series of its own, separate from series1, so the graph ends up with two
-        // series.
-        print(graph.addSeries());
         series1 = graph.addSeries();
+        print(series1);
         series1.pointValues.AddRange(series1Data);
     }
 
