@@ -28,9 +28,9 @@ public class DiceTooltipHoverZone : TooltipHoverZone
                 {
                     if (worldObjectPosition.y > _rectTransform.position.y - (_rectTransform.rect.height * _canvasScale) / 2)
                     {
-                        // StopCoroutine with a new enumerator does not stop one that is already
-                        // running.
-                        StopCoroutine(closeTooltipPanelCoroutine());
+                        // Stops a close coroutine that is already running (StopCoroutine with a
+                        // new enumerator would not), the only kind this zone starts.
+                        StopAllCoroutines();
 
                         showTooltipPanel();
                         

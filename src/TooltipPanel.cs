@@ -77,6 +77,8 @@ public class TooltipPanel : MonoBehaviour
     #region Tooltip Panel Show Function
     public void showPanel()
     {
+        // A close still fading the panel out would deactivate it once shown again, so it stops.
+        StopAllCoroutines();
         LeanTween.value(gameObject, _canvasGroup.alpha, 1f, 0.2f).setOnUpdate((float a) =>
         {
             _canvasGroup.alpha = a;

@@ -252,5 +252,6 @@ namespace UnityEngine
             return r == null ? null : StartCoroutine(r);
         }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.root == routine); }
+        public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
     }
 }

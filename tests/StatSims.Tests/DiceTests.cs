@@ -153,4 +153,22 @@ public class DiceTests
             Assert.Empty(p.Errors);
         }
     }
+
+    [Fact]
+    public void TheRollTooltipStaysWhenThePointerComesBackDuringItsFadeOut()
+    {
+        using (Player p = Open("stat_dice"))
+        {
+            Vector3 zone = p.Find("RollTooltipZone").transform.position;
+            p.PointAt(zone);
+            p.Seconds(0.5f);
+            Assert.True(p.Find("Tooltip2").activeSelf);
+            p.PointAt(zone + Vector3.up * 5);
+            p.Frames(3);
+            p.PointAt(zone);
+            p.Seconds(1f);
+            Assert.Equal((true, 1f), (p.Find("Tooltip2").activeSelf, p.Find<CanvasGroup>("Tooltip2").alpha));
+            Assert.Empty(p.Errors);
+        }
+    }
 }
