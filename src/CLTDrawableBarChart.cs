@@ -64,8 +64,8 @@ public class CLTDrawableBarChart : DrawableBarChart
                                                       ));
 
 		// Only the positive quadrant counts: bar 1..max, height 0..max. Points left of or below
-		// the axes are ignored.
-		if (_drawPosX>= 1 && _drawPosX <= graph.xAxis.AxisMaxValue && _drawPosY >=0 && _drawPosY <= graph.yAxis.AxisMaxValue) {
+		// the axes are ignored, but a release anywhere ends the stroke.
+		if (!Input.GetMouseButton(0) || _drawPosX>= 1 && _drawPosX <= graph.xAxis.AxisMaxValue && _drawPosY >=0 && _drawPosY <= graph.yAxis.AxisMaxValue) {
 
 			if (Input.GetMouseButton(0)) {
 			

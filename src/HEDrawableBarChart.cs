@@ -40,10 +40,11 @@ public class HEDrawableBarChart : DrawableBarChart {
         _xValue = mouseTracker.transform.localPosition.x;
         _yValue = mouseTracker.transform.localPosition.y;
         // Maps the pointer position in the panel to graph units and rounds up to a bar index and
-        // height. X counts from 1, and only in-range positions are accepted.
+        // height. X counts from 1, and only in-range positions are drawn; a release anywhere ends
+        // the stroke.
         _drawPosX = Mathf.Ceil(_xValue.Remap(-graphDrawPanel.rect.width / 2, graphDrawPanel.rect.width / 2, -_graphMaxX, _graphMaxX));
         _drawPosY = Mathf.Ceil(_yValue.Remap(-graphDrawPanel.rect.height / 2, graphDrawPanel.rect.height / 2, -_graphMaxY, _graphMaxY));
-        if (_drawPosX >= 1 && _drawPosX <= _graphMaxX && _drawPosY >= 0 && _drawPosY <= _graphMaxY)
+        if (!Input.GetMouseButton(0) || _drawPosX >= 1 && _drawPosX <= _graphMaxX && _drawPosY >= 0 && _drawPosY <= _graphMaxY)
         {
             if (Input.GetMouseButton(0))
             {

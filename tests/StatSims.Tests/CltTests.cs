@@ -143,6 +143,8 @@ public class CltTests
             Assert.Equal(new float[] { 0, 0, 10, 0, 0, 0, 0, 0, 0, 0, 0, 20, 0, 0, 0, 0 }, drawn.Select(v => v.y));
             string zeros = string.Join(", ", Enumerable.Repeat("0", 16));
             Assert.Contains(Records(p, 5004), r => r.Contains("[\"histogram\",\"" + zeros + "\",\"" + string.Join(", ", drawn.Select(v => v.y)) + "\",2]"));
+            Draw(p, (12, 20), (17, 20));                                  // a stroke released off the panel is logged too
+            Assert.Equal(2, Records(p, 5004).Count());
 
             TakeOne(p);
             Vector2[] sample = LastGroup(p).sampleSeries.pointValues.ToArray();
@@ -237,10 +239,11 @@ public class CltTests
             Assert.Equal(MeanText((2 * 3 + 5 * 4) / 7f), Text(p, "MeanText"));
             Assert.Single(Records(p, 5004));
 
-            Draw(p, (5, 1));                                               // lower a bar: its extra fish go
+            Draw(p, (5, 1), (11, 1));                                      // lower a bar: its extra fish go; released off the panel
             p.Seconds(1);
             Assert.Equal(4, tank.fishPool.Count(f => f.activeSelf));
             Assert.Equal("n = 4", Text(p, "NSizeText"));
+            Assert.Equal(2, Records(p, 5004).Count());
             Assert.Empty(p.Errors);
         }
     }
