@@ -228,16 +228,18 @@ using UnityEngine.UI;
 
         public void toggleHighlight()
         {
-            // Clears every bin's highlight first so at most one bin stays highlighted.
+            // Clears every bin's highlight first so at most one bin stays highlighted; the flag is
+            // read before, so a second click on a highlighted bin leaves it cleared.
             if (_osttSamplesGroup.canToggleHighlighters)
             {
+                bool wasHighlighted = isHighlighted;
 
                 for (int i = 0; i < _osttSamplesGroup.sampleBinsList.Count; i++)
                 {
                     _osttSamplesGroup.sampleBinsList[i].GetComponent<OSTTSampleBin>().unhighlight();
                 }
 
-                if (!isHighlighted)
+                if (!wasHighlighted)
                 {
                     highlight();
                 }
