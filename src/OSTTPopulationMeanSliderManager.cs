@@ -17,11 +17,11 @@ using UnityEngine.UI;
             // Lines the slider up horizontally under the sample-mean bubble, keeping its own
             // height.
             _popMeanSlider.transform.position = new Vector2(_sampleMeanTextBubble.transform.position.x, _popMeanSlider.transform.position.y);
-            // Value is set before the range, so a new mean outside the old range is clamped; the
-            // range is set afterwards and the handle may not sit at the mean.
-            _popMeanSlider.value = realMean;
+            // The range moves first and the value is set in it, so a new mean outside the old range
+            // is not clamped to the old limits; the handle sits at the mean.
             _popMeanSlider.minValue = realMean - diffFromSampleMean;
             _popMeanSlider.maxValue = realMean + diffFromSampleMean;
+            _popMeanSlider.value = realMean;
         }
 
         public void clearResultsText()

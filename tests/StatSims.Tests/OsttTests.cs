@@ -151,6 +151,25 @@ public class OsttTests
     }
 
     [Fact]
+    public void ABinAnalysedAfterGoingBackCentresItsMuSliderOnItsMean()
+    {
+        using (Player p = Open("stat_oneSampleTTest"))
+        {
+            p.Seconds(0.3f);
+            OSTTSampleBin first = TakeSample(p, 12), second = TakeSample(p, 12);
+            p.Click(first.gameObject);
+            p.Seconds(0.5f);
+            p.Click(p.Find("MoveCameraButton"));
+            p.Seconds(1f);
+            p.Click(second.gameObject);
+            p.Seconds(0.5f);
+            float mean = second.meanLineManager.realMean;
+            Assert.Equal((mean - 4, mean, mean + 4), (second.popMeanSlider.minValue, second.popMeanSlider.value, second.popMeanSlider.maxValue));
+            Assert.Empty(p.Errors);
+        }
+    }
+
+    [Fact]
     public void TakeSampleAndABinPressedWhileSamplingChangeNothing()
     {
         using (Player p = Open("stat_oneSampleTTest"))
