@@ -98,6 +98,8 @@ using UnityEngine;
             {
                 Destroy(activePopulation[i]);
             }
+            // showDataItems adds the new items to the list, so the destroyed ones leave it here.
+            activePopulation.Clear();
 
 
             LeanTween.moveX(_floor, floorOrigXPos, 0.5f)
