@@ -149,7 +149,7 @@ public class DataCapsule : MonoBehaviour
     {
         float histogramGoalHeight = getHistogramGoalPos();
         LeanTween.moveY(histogramBar, histogramGoalHeight, 1).setEase(LeanTweenType.easeOutExpo);
-        while (LeanTween.isTweening())
+        while (LeanTween.isTweening(histogramBar))
         {
             yield return null;
         }

@@ -234,7 +234,7 @@ public class FTHSampleGroup : MonoBehaviour {
     
     float histogramGoalHeight = getHistogramGoalPos();
     LeanTween.moveY(histogramBar, histogramGoalHeight, 1f).setEase(LeanTweenType.easeOutExpo);
-    while (LeanTween.isTweening(null)) {
+    while (LeanTween.isTweening(histogramBar)) {
       yield return null;
     }
     histogramBarInPosition = true;
