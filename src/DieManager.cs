@@ -150,10 +150,12 @@ public class DieManager : MonoBehaviour
     public IEnumerator removeDieCoroutine()
     {
         // The last added die is removed first, and it leaves _dice at once so a second click picks
-        // the next one.
+        // the next one; the buttons follow the new count at once, so the last die cannot go.
         GameObject dieToRemove = _dice[_dice.Count - 1];
         LeanTween.scale(dieToRemove, Vector3.zero, .1f);
         _dice.Remove(dieToRemove);
+        int dCnt = _dice.Count;
+        checkAddRemoveButtonsIneteractable();
 
         // Deactivating before the shrink tween finishes would leave the pooled object at a partial
         // scale.
@@ -163,9 +165,7 @@ public class DieManager : MonoBehaviour
         }
 
         dieToRemove.SetActive(false);
-        checkAddRemoveButtonsIneteractable();
 
-        int dCnt = _dice.Count;
         GameScribe.Sheet.jotDown(GScode.UPDATE_VALUE, gsWriter,
             "dice", dCnt + 1, dCnt);
         updateGraphAndSeriesRange();
@@ -334,8 +334,9 @@ public class DieManager : MonoBehaviour
         }
         
         // The total is read once every die is still, and it is passed by value, so later rolls
-        // don't change it.
-        StartCoroutine(updateGraphPointValues(getTotalDiceValue()));
+        // don't change it. The buttons come back only once it is counted, so the dice can't
+        // change while its numbers fly to the graph.
+        yield return StartCoroutine(updateGraphPointValues(getTotalDiceValue()));
 
         _allRolling = false;
         setButtonsInteractable(true);
@@ -407,6 +408,7 @@ public class DieManager : MonoBehaviour
         // The count at press time is kept so the release log can report how many rolls this hold
         // added.
         gsSpiggotCnt = _timesRolled;
+        _buttonHeldTimer = 0;
 
         LeanTween.cancelAll(false);
 
@@ -419,7 +421,7 @@ public class DieManager : MonoBehaviour
                 timesToRollText.text = "Times Rolled: " + _timesRolled;
             }
 
-            // _buttonHeldTimer is never reset here, so later holds speed up at once.
+            // _buttonHeldTimer starts at 0 with each hold, so every hold waits 0.1 s to speed up.
             _buttonHeldTimer += Time.deltaTime;
 
             if (_buttonHeldTimer >= 0.1f && Time.timeScale < 99)

@@ -98,6 +98,38 @@ public class DiceTests
             Assert.Equal(rolls, Bars(p).Sum(b => b.y));
             string spiggot = Assert.Single(Records(p, GScode.SPIGGOT_ACTION));
             Assert.Contains("[\"rollDice\"," + rolls + "," + rolls + ",", spiggot);
+
+            p.Down(p.Find("RollButton"));                          // a second hold too starts at 1x
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Empty(p.Errors);
+        }
+    }
+
+    [Fact]
+    public void TheDiceCannotChangeWhileADieShrinksOrTheNumbersFlyToTheGraph()
+    {
+        using (Player p = Open("stat_dice"))
+        {
+            Click(p, "AddDieButton", 1f);
+            Click(p, "AddDieButton", 1f);
+            p.Click(p.Find("RemoveDieButton"));                    // twice within the 0.1 s shrink: 3, 2, 1
+            Click(p, "RemoveDieButton", 1f);
+            List<string> counts = Records(p, GScode.UPDATE_VALUE);
+            Assert.Contains("[\"dice\",3,2]", counts[counts.Count - 2]);
+            Assert.Contains("[\"dice\",2,1]", counts.Last());
+
+            Click(p, "AddDieButton", 1f);
+            p.Click(p.Find("RemoveDieButton"));                    // 2, 1 and the last die stays
+            Click(p, "RemoveDieButton", 1f);
+            Assert.Single(Manager(p).allDice);
+
+            Click(p, "AddDieButton", 1f);
+            p.Click(p.Find("RollButton"));
+            for (int i = 0; i < 600 && !(bool)Builder.Get(Manager(p), "_moveNumbersIsRunning"); i++) p.Frames(1);
+            Click(p, "AddDieButton", 4f);                          // while the numbers fly to the graph
+            Assert.Equal(2, Manager(p).allDice.Length);
+            int total = Manager(p).allDice.Sum(d => d.rolledValue);
+            Assert.Equal(Enumerable.Range(2, 11).Select(x => x == total ? 1f : 0f), Bars(p).Select(b => b.y));
             Assert.Empty(p.Errors);
         }
     }
@@ -118,6 +150,24 @@ public class DiceTests
             Assert.Equal(12, Manager(p).allDice.Length);
             Assert.Equal(Enumerable.Range(12, 61).Select(x => x.ToString()), Manager(p).graph.groups.ToArray());
             Assert.Equal(11, Records(p, GScode.PRESS_BUTTON).Count);
+            Assert.Empty(p.Errors);
+        }
+    }
+
+    [Fact]
+    public void TheRollTooltipStaysWhenThePointerComesBackDuringItsFadeOut()
+    {
+        using (Player p = Open("stat_dice"))
+        {
+            Vector3 zone = p.Find("RollTooltipZone").transform.position;
+            p.PointAt(zone);
+            p.Seconds(0.5f);
+            Assert.True(p.Find("Tooltip2").activeSelf);
+            p.PointAt(zone + Vector3.up * 5);
+            p.Frames(3);
+            p.PointAt(zone);
+            p.Seconds(1f);
+            Assert.Equal((true, 1f), (p.Find("Tooltip2").activeSelf, p.Find<CanvasGroup>("Tooltip2").alpha));
             Assert.Empty(p.Errors);
         }
     }

@@ -162,6 +162,25 @@ public class OsttTests
     }
 
     [Fact]
+    public void ABinAnalysedAfterGoingBackCentresItsMuSliderOnItsMean()
+    {
+        using (Player p = Open("stat_oneSampleTTest"))
+        {
+            p.Seconds(0.3f);
+            OSTTSampleBin first = TakeSample(p, 12), second = TakeSample(p, 12);
+            p.Click(first.gameObject);
+            p.Seconds(0.5f);
+            p.Click(p.Find("MoveCameraButton"));
+            p.Seconds(1f);
+            p.Click(second.gameObject);
+            p.Seconds(0.5f);
+            float mean = second.meanLineManager.realMean;
+            Assert.Equal((mean - 4, mean, mean + 4), (second.popMeanSlider.minValue, second.popMeanSlider.value, second.popMeanSlider.maxValue));
+            Assert.Empty(p.Errors);
+        }
+    }
+
+    [Fact]
     public void TakeSampleAndABinPressedWhileSamplingChangeNothing()
     {
         using (Player p = Open("stat_oneSampleTTest"))
@@ -239,6 +258,9 @@ public class OsttTests
             Assert.Equal((Mathf.Round((float)captured.Count(c => c) / total * 1000f) / 10f) + "%", Text(p, "CapturedPercentText"));
             for (int i = 0; i < rows.Length; i++)
                 Assert.Equal(captured[i] ? Color.green : Color.red, ((Image)Builder.Get(rows[i], "_meanCircle")).color);
+
+            p.Down(take);                                                // a second hold too starts at 1x
+            Assert.Equal(1f, Time.timeScale);
             Assert.Empty(p.Errors);
         }
     }
