@@ -19,10 +19,6 @@ public class TooltipHoverZone : MonoBehaviour
     private bool mouseExit;
     public Toggle _tooltipToggle;
     private bool isShowingTooltip;
-    /// <summary>
-    /// The close under way, kept so that coming back into the zone stops that very one.
-    /// </summary>
-    private IEnumerator _closeCoroutine;
 
     // Start is called before the first frame update
     void Start()
@@ -56,8 +52,7 @@ public class TooltipHoverZone : MonoBehaviour
         if(isShowingTooltip == true)
         {
             _tooltipPanel.closePanel();
-            _closeCoroutine = closeTooltipPanelCoroutine();
-            StartCoroutine(_closeCoroutine);
+            StartCoroutine(closeTooltipPanelCoroutine());
         }
     }
 
@@ -85,8 +80,9 @@ public class TooltipHoverZone : MonoBehaviour
          mousePos.y > _rectTransform.position.y - (_rectTransform.rect.height * _canvasScale / 2)   
           )
         {
-            if (_closeCoroutine != null)
-                StopCoroutine(_closeCoroutine);
+            // Stops a close coroutine that is already running (StopCoroutine with a new enumerator
+            // would not), the only kind this zone starts.
+            StopAllCoroutines();
             showTooltipPanel();
         }
         else
