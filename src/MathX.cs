@@ -30,8 +30,8 @@ public class MathX
 			int n = 0;
 			// Arguments below 1 are shifted up by one. Larger ones are reduced into [1,2) by n =
 			// floor(z) - 1: x = 4.5 gives n = 3 and z = 1.5.
-			bool flag = z < 1.0;
-			if (flag)
+			bool argumentBelowOne = z < 1.0;
+			if (argumentBelowOne)
 			{
 				z += 1.0;
 			}
@@ -54,19 +54,19 @@ public class MathX
 				-1.34659959864969306392456E+5, -1.15132259675553483497211E+5
 			};
 
-			double num1 = 0.0;
-			double num2 = 1.0;
-			double num3 = z - 1.0;
+			double numerator = 0.0;
+			double denominator = 1.0;
+			double zMinusOne = z - 1.0;
 
 			// Rational approximation in (z - 1), valid while z lies in [1,2).
 			for (int i = 0; i < 8; i++)
 			{
-				num1 = (num1 + p[i]) * num3;
-				num2 = num2 * num3 + q[i];
+				numerator = (numerator + p[i]) * zMinusOne;
+				denominator = denominator * zMinusOne + q[i];
 			}
 
-			double result = num1 / num2 + 1.0;
-			if (flag)
+			double result = numerator / denominator + 1.0;
+			if (argumentBelowOne)
 			{
 				// Undoes the upward shift using gamma(x) = gamma(x+1)/x; here z - 1 is the
 				// original x.
