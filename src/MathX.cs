@@ -137,8 +137,7 @@ public class MathX
 
 		double halfLogTwoPi = 0.91893853320467274178032973640562;
 		// Stirling form: (x - 0.5)ln x - x + 0.5 ln(2 pi) + series.
-		double logGamma = (x - 0.5) * Math.Log(x) - x + halfLogTwoPi + series;
-		return logGamma;
+		return (x - 0.5) * Math.Log(x) - x + halfLogTwoPi + series;
 	}
 	/// <summary>
 	/// The Beta function can be defined by using the gamma function 
@@ -149,8 +148,7 @@ public class MathX
 	{
 	  // Both arguments must be positive. Once x + y passes 171.624 the divisor is infinite, so the
 	  // result can come out as 0 or NaN.
-	  double result = gamma(x) * gamma(y) / gamma(x + y);
-	  return result;
+	  return gamma(x) * gamma(y) / gamma(x + y);
 	 }
 
 	/// <summary>
@@ -263,8 +261,7 @@ public class MathX
 	/// <param name="value">Value.</param>
 	public static double Square(double value)
 	{
-		double result = value * value;
-		return result;
+		return value * value;
 	}
 
 }
