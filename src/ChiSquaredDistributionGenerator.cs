@@ -35,8 +35,8 @@ public class ChiSquaredDistributionGenerator : DistributionGenerator {
 		foreach (Vector2 point in _targetSeries.pointValues) {
 			// Bar index 0..numGroups maps onto the x axis range; e.g. 10 groups over 0..20 puts
 			// bar 5 at x = 10.
-			float a = point.x.Remap(0, numGroups, _targetGraph.xAxis.AxisMinValue, _targetGraph.xAxis.AxisMaxValue);
-			double newChiSquaredVal = getChiSquaredVal(a);
+			float xValue = point.x.Remap(0, numGroups, _targetGraph.xAxis.AxisMinValue, _targetGraph.xAxis.AxisMaxValue);
+			double newChiSquaredVal = getChiSquaredVal(xValue);
 
 			// The density is infinite at x = 0 when degrees of freedom are below 2; such points
 			// plot as 0.
@@ -55,16 +55,16 @@ public class ChiSquaredDistributionGenerator : DistributionGenerator {
 		// count.
 		float degreeOfFreedom = Mathf.Round(_degreesOfFreedomSlider.value);
 
-		double num = 0, den,num1,num2;
+		double density = 0, denominator,xPowerTerm,exponentialTerm;
 		// Chi-squared density: x^(k/2-1) e^(-x/2) / (2^(k/2) Γ(k/2)); for k = 2, x = 2 that is
 		// e^-1 / 2 ≈ 0.184.
-		den=(Math.Pow((2), (degreeOfFreedom / 2)) * MathX.gamma(degreeOfFreedom/2));
-		num1=(Math.Pow(x, (degreeOfFreedom / 2) - 1));
-		num2=(Math.Pow(e, ((-1) * (x / 2))));
+		denominator=(Math.Pow((2), (degreeOfFreedom / 2)) * MathX.gamma(degreeOfFreedom/2));
+		xPowerTerm=(Math.Pow(x, (degreeOfFreedom / 2) - 1));
+		exponentialTerm=(Math.Pow(e, ((-1) * (x / 2))));
 		// The density is zero for x ≤ 0; the terms are still computed but discarded.
 		if (x > 0) {
-			num = num1 * num2 / den;
+			density = xPowerTerm * exponentialTerm / denominator;
 		}
-		return num;
+		return density;
 	}
 }
