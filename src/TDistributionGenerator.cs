@@ -33,11 +33,9 @@ public class TDistributionGenerator : DistributionGenerator
         // Runs numGroups + 1 times so both axis ends get a point; numGroups = 10 yields 11 points.
         for (float i = 0; i < numGroups + 1; i++)
         {
-            float groupLabel = (float)i;
-
             // Maps group index 0..numGroups linearly onto the axis range, e.g. index 5 of 10 on
             // -4..4 gives 0.
-            float evenedOutXValuePoint = groupLabel.Remap((float)0, numGroups, _targetGraph.xAxis.AxisMinValue, _targetGraph.xAxis.AxisMaxValue);
+            float evenedOutXValuePoint = i.Remap(0, numGroups, _targetGraph.xAxis.AxisMinValue, _targetGraph.xAxis.AxisMaxValue);
             distributionXValues.Add(evenedOutXValuePoint);
             curvePointLabels.Add(evenedOutXValuePoint.ToString());
 
