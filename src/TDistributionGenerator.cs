@@ -70,10 +70,10 @@ public class TDistributionGenerator : DistributionGenerator
 
         // Normalising constant Γ((df+1)/2) / (√(dfπ)·Γ(df/2)); at df = 1 this is 1/π ≈ 0.318, the
         // peak height.
-        float n1 = (float)MathX.gamma((_degreesOfFreedom + 1) / 2);
-        float n2 = Mathf.Sqrt(_degreesOfFreedom * pi) * (float)MathX.gamma(_degreesOfFreedom / 2);
+        float gammaNumerator = (float)MathX.gamma((_degreesOfFreedom + 1) / 2);
+        float gammaDenominator = Mathf.Sqrt(_degreesOfFreedom * pi) * (float)MathX.gamma(_degreesOfFreedom / 2);
 
-        float tGammaFraction = n1 / n2;
+        float tGammaFraction = gammaNumerator / gammaDenominator;
 
         foreach (Vector2 xPV in _targetSeries.pointValues)
         {
@@ -82,9 +82,9 @@ public class TDistributionGenerator : DistributionGenerator
             
             // Density kernel (1 + x²/df)^(-(df+1)/2); at x = 0 it is 1, so the peak equals
             // tGammaFraction.
-            float n3 = 1 + Mathf.Pow(xVal, 2f) / _degreesOfFreedom;
-            float n4 = -1f * ((_degreesOfFreedom + 1f) / 2f);
-            float orderPower = Mathf.Pow(n3, n4);
+            float kernelBase = 1 + Mathf.Pow(xVal, 2f) / _degreesOfFreedom;
+            float kernelExponent = -1f * ((_degreesOfFreedom + 1f) / 2f);
+            float orderPower = Mathf.Pow(kernelBase, kernelExponent);
 
             float yVal = tGammaFraction * orderPower;
             distributionPVs.Add(new Vector2(xPV.x, yVal));
