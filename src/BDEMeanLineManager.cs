@@ -96,8 +96,8 @@ public class BDEMeanLineManager : MeanLineManager
     public override void setMeanText()
     {
         // Rounded to two decimals, so 3.456 shows as 3.46.
-        float roundTo = (Mathf.Round(_weightedMean * 100f) / 100f);
-        meanText.text = roundTo.ToString();
+        float roundedMean = (Mathf.Round(_weightedMean * 100f) / 100f);
+        meanText.text = roundedMean.ToString();
     }
 
     /// <summary>

@@ -129,8 +129,8 @@ public class NDEMeanLineManager : MeanLineManager
     public override void setMeanText()
     {
         // Rounded to one decimal, so 12.46 shows as 12.5.
-        float roundTo = (Mathf.Round(_weightedMean * 10f) / 10f);
-        meanText.text = roundTo.ToString();
+        float roundedMean = (Mathf.Round(_weightedMean * 10f) / 10f);
+        meanText.text = roundedMean.ToString();
     }
 
     void dsReturn(Dataset ds)
