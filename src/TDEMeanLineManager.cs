@@ -11,8 +11,8 @@ public class TDEMeanLineManager : MeanLineManager
 
     [SerializeField] Toggle _meanToggle;
 
-    Color meanTextHiddenColor = new Color(0, 0, 0, 0);
-    [SerializeField] Color meanTextOrigColor = new Color(0, 0, 0, 0);
+    Color meanTextHiddenColor = Color.clear;
+    [SerializeField] Color meanTextOrigColor = Color.clear;
 
     public override void OnEnable()
     {
@@ -20,7 +20,7 @@ public class TDEMeanLineManager : MeanLineManager
         // Stores the inspector colour before hiding the text, so it can fade back later; a text
         // already hidden (a re-enable with the toggle off) keeps the colour stored before.
         if (meanText.color.a > 0) meanTextOrigColor = meanText.color;
-        meanText.color = new Color(0, 0, 0, 0);
+        meanText.color = Color.clear;
     }
 
     public override void OnDisable()
