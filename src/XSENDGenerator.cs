@@ -37,7 +37,7 @@ public class XSENDGenerator : NormalDistributionGenerator
     /// <param name="variance"></param>
     public override void generateNormalDistribution(float sampleSize, float mean, float variance)
     {
-        var tempList = new System.Collections.Generic.List<Vector2>();
+        var points = new System.Collections.Generic.List<Vector2>();
 
         _sampleSize = sampleSize;
         _mean = mean;
@@ -46,10 +46,10 @@ public class XSENDGenerator : NormalDistributionGenerator
 
         float e = 2.718281828f; // Euler's number
 
-        float bottomDenominator = 1f / (_standardDeviation * Mathf.Sqrt(2f * Mathf.PI)); 
+        float coefficient = 1f / (_standardDeviation * Mathf.Sqrt(2f * Mathf.PI)); 
         
-        float z = 0f; 
-        float q = 0f; 
+        float exponent = 0f; 
+        float densityFactor = 0f; 
 
         float yValue = 0f;
 
@@ -60,21 +60,21 @@ public class XSENDGenerator : NormalDistributionGenerator
             // for the density, and the stored point keeps the group x.
             float x = _targetSeries.pointValues[i].x.Remap(0, numGroups, _targetGraph.xAxis.AxisMinValue, _targetGraph.xAxis.AxisMaxValue);
 
-            z = -0.5f * Mathf.Pow((x - mean) / _standardDeviation, 2);
+            exponent = -0.5f * Mathf.Pow((x - mean) / _standardDeviation, 2);
 
-            q = Mathf.Pow(e, z);
+            densityFactor = Mathf.Pow(e, exponent);
 
             // Example at x = mean with deviation 18.7: 1/(18.7 × 2.507) ≈ 0.0213, × 0.65 ≈ 0.0139,
             // then × 1.75 ≈ 0.0243.
-            yValue = bottomDenominator * q * yValueMultiplier;
+            yValue = coefficient * densityFactor * yValueMultiplier;
 
             var pointValue = new Vector2(_targetSeries.pointValues[i].x, yValue * sampleSize);
   
-            tempList.Add(pointValue);
+            points.Add(pointValue);
         }
 
         // Set the values
-        _targetSeries.pointValues.SetList(tempList);
+        _targetSeries.pointValues.SetList(points);
 
         
     }
