@@ -49,7 +49,7 @@ public class NormalDistributionGenerator : DistributionGenerator {
 
         float e = 2.7182818284590451f;
         float exponent = 0f;
-        float coefficient = 1 / (_standardDeviation * Mathf.Sqrt(2 * 3.1415926535897931f));
+        float coefficient = 1 / (_standardDeviation * Mathf.Sqrt(2 * Mathf.PI));
         float final = 0f;
 
         for (int i = 0; i < _targetSeries.pointValues.Count; i++)
