@@ -84,18 +84,18 @@ public class FDistributionGenerator: DistributionGenerator
 	var numerator= System.Math.Pow(_d1 * x / (_d1 * x + _d2), _d1);
 	var denominator1 = System.Math.Pow((_d1 * x + _d2) / _d2, _d2);
 		
-        var denominator2 = System.Math.Sqrt(numerator / denominator1);
-        var denominator3 = x * MathX.beta (_d1 / 2f, _d2 / 2f);
-        var denominator = denominator2 / denominator3;
+        var densityNumerator = System.Math.Sqrt(numerator / denominator1);
+        var densityDenominator = x * MathX.beta (_d1 / 2f, _d2 / 2f);
+        var density = densityNumerator / densityDenominator;
 	// A NaN result, 0 divided by 0 at x = 0, is plotted as the density's limit there: 0 for
 	// d1 > 2, 1 for d1 = 2 (and 1 in place of the infinite limit for d1 = 1).
-	if (double.IsNaN(denominator))
+	if (double.IsNaN(density))
 	    {
 		    return _d1 > 2 ? 0 : 1;
 	    }
 	else
 	    {
-		    return denominator;
+		    return density;
 	    }
     }
 }
