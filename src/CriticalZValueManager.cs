@@ -67,7 +67,7 @@ public class CriticalZValueManager : SupplementalGraph
             {
                 // The points are matched by index, so this series, the target series and
                 // distributionXValues must have the same ordering and count.
-                _zValueSeries.pointValues[i] = new Vector2((float)_targetSeries.pointValues[i].x, (float)_targetSeries.pointValues[i].y);
+                _zValueSeries.pointValues[i] = new Vector2(_targetSeries.pointValues[i].x, _targetSeries.pointValues[i].y);
             }
         }
     }
