@@ -229,12 +229,12 @@ public class PValueManager : SupplementalGraph
     public float getPVal(float tValue, float df, int numTails)
     {
         float pVal = (float)TtoP(tValue, df);
-        float pVal2Tail = pVal / 2;
+        float pVal1Tail = pVal / 2;
 
       
         MonoBehaviour.print("twoTails: " + pVal);
-        MonoBehaviour.print("oneTail: " + pVal2Tail);
+        MonoBehaviour.print("oneTail: " + pVal1Tail);
 
-        return (numTails < 2) ? pVal2Tail : pVal;
+        return (numTails < 2) ? pVal1Tail : pVal;
     }
 }
