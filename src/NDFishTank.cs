@@ -46,10 +46,10 @@ public class NDFishTank : MonoBehaviour {
 		// Every fish is created up front; getPooledFish never grows the pool and returns null once
 		// all of them are active.
 		for (int i = 0; i < _fishPoolSize; i++){
-			GameObject obj = (GameObject)Instantiate(fishPrefab, transform.position, Quaternion.identity);
-			obj.transform.SetParent(transform);
-			fishPool.Add(obj);
-			obj.SetActive(false);
+			GameObject fish = Instantiate(fishPrefab, transform.position, Quaternion.identity);
+			fish.transform.SetParent(transform);
+			fishPool.Add(fish);
+			fish.SetActive(false);
 		}
 
         fishList = new List<List<GameObject>>();
