@@ -87,7 +87,7 @@ public class NDFishTank : MonoBehaviour {
         }
         if (numActiveFish > 0)
         {
-            meanFishScale = sumOfScales / (float)numActiveFish;
+            meanFishScale = sumOfScales / numActiveFish;
         }
         else
         {
@@ -125,7 +125,7 @@ public class NDFishTank : MonoBehaviour {
                 for (int j = -amount; j > 0; j--)
                 {
                     int fishIndex = (int)series.pointValues[i].y + (j - 1);
-                    GameObject f = fishList[i][(int)fishIndex];
+                    GameObject f = fishList[i][fishIndex];
 					// The shrink tween lasts 0.2 s, the same as the delay before the fish is
 					// deactivated, so the fish is hidden only after it has fully shrunk.
 					LeanTween.scale(f, Vector3.zero, 0.2f);
