@@ -108,15 +108,15 @@ public class VarianceGraphManager : SupplementalGraph
         // Highlight z standard deviations counting the x values
         for (int i = _floor; i <= _ceiling; i++)
         {
-            float _i = i;
+            float _pointPosition = i;
 
             // Maps an axis value to a point index. With an axis of 0 to 100 and 50 points, x 30
             // maps to 15.
-            _i = _i.Remap(_targetGraph.xAxis.AxisMinValue, _targetGraph.xAxis.AxisMaxValue, 0, _targetSeries.pointValues.Count);
+            _pointPosition = _pointPosition.Remap(_targetGraph.xAxis.AxisMinValue, _targetGraph.xAxis.AxisMaxValue, 0, _targetSeries.pointValues.Count);
 
-            if (_i >= 0 && _i < _targetSeries.pointValues.Count - 0.5f)
+            if (_pointPosition >= 0 && _pointPosition < _targetSeries.pointValues.Count - 0.5f)
             {
-                int _index = Mathf.RoundToInt(_i);
+                int _index = Mathf.RoundToInt(_pointPosition);
 
                 // Only points inside the band take the target's height. The rest keep the zero set
                 // by resetGraph.
