@@ -80,8 +80,7 @@ public class BinomialDistributionGenerator : DistributionGenerator
     {
         // P(X = k) = C(n,k) p^k (1-p)^(n-k), e.g. n 4, p 0.5 and k 2 give 6 × 0.25 × 0.25 = 0.375.
         // The powers are computed in float before the decimal cast.
-        decimal result = (decimal)choose(_numberOfTrials, k) * (decimal)Mathf.Pow(_probSuccess, k) * (decimal)Mathf.Pow(1 - _probSuccess, _numberOfTrials - k);
-        return result;
+        return (decimal)choose(_numberOfTrials, k) * (decimal)Mathf.Pow(_probSuccess, k) * (decimal)Mathf.Pow(1 - _probSuccess, _numberOfTrials - k);
     }
 
     private int choose(int n, int k)
