@@ -12,7 +12,7 @@ public class TDistributionGenerator : DistributionGenerator
 
     protected float _degreesOfFreedom;
     float pi = Mathf.PI;
-    float pj2;
+    float halfPi;
 
     public float DegreesOfFreedom
     {
@@ -21,7 +21,7 @@ public class TDistributionGenerator : DistributionGenerator
 
     public override void Start()
     {
-        pj2 = pi / 2;
+        halfPi = pi / 2;
         StartCoroutine(delayedGenerateDistribution(0.1f));
     }
 
@@ -94,7 +94,7 @@ public class TDistributionGenerator : DistributionGenerator
 
     }
 
-    private float buzz(float t, float n)
+    private float twoTailedProbability(float t, float n)
     {
         // Only |t| is used, so the result is the same for t and -t.
         t = Mathf.Abs(t);
@@ -103,25 +103,24 @@ public class TDistributionGenerator : DistributionGenerator
         // df = 1 has a closed form through the arctangent alone.
         if (n == 1)
         {
-            float fin = 1 - ATan/pj2;
-            return fin;
+            return 1 - ATan/halfPi;
         }
 
         float st = Mathf.Sin(ATan);
         float ct = Mathf.Cos(ATan);
-        // Odd and even df take different series, both summed by zip in steps of two.
+        // Odd and even df take different series, both summed by seriesSum in steps of two.
         if (n % 2 == 1)
         {
-            return 1 - (ATan + st * ct * zip(ct * ct, 2, n - 3, -1)) / pj2;
+            return 1 - (ATan + st * ct * seriesSum(ct * ct, 2, n - 3, -1)) / halfPi;
         }
 
-        return 1 - st * zip(ct * ct, 1, n - 3, -1);
+        return 1 - st * seriesSum(ct * ct, 1, n - 3, -1);
     }
 
     /// <summary>
     /// Sums 1 + q·i/(i-b) + ... with k increasing by 2 while k &lt;= j; returns 1 when i &gt; j.
     /// </summary>
-    private float zip(float q, float i, float j, float b)
+    private float seriesSum(float q, float i, float j, float b)
     {
         float zz = 1;
         float z = zz;
@@ -138,17 +137,17 @@ public class TDistributionGenerator : DistributionGenerator
     /// <summary>
     /// Bisection on a in (0,1), with t = 1/a - 1, until the step falls below 1e-6.
     /// </summary>
-    private float Abuzz(float p, float n)
+    private float tForTwoTailedProbability(float p, float n)
     {
         float a = 0.5f;
         float d = a;
         float y = 0;
-        float df = 0.000001f;
-        while(d > df)
+        float tolerance = 0.000001f;
+        while(d > tolerance)
         {
             y = 1 / a - 1;
             d *= 0.5f;
-            if (buzz(y, n) > p)
+            if (twoTailedProbability(y, n) > p)
             {
                 a -= d;
             }
@@ -163,7 +162,7 @@ public class TDistributionGenerator : DistributionGenerator
     /// <summary>
     /// Pushes x away from zero by 5e-7 in the direction of its sign.
     /// </summary>
-    private float Tcall(float x)
+    private float nudgeAwayFromZero(float x)
     {
         float t;
         if(x >= 0)
