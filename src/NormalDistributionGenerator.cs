@@ -50,7 +50,7 @@ public class NormalDistributionGenerator : DistributionGenerator {
         float e = 2.7182818284590451f;
         float exponent = 0f;
         float coefficient = 1 / (_standardDeviation * Mathf.Sqrt(2 * Mathf.PI));
-        float final = 0f;
+        float densityFactor = 0f;
 
         for (int i = 0; i < _targetSeries.pointValues.Count; i++)
         {
@@ -60,9 +60,9 @@ public class NormalDistributionGenerator : DistributionGenerator {
             float x = ExtensionMethods.Remap(_targetSeries.pointValues[i].x, 0f, numGroups, _targetGraph.xAxis.AxisMinValue, _targetGraph.xAxis.AxisMaxValue);
             exponent = -0.5f * Mathf.Pow((x - mean) / _standardDeviation, 2);
 
-            final = Mathf.Pow(e, exponent);
+            densityFactor = Mathf.Pow(e, exponent);
 
-            float nValue = coefficient * final;
+            float nValue = coefficient * densityFactor;
 
             points.Add(new Vector2(_targetSeries.pointValues[i].x, nValue * sampleSize));
             
