@@ -61,7 +61,7 @@ public class CIConfidenceIntervalsGraphsGroup : MonoBehaviour
 
 		for (int i = 0; i < _confIntPoolAmount; i++)
 		{
-			GameObject tmp = (GameObject)Instantiate(_confIntGraphPrefab, confIntGraphSpawnPos.position, Quaternion.identity);
+			GameObject tmp = Instantiate(_confIntGraphPrefab, confIntGraphSpawnPos.position, Quaternion.identity);
 			tmp.transform.SetParent(gameObject.transform);
 			confIntGraphsList.Add(tmp);
 			confIntGraphsList[i].SetActive(false);

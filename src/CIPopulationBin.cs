@@ -116,7 +116,7 @@ public class CIPopulationBin : MonoBehaviour {
         // All items are instantiated in one frame; the single yield only makes this a coroutine.
         for (int i = 0; i < _ds1.setLength; i++) {
 
-            GameObject dataItemGO = Instantiate(dataItemPrefab, this.transform.position, Quaternion.identity) as GameObject;
+            GameObject dataItemGO = Instantiate(dataItemPrefab, this.transform.position, Quaternion.identity);
             ObveNex.SetItem si = _ds1.itemByIndex(i);
             CIDataItem ciDataItem = dataItemGO.GetComponent<CIDataItem>();
             ciDataItem.setItem = si;

@@ -115,7 +115,7 @@ public class CISampleTaker : MonoBehaviour {
         for (int j = 0; j < randomIndeces.Count; j++) {
 
             GameObject randomDataItemGO = _ciPopulationBin.activePopulation[randomIndeces[j]];
-            GameObject clonedDataItemGO = Instantiate(randomDataItemGO, randomDataItemGO.transform.position, randomDataItemGO.transform.rotation) as GameObject;
+            GameObject clonedDataItemGO = Instantiate(randomDataItemGO, randomDataItemGO.transform.position, randomDataItemGO.transform.rotation);
             CIDataItem clonedDataItem = clonedDataItemGO.GetComponent<CIDataItem>();
 
             // Physics is paused during the move tween so gravity and collisions do not fight it,

@@ -45,7 +45,7 @@ public class CISamplesGroup : MonoBehaviour {
         sampleBinBuffer = (remainingAvailableSpace / (_maxNumBins + 1)) * _samplesGroupHeight;
 
         for (int i = 0; i < _sampleGroupPoolAmount; i++) {
-            GameObject sampleGroupInstance = Instantiate(_sampleBinPrefab, sampleGroupSpawnPos.position, Quaternion.identity) as GameObject;
+            GameObject sampleGroupInstance = Instantiate(_sampleBinPrefab, sampleGroupSpawnPos.position, Quaternion.identity);
             sampleGroupInstance.transform.SetParent(this.gameObject.transform);
             sampleBinsList.Add(sampleGroupInstance);
             // Pooled bins start inactive; getPooledObject hands out only inactive ones.

@@ -59,7 +59,7 @@ using UnityEngine;
         {
             for (int i = 0; i < _ds1.setLength; i++)
             {
-                GameObject dataItemGO = Instantiate(dataItemPrefab, transform.position, Quaternion.identity) as GameObject;
+                GameObject dataItemGO = Instantiate(dataItemPrefab, transform.position, Quaternion.identity);
                 ObveNex.SetItem si = _ds1.itemByIndex(i);
                 OSTTDataItem osttDataItem = dataItemGO.GetComponent<OSTTDataItem>();
                 osttDataItem.setItem = si;

@@ -114,7 +114,7 @@ public class OSTTSampleTaker : MonoBehaviour
             GameObject clonedDataItemGO;
             // The clone takes the place of the population item so the original stays in the
             // population.
-            clonedDataItemGO = Instantiate(randomDataItemGO, randomDataItemGO.transform.position, randomDataItemGO.transform.rotation) as GameObject;
+            clonedDataItemGO = Instantiate(randomDataItemGO, randomDataItemGO.transform.position, randomDataItemGO.transform.rotation);
 
             OSTTDataItem clonedDataItem = clonedDataItemGO.GetComponent<OSTTDataItem>();
             // The collider and gravity stay off while the clone flies, so physics cannot pull it

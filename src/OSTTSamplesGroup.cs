@@ -65,7 +65,7 @@ public class OSTTSamplesGroup : MonoBehaviour
         for (int i = 0; i < _sampleGroupPoolAmount; i++)
         {
             GameObject sampleBin;
-            sampleBin = Instantiate(_sampleBinPrefab, sampleGroupSpawnPos.position, Quaternion.identity) as GameObject;
+            sampleBin = Instantiate(_sampleBinPrefab, sampleGroupSpawnPos.position, Quaternion.identity);
             sampleBin.transform.SetParent(gameObject.transform);
             sampleBinsList.Add(sampleBin);
 
