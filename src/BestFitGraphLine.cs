@@ -16,7 +16,7 @@ public class BestFitGraphLine : GraphLine
         _slope = _scatterPlot.setSlopeFromPlotPoints();
         _realYIntercept = getRealYIntercept(_scatterPlot.MeanOfYValues, _slope, _scatterPlot.MeanOfXValues);
 
-        pointA.transform.localPosition = setGraphYIntercept(_realYIntercept);
+        pointA.transform.localPosition = getGraphYInterceptPoint(_realYIntercept);
         // The second point sits at x = 2 with the graph-space intercept, e.g. slope 0.5 and
         // intercept 40 give (2, 41).
         pointB.transform.localPosition = getSecondPointOnLine(_slope, 2f, pointA.transform.localPosition.y);
@@ -24,22 +24,19 @@ public class BestFitGraphLine : GraphLine
         drawLine(pointA.gameObject, pointB.gameObject);
     }
 
-    Vector2 setGraphYIntercept(float b)
+    Vector2 getGraphYInterceptPoint(float b)
     {
         // Normalize y and x intercept
-        float y = b;
         // The y value is mapped from the range 0 to the axis maximum onto the range 0 to the plot
         // height.
-        y = ExtensionMethods.Remap(y, 0f, _scatterPlot.ScatterPlotGraph.yAxis.AxisMaxValue, 0f, _scatterPlot.rectTransform.rect.height);
-        Vector2 InterceptPoint_xy = new Vector2(0f, y);
-        return InterceptPoint_xy;
+        float y = ExtensionMethods.Remap(b, 0f, _scatterPlot.ScatterPlotGraph.yAxis.AxisMaxValue, 0f, _scatterPlot.rectTransform.rect.height);
+        return new Vector2(0f, y);
     }
 
     Vector2 getSecondPointOnLine(float m, float x, float b)
     {
         float y = m * x + b;
 
-        Vector2 secondPoint = new Vector2(x, y);
-        return secondPoint;
+        return new Vector2(x, y);
     }
 }

@@ -87,9 +87,7 @@ public class GraphLine : MonoBehaviour
     protected float getRealYIntercept(float Y, float slope, float X)
     {
         // This is y = mx + b solved for b. For example, Y=5, slope=2, X=1 gives 3.
-        float _yIntercept = Y - (slope * X);
-
-        return _yIntercept;
+        return Y - (slope * X);
     }
 
     public void showLine()

@@ -46,7 +46,7 @@ public class LBFScatterPlot : ScatterPlot
             _streak = 0;
         }
 
-        LeanTween.value(_streakSlider.gameObject, _streakSlider.value, (float)_streak, .2f).setOnUpdate((float _s) => {
+        LeanTween.value(_streakSlider.gameObject, _streakSlider.value, _streak, .2f).setOnUpdate((float _s) => {
             _streakSlider.value = _s;
         });
 

@@ -38,8 +38,7 @@ public class PlotPoint : MonoBehaviour {
     {
         // Residual: observed y minus the y the best-fit line predicts for this x.
         float yEstimate = _bestFitGraphLine.Slope * graphXValue + _bestFitGraphLine.RealYIntercept;
-        float error = graphYValue - yEstimate;
-        return error;
+        return graphYValue - yEstimate;
     }
 
     public void changePosition()
@@ -74,7 +73,7 @@ public class PlotPoint : MonoBehaviour {
 
     public void deployParticles()
     {
-        GameObject particles = Instantiate(_particlesPrefab, transform.position, Quaternion.identity) as GameObject;
+        Instantiate(_particlesPrefab, transform.position, Quaternion.identity);
     }
     public void updatePositionText()
     {

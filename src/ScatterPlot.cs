@@ -140,11 +140,9 @@ public class ScatterPlot : MonoBehaviour {
 	}
 
 	protected PlotPoint makePoint(float x, float y) {
-		float int_x = x;
-		float int_y = y;
 		// Maps data values onto the rect: with axis 0 to 10 and width 500, x = 2 lands at 100.
-		float remap_x = ExtensionMethods.Remap(int_x, _scatterPlotGraph.xAxis.AxisMinValue, _scatterPlotGraph.xAxis.AxisMaxValue, 0, rectTransform.rect.width);
-		float remap_y = ExtensionMethods.Remap(int_y, _scatterPlotGraph.yAxis.AxisMinValue, _scatterPlotGraph.yAxis.AxisMaxValue, 0, rectTransform.rect.height);
+		float remap_x = ExtensionMethods.Remap(x, _scatterPlotGraph.xAxis.AxisMinValue, _scatterPlotGraph.xAxis.AxisMaxValue, 0, rectTransform.rect.width);
+		float remap_y = ExtensionMethods.Remap(y, _scatterPlotGraph.yAxis.AxisMinValue, _scatterPlotGraph.yAxis.AxisMaxValue, 0, rectTransform.rect.height);
 		GameObject tempPoint = _objectPooler.GetPooledObject();
 		tempPoint.transform.SetParent(transform);
 		tempPoint.SetActive(true);
@@ -185,8 +183,7 @@ public class ScatterPlot : MonoBehaviour {
 	}
 
 	public float setSlopeFromPlotPoints() {
-		float _regressionSlope  = (_ssXY/_ssXX);
-		return _regressionSlope;
+		return (_ssXY/_ssXX);
 	}
 
 	private float getSSE() {
