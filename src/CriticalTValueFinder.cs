@@ -21,7 +21,7 @@ public class CriticalTValueFinder : SupplementalGraph
 
     public void showCriticalValue2Tail(int degreesOfFreedom, float alpha)
     {
-        _criticalTValue = _tDistributionGenerator.Abuzz(alpha, degreesOfFreedom);
+        _criticalTValue = _tDistributionGenerator.tForTwoTailedProbability(alpha, degreesOfFreedom);
         _criticalTText.text = "±" + _criticalTValue.ToString();
         StartCoroutine(_criticalValueLineManager.setCriticalValueLines2Tail(pointIndex(-_criticalTValue), pointIndex(_criticalTValue)));
     }
@@ -29,7 +29,7 @@ public class CriticalTValueFinder : SupplementalGraph
     public void showCriticalValue1Tail(int degreesOfFreedom, float alpha, string eqSign)
     {
         // The two-tailed inverse at 2 alpha leaves alpha in one tail.
-        _criticalTValue = _tDistributionGenerator.Abuzz(2 * alpha, degreesOfFreedom);
+        _criticalTValue = _tDistributionGenerator.tForTwoTailedProbability(2 * alpha, degreesOfFreedom);
         if (eqSign == "<")
             _criticalTValue = -_criticalTValue;
         _criticalTText.text = _criticalTValue.ToString();

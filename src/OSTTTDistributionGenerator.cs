@@ -11,13 +11,13 @@ public class OSTTTDistributionGenerator : DistributionGenerator
     [SerializeField]
     private TextMeshProUGUI degreesOfFreedomText;
 
-    private float pj2;
+    private float halfPi;
 
     private float pi = Mathf.PI;
 
     public override void Start()
     {
-        pj2 = pi / 2;
+        halfPi = pi / 2;
 
         base.Start();
 
@@ -45,9 +45,7 @@ public class OSTTTDistributionGenerator : DistributionGenerator
         // This adds numGroups + 1 points so that both axis ends are included.
         for (float drawPointsCount = 0; drawPointsCount < numGroups + 1; drawPointsCount++)
         {
-            float tempXVal = drawPointsCount;
-
-            float newVal = ExtensionMethods.Remap(tempXVal, 0, numGroups, _targetGraph.xAxis.AxisMinValue, _targetGraph.xAxis.AxisMaxValue);
+            float newVal = ExtensionMethods.Remap(drawPointsCount, 0, numGroups, _targetGraph.xAxis.AxisMinValue, _targetGraph.xAxis.AxisMaxValue);
 
             distributionXValues.Add(newVal);
 
@@ -80,11 +78,10 @@ public class OSTTTDistributionGenerator : DistributionGenerator
 
         // This is the Student t density coefficient Γ((v+1)/2) / (√(vπ) Γ(v/2)). For v = 1 it is
         // 1/π, about 0.318.
-        float gavm1over2 = (float)MathX.gamma((_degreesOfFreedom + 1) / 2f);
-        float sqrvpi1os = Mathf.Sqrt(_degreesOfFreedom * pi);
-        float gv2os = (float)MathX.gamma(_degreesOfFreedom / 2f);
-        float numerator = gavm1over2;
-        float denom = sqrvpi1os * gv2os;
+        float numerator = (float)MathX.gamma((_degreesOfFreedom + 1) / 2f);
+        float sqrtVPi = Mathf.Sqrt(_degreesOfFreedom * pi);
+        float gammaHalfV = (float)MathX.gamma(_degreesOfFreedom / 2f);
+        float denom = sqrtVPi * gammaHalfV;
         float coef = numerator / denom;
         
 
@@ -106,30 +103,30 @@ public class OSTTTDistributionGenerator : DistributionGenerator
         _targetSeries.pointValues.SetList(distributionPVs);
     }
 
-    private float buzz(float t, float n)
+    private float twoTailedProbability(float t, float n)
     {
         t = Mathf.Abs(t);
-        float sqrt = t / Mathf.Sqrt(n);
-        float arct = Mathf.Atan(sqrt);
+        float scaledT = t / Mathf.Sqrt(n);
+        float arct = Mathf.Atan(scaledT);
         float r;
 
-        if (n == 1) return 1 - arct / pj2;
+        if (n == 1) return 1 - arct / halfPi;
 
         float sarct = Mathf.Sin(arct);
         float carct = Mathf.Cos(arct);
 
         if (n % 2 == 1)
         {
-            r = 1 - (arct + sarct* carct * zip(carct * carct, 2, n - 3, -1))/pj2;
+            r = 1 - (arct + sarct* carct * seriesSum(carct * carct, 2, n - 3, -1))/halfPi;
         } else
         {
-            r = 1 - sarct * zip(carct * carct, 1, n - 3, -1);
+            r = 1 - sarct * seriesSum(carct * carct, 1, n - 3, -1);
         }
 
         return r;
     }
 
-    private float zip(float q, float i, float j, float b)
+    private float seriesSum(float q, float i, float j, float b)
     {
         float zz = 1;
         float z = zz;
@@ -143,7 +140,7 @@ public class OSTTTDistributionGenerator : DistributionGenerator
         return z;
     }
 
-    public float Abuzz(float p, float n)
+    public float tForTwoTailedProbability(float p, float n)
     {
         float v = 0.5f;
         float dv = 0.5f;
@@ -154,7 +151,7 @@ public class OSTTTDistributionGenerator : DistributionGenerator
         while (dv > Mathf.Pow(10, -6)) {
             t = 1 / v - 1;
             dv = dv / 2;
-            if (buzz(t, n) > p)
+            if (twoTailedProbability(t, n) > p)
             {
                 v = v - dv;
             } else {
@@ -165,7 +162,7 @@ public class OSTTTDistributionGenerator : DistributionGenerator
         return t;
     }
 
-    private float Tcall(float x)
+    private float nudgeAwayFromZero(float x)
     {
         float y;
         if (x >= 0)
