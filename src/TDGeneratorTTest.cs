@@ -55,9 +55,9 @@ public class TDGeneratorTTest : TDistributionGenerator
 
             // Calculate the competed t-dstribution function
             float denominatorwithT = 1 + Mathf.Pow(remapTValue, 2) / _degreesOfFreedom;
-            float numeratorTwo = (-1 * (_degreesOfFreedom + 1) / 2);
-            float denominatorTwo = Mathf.Pow(denominatorwithT, numeratorTwo);
-            float disValue = gammaValue * denominatorTwo;
+            float exponent = (-1 * (_degreesOfFreedom + 1) / 2);
+            float densityFactor = Mathf.Pow(denominatorwithT, exponent);
+            float disValue = gammaValue * densityFactor;
 
             // Stores the point by index, not by t value, so it lines up with the group slots set
             // up above.
@@ -94,7 +94,7 @@ public class TDGeneratorTTest : TDistributionGenerator
     /// Evaluates the t density at one group index, using float halves so odd degrees of freedom
     /// keep their .5.
     /// </summary>
-    float getTValue(float x, int degFreedom)
+    float getTDensity(float x, int degFreedom)
     {
         float numeratorGamma = (float)MathX.gamma((degFreedom + 1) / 2f);
         float denominatorGamma = Mathf.Sqrt(degFreedom * Mathf.PI) * (float)MathX.gamma(degFreedom / 2f);
@@ -104,9 +104,9 @@ public class TDGeneratorTTest : TDistributionGenerator
 
         // Calculate the competed t-dstribution function
         float denominatorwithT = 1 + Mathf.Pow(remapTValue, 2) / degFreedom;
-        float numeratorTwo = -1f * ((degFreedom + 1) / 2f);
-        float denominatorTwo = Mathf.Pow(denominatorwithT, numeratorTwo);
-        float disValue = gammaValue * denominatorTwo;
+        float exponent = -1f * ((degFreedom + 1) / 2f);
+        float densityFactor = Mathf.Pow(denominatorwithT, exponent);
+        float disValue = gammaValue * densityFactor;
 
         return disValue;
     }
