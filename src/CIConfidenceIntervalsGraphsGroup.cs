@@ -61,9 +61,9 @@ public class CIConfidenceIntervalsGraphsGroup : MonoBehaviour
 
 		for (int i = 0; i < _confIntPoolAmount; i++)
 		{
-			GameObject tmp = Instantiate(_confIntGraphPrefab, confIntGraphSpawnPos.position, Quaternion.identity);
-			tmp.transform.SetParent(gameObject.transform);
-			confIntGraphsList.Add(tmp);
+			GameObject confIntGraph = Instantiate(_confIntGraphPrefab, confIntGraphSpawnPos.position, Quaternion.identity);
+			confIntGraph.transform.SetParent(gameObject.transform);
+			confIntGraphsList.Add(confIntGraph);
 			confIntGraphsList[i].SetActive(false);
 		}
 	}

@@ -25,9 +25,9 @@ public class CIPopMeanLineManager : MeanLineManager
 	public void setMeanText(float mean)
 	{
 		// Rounds to two decimals: 4.567 shows as 4.57.
-		float mn = (Mathf.Round(mean * 100)/ 100f);
+		float roundedMean = (Mathf.Round(mean * 100)/ 100f);
 		
-		meanText.text = (mn).ToString();
+		meanText.text = (roundedMean).ToString();
 	}
 	public void setStandardDevText(float standardDev)
 	{
@@ -37,18 +37,18 @@ public class CIPopMeanLineManager : MeanLineManager
 	}
 	public override float getGraphMean()
 	{
-		float mn = 0;
+		float sum = 0;
         for(int i = 0; i < _ciPopBin.activePopulation.Count; i++)
         {
-            mn += _ciPopBin.activePopulation[i].GetComponent<CIDataItem>().size;
+            sum += _ciPopBin.activePopulation[i].GetComponent<CIDataItem>().size;
         }
 		// An empty population gives 0/0, which is NaN.
-		float _popMean = mn/ _ciPopBin.activePopulation.Count;
+		float popMean = sum/ _ciPopBin.activePopulation.Count;
 
         // Returns at once; placing the line continues in the coroutine.
-        StartCoroutine(setMeanLine(_popMean));
+        StartCoroutine(setMeanLine(popMean));
 
-        return _popMean;
+        return popMean;
 	}
 	public IEnumerator setMeanLine(float mean)
 	{

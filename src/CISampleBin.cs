@@ -206,9 +206,7 @@ public class CISampleBin : MonoBehaviour {
 
         double sampleStDev = getSampleStandardDeviation(sampleMeanLineManager.realMean);
         double standardError = getStandardError(sampleStDev, sample.Count);
-        double marginOfError = _critZValueManager.CriticalZValue * standardError;
-
-        return marginOfError;
+        return _critZValueManager.CriticalZValue * standardError;
     }
 
     double getStandardError(double stDev, float n) {
