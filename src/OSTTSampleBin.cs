@@ -200,13 +200,13 @@ using UnityEngine.UI;
 
             for (int i = 0; i < sample.Count; i++)
             {
-                float thisIem = sample[i].GetComponent<OSTTDataItem>().size;
+                float itemSize = sample[i].GetComponent<OSTTDataItem>().size;
 
                 for (int j = 0; j < _frequencyTable.bins.Count; j++)
                 {
                     // Bins are half-open [floor, ceiling); a value equal to the top of the last
                     // bin (20) is not counted anywhere.
-                    if (_frequencyTable.bins[j].floor <= thisIem && _frequencyTable.bins[j].ceiling > thisIem)
+                    if (_frequencyTable.bins[j].floor <= itemSize && _frequencyTable.bins[j].ceiling > itemSize)
                     {
                         // Assumes series points line up one-to-one with the frequency table's
                         // bins.
@@ -283,9 +283,9 @@ using UnityEngine.UI;
 
         private void unhighlightOriginal(GameObject clone)
         {
-            GameObject originaGameObject;
+            GameObject originalGameObject;
 
-            if (clonesAndOriginals.TryGetValue(clone, out originaGameObject))
+            if (clonesAndOriginals.TryGetValue(clone, out originalGameObject))
             {
                 clonesAndOriginals[clone].GetComponent<OSTTDataItem>().turnOffHighlighter();
             }

@@ -188,10 +188,10 @@ public class OSTTSampleTaker : MonoBehaviour
 
         for (int i = 0; i < numIndecesToGet; i++)
         {
-            int num = allIndeces[Random.Range(0, allIndeces.Count)];
+            int randIndex = allIndeces[Random.Range(0, allIndeces.Count)];
 
-            uniqueRandomIndeces.Add(num);
-            allIndeces.Remove(num);
+            uniqueRandomIndeces.Add(randIndex);
+            allIndeces.Remove(randIndex);
         }
 
         return uniqueRandomIndeces;
