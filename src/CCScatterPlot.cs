@@ -44,10 +44,10 @@ public class CCScatterPlot : ScatterPlot
         }
         doInitialCalculations();
         _bestFitGraphLine.setLinePointsAndDrawLine();
-        float tmpR = Mathf.Round(getR() * 100f) / 100f;
+        float roundedR = Mathf.Round(getR() * 100f) / 100f;
         // The exact float comparison relies on both sides being rounded the same way. Each pass
         // moves every point and refits the line.
-        for (; _requiredR != tmpR; tmpR = Mathf.Round(getR() * 100f) / 100f)
+        for (; _requiredR != roundedR; roundedR = Mathf.Round(getR() * 100f) / 100f)
         {
             for (int i = 0; i < plotPoints.Count; i++)
             {
@@ -65,8 +65,8 @@ public class CCScatterPlot : ScatterPlot
             PlotPoint newPoint = makePoint(UnityEngine.Random.Range(_dataMinRange, _dataMaxRange), UnityEngine.Random.Range(_dataMinRange, _dataMaxRange));
             doInitialCalculations();
             _bestFitGraphLine.setLinePointsAndDrawLine();
-            tmpR = Mathf.Round(getR() * 100f) / 100f;
-            for (; _requiredR != tmpR; tmpR = Mathf.Round(getR() * 100f) / 100f)
+            roundedR = Mathf.Round(getR() * 100f) / 100f;
+            for (; _requiredR != roundedR; roundedR = Mathf.Round(getR() * 100f) / 100f)
             {
                 newPoint.changePosition();
                 doInitialCalculations();
