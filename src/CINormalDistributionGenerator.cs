@@ -9,7 +9,7 @@ public class CINormalDistributionGenerator : NormalDistributionGenerator {
 
     public override void generateNormalDistribution(float sampleSize, float mean, float variance)
     {
-        List<Vector2> tmpPointValues = new List<Vector2>();
+        List<Vector2> densityPointValues = new List<Vector2>();
 
         _sampleSize = sampleSize;
         _mean = mean;
@@ -35,12 +35,12 @@ public class CINormalDistributionGenerator : NormalDistributionGenerator {
             float y = (gaussianDenominator * eCalculationExponent);
 
             // x is stored as the index i, not discreteX, so each point keeps its chart position.
-            tmpPointValues.Add(new Vector2(i, y));
+            densityPointValues.Add(new Vector2(i, y));
 
         }
 
         // Replaces every point in one call.
-        _targetSeries.pointValues.SetList(tmpPointValues);
+        _targetSeries.pointValues.SetList(densityPointValues);
 
 
     }

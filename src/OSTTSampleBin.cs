@@ -210,8 +210,8 @@ using UnityEngine.UI;
                     {
                         // Assumes series points line up one-to-one with the frequency table's
                         // bins.
-                        float tempValue = series.pointValues[j].y + 1f;
-                        series.pointValues[j] = new Vector2(series.pointValues[j].x, tempValue);
+                        float currBinSeriesValue = series.pointValues[j].y + 1f;
+                        series.pointValues[j] = new Vector2(series.pointValues[j].x, currBinSeriesValue);
                         break;
                     }
                 }
