@@ -293,7 +293,7 @@ public class CLTPopulationToggle : MonoBehaviour
         {
             // Each bin gets its weight's share of _populationSize, rounded, so the total can drift
             // from _populationSize. A weight of 5 out of a sum of 80 with size 400 gives 25.
-            float val = ((_randomNumbers[i]) / (float)_randomNumbersSum) * _populationSize;
+            float val = ((_randomNumbers[i]) / _randomNumbersSum) * _populationSize;
             _randomPopulationValues.Add((int)Mathf.Round(val));
         }
         // Needs at least as many random values (16) as there are series points.

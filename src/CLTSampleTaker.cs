@@ -230,7 +230,7 @@ public class CLTSampleTaker : MonoBehaviour
         {
             // Sample groups are pooled and reused. Clear and the ceiling check only deactivate
             // them and never destroy them.
-            GameObject sampleGroup = Instantiate(sampleGroupPrefab, sampleGroupSpawnPos.position, Quaternion.identity) as GameObject;
+            GameObject sampleGroup = Instantiate(sampleGroupPrefab, sampleGroupSpawnPos.position, Quaternion.identity);
             sampleGroup.transform.SetParent(this.gameObject.transform);
             yield return null;
             sampleGroup.SetActive(false);

@@ -14,7 +14,7 @@ public class DieNumber : MonoBehaviour
     IEnumerator moveNumberToGraphCoroutine(Vector3 moveTo)
     {
         // A clone is moved, so the die keeps its own number, and the clone faces the main camera.
-        GameObject number = Instantiate(gameObject, transform.position, Camera.main.transform.rotation) as GameObject;
+        GameObject number = Instantiate(gameObject, transform.position, Camera.main.transform.rotation);
         LeanTween.move(number, moveTo, 1f).setEase(LeanTweenType.easeInOutExpo);
 
         yield return new WaitForSeconds(1f);
