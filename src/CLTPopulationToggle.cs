@@ -256,10 +256,10 @@ public class CLTPopulationToggle : MonoBehaviour
     {
 
         changePopulationColor();
-        float exponent;
+        float coefficient;
         // The y values follow a * 1.2^i, with a between 1 and 3. For a = 2 and i = 15 that gives
         // about 30.8.
-        exponent = UnityEngine.Random.Range(1f, 3f);
+        coefficient = UnityEngine.Random.Range(1f, 3f);
 
 
         float growthRate = .2f;
@@ -268,7 +268,7 @@ public class CLTPopulationToggle : MonoBehaviour
 
         for (int i = 0; i < _populationSeries.pointValues.Count; i++)
         {
-            float val = exponent * Mathf.Pow((1 + growthRate), i);
+            float val = coefficient * Mathf.Pow((1 + growthRate), i);
             _populationSeries.pointValues[i] = new Vector2(_populationSeries.pointValues[i].x, val);
         }
 
