@@ -310,8 +310,7 @@ public class CLTPopulationToggle : MonoBehaviour
         float highestY = getGraphHighestYValue(_populationSeries);
         // Rounds up to the next multiple of 10: 34.2 gives 40, 40 stays 40, and an all-zero series
         // gives 0.
-        float testH = Mathf.Ceil(highestY / 10) * 10;
-        _populationGraph.yAxis.AxisMaxValue = testH;
+        _populationGraph.yAxis.AxisMaxValue = Mathf.Ceil(highestY / 10) * 10;
     }
 
     public void changePopulationColor()
