@@ -226,7 +226,7 @@ public class CLTPopulationToggle : MonoBehaviour
         {
             // The minimum maps to 1 and the maximum to 16. The (int) cast truncates, so bin 16 is
             // reached only at the upper bound.
-            int index = (int)ExtensionMethods.Remap(selectedNumbers[i], _guassianLowerBound, _guassianUpperBound, 1, 16);
+            int index = (int)ExtensionMethods.Remap(selectedNumbers[i], _guassianLowerBound, _guassianUpperBound, 1, populationRange);
             selectedNumbers[i] = Mathf.Round(index);
         }
  
