@@ -235,11 +235,11 @@ public class DieManager : MonoBehaviour
         //Update x-axis range
         graph.groups.Clear();
         // The sums run from count to 6 × count, so 3 dice give 16 bars, for sums 3 to 18.
-        float _min = lowestDieValue * _dice.Count;
-        float _max = highestDieValue * _dice.Count;
+        float lowestSum = lowestDieValue * _dice.Count;
+        float highestSum = highestDieValue * _dice.Count;
 
         _newSeries.Clear();
-        for (float i = _min; i <= _max; i++)
+        for (float i = lowestSum; i <= highestSum; i++)
         {
             graph.groups.Add((i).ToString());
             Vector2 newPoint = new Vector2(i, 0);
