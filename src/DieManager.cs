@@ -305,8 +305,7 @@ public class DieManager : MonoBehaviour
 
     bool checkAllDiceStill()
     {
-        bool allDiceStill = allDice.All(die => die.rolling == false);
-        return allDiceStill;
+        return allDice.All(die => die.rolling == false);
     }
 
     public void callRollAllDiceCoroutine()
