@@ -15,7 +15,7 @@ public class Gallery : MonoBehaviour {
 
     private Vector3 _raisedPos;
     private Vector3 _loweredPos;
-    private float _canvasScale = 0.025f;
+    private float _canvasScale = SimCanvasAttributes.canvasScale;
     private float _raiseAmount;
 
     public Button galleryButton;
