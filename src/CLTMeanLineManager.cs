@@ -164,7 +164,7 @@ public class CLTMeanLineManager : MonoBehaviour
     {
         // The symbol's height depends on the line's current Y scale, so it rises as the line
         // grows.
-        _populationMu.transform.position = new Vector3(_populationMeanLine.transform.position.x, _populationMeanLine.transform.position.y + _populationMeanLine.rectTransform.rect.height / 2 * _populationMeanLine.rectTransform.localScale.y * .025f, _populationMeanLine.transform.position.z);
+        _populationMu.transform.position = new Vector3(_populationMeanLine.transform.position.x, _populationMeanLine.transform.position.y + _populationMeanLine.rectTransform.rect.height / 2 * _populationMeanLine.rectTransform.localScale.y * SimCanvasAttributes.canvasScale, _populationMeanLine.transform.position.z);
         LeanTween.alpha(_populationMu.rectTransform, 1f, .1f);
     }
 }
