@@ -226,7 +226,7 @@ public class CLTPopulationToggle : MonoBehaviour
         {
             // The minimum maps to 1 and the maximum to 16. The (int) cast truncates, so bin 16 is
             // reached only at the upper bound.
-            int index = (int)ExtensionMethods.Remap(selectedNumbers[i], _guassianLowerBound, _guassianUpperBound, 1, 16);
+            int index = (int)ExtensionMethods.Remap(selectedNumbers[i], _guassianLowerBound, _guassianUpperBound, 1, populationRange);
             selectedNumbers[i] = Mathf.Round(index);
         }
  
@@ -256,10 +256,10 @@ public class CLTPopulationToggle : MonoBehaviour
     {
 
         changePopulationColor();
-        float exponent;
+        float coefficient;
         // The y values follow a * 1.2^i, with a between 1 and 3. For a = 2 and i = 15 that gives
         // about 30.8.
-        exponent = UnityEngine.Random.Range(1f, 3f);
+        coefficient = UnityEngine.Random.Range(1f, 3f);
 
 
         float growthRate = .2f;
@@ -268,7 +268,7 @@ public class CLTPopulationToggle : MonoBehaviour
 
         for (int i = 0; i < _populationSeries.pointValues.Count; i++)
         {
-            float val = exponent * Mathf.Pow((1 + growthRate), i);
+            float val = coefficient * Mathf.Pow((1 + growthRate), i);
             _populationSeries.pointValues[i] = new Vector2(_populationSeries.pointValues[i].x, val);
         }
 
@@ -293,7 +293,7 @@ public class CLTPopulationToggle : MonoBehaviour
         {
             // Each bin gets its weight's share of _populationSize, rounded, so the total can drift
             // from _populationSize. A weight of 5 out of a sum of 80 with size 400 gives 25.
-            float val = ((_randomNumbers[i]) / (float)_randomNumbersSum) * _populationSize;
+            float val = ((_randomNumbers[i]) / _randomNumbersSum) * _populationSize;
             _randomPopulationValues.Add((int)Mathf.Round(val));
         }
         // Needs at least as many random values (16) as there are series points.
@@ -310,8 +310,7 @@ public class CLTPopulationToggle : MonoBehaviour
         float highestY = getGraphHighestYValue(_populationSeries);
         // Rounds up to the next multiple of 10: 34.2 gives 40, 40 stays 40, and an all-zero series
         // gives 0.
-        float testH = Mathf.Ceil(highestY / 10) * 10;
-        _populationGraph.yAxis.AxisMaxValue = testH;
+        _populationGraph.yAxis.AxisMaxValue = Mathf.Ceil(highestY / 10) * 10;
     }
 
     public void changePopulationColor()
