@@ -21,7 +21,7 @@ public class ObjectPoolerScript : MonoBehaviour
         pooledObjects = new List<GameObject>();
         for (int i = 0; i < pooledAmount; i++)
         {
-            GameObject obj = (GameObject)Instantiate(pooledObject);
+            GameObject obj = Instantiate(pooledObject);
             if(_locale != null)
             {
                 obj.transform.SetParent(_locale.transform);
@@ -44,7 +44,7 @@ public class ObjectPoolerScript : MonoBehaviour
         if(willGrow)
         {
             // Objects added after Awake are not parented to _locale and start active.
-            GameObject obj = (GameObject)Instantiate(pooledObject);
+            GameObject obj = Instantiate(pooledObject);
             pooledObjects.Add(obj);
             return obj;
         } else

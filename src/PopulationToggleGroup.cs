@@ -79,7 +79,7 @@ public class PopulationToggleGroup : MonoBehaviour
             Vector3 rect = new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), -1);
             Vector3 spawnPos = toggleBox.transform.position;
             Vector3 moveToPos = mainBin.transform.position + rect;
-            population[i] = Instantiate(statlingPrefab, spawnPos, Quaternion.identity) as GameObject;
+            population[i] = Instantiate(statlingPrefab, spawnPos, Quaternion.identity);
             LeanTween.move(population[i], moveToPos, 1).setEase(LeanTweenType.easeInOutExpo);
             int j = hardCodedNumbers[i];
             OldStatling statlingScript = population[i].GetComponent<OldStatling>();

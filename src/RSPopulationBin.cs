@@ -92,7 +92,7 @@ public class RSPopulationBin : MonoBehaviour
         {
             // Every item is made up front and left inactive; populations larger than poolSize
             // would index past the pool.
-            GameObject dataPointGO = Instantiate(dataItemPrefabs[Random.Range(0,2)], this.transform.position, Quaternion.identity) as GameObject;
+            GameObject dataPointGO = Instantiate(dataItemPrefabs[Random.Range(0,2)], this.transform.position, Quaternion.identity);
             RSDataItem rsDataItem = dataPointGO.GetComponent<RSDataItem>();
 
             int spriteColorIndex = Random.Range(0, 3);

@@ -137,8 +137,7 @@ public class RSSampleTaker : MonoBehaviour
             GameObject randomDataItemGO = _rsPopulationBin.activePopulation[randomIndeces[i]];
 
             GameObject clonedDataItemGO =
-                Instantiate(randomDataItemGO, randomDataItemGO.transform.position, randomDataItemGO.transform.rotation)
-                    as GameObject;
+                Instantiate(randomDataItemGO, randomDataItemGO.transform.position, randomDataItemGO.transform.rotation);
 
             RSDataItem clonedDataItem = clonedDataItemGO.GetComponent<RSDataItem>();
 

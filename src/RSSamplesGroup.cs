@@ -67,7 +67,7 @@ public class RSSamplesGroup : MonoBehaviour
         {
 
             GameObject sampleBin =
-                Instantiate(_sampleBinPrefab, sampleGroupSpawnPos.position, Quaternion.identity) as GameObject;
+                Instantiate(_sampleBinPrefab, sampleGroupSpawnPos.position, Quaternion.identity);
             sampleBin.transform.SetParent(gameObject.transform);
 
             sampleBinsList.Add(sampleBin);

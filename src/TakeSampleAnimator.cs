@@ -92,7 +92,7 @@ public class TakeSampleAnimator : MonoBehaviour
             RectTransform _parentWMGNode = _wmgNodesRectTransforms[sampleValues[i]-1];
 
             Vector3 spawnPos = new Vector3(_parentWMGNode.transform.position.x + (_sampleSquareWidth / 2) * SimCanvasAttributes.canvasScale, _parentWMGNode.transform.position.y, _parentWMGNode.transform.position.z);
-            GameObject sampleSquare = Instantiate(sampleSquareImagePrefab, spawnPos, Quaternion.identity) as GameObject;
+            GameObject sampleSquare = Instantiate(sampleSquareImagePrefab, spawnPos, Quaternion.identity);
             // The square is 7 wide and one unit of count high.
             sampleSquare.GetComponent<RectTransform>().sizeDelta = new Vector2(7f, _sampleSquareHeight);
             sampleSquare.transform.SetParent(_parentWMGNode);
@@ -179,7 +179,7 @@ public class TakeSampleAnimator : MonoBehaviour
             RectTransform _parentWMGNode = _wmgNodesRectTransforms[sampleValues[i]-1];
 
             Vector3 spawnPos = new Vector3(_parentWMGNode.transform.position.x + (_sampleSquareWidth / 2) * SimCanvasAttributes.canvasScale, _parentWMGNode.transform.position.y, _parentWMGNode.transform.position.z);
-            GameObject sampleSquare = Instantiate(sampleSquareImagePrefab, spawnPos, Quaternion.identity) as GameObject;
+            GameObject sampleSquare = Instantiate(sampleSquareImagePrefab, spawnPos, Quaternion.identity);
             sampleSquare.GetComponent<RectTransform>().sizeDelta = new Vector2(7f, _sampleSquareHeight);
             sampleSquare.transform.SetParent(_parentWMGNode);
             sampleSquare.transform.localPosition += new Vector3(0, _parentWMGNode.rect.height -_sampleSquareHeight/2 - xValCounts[sampleValues[i]] * _sampleSquareHeight - UnityEngine.Random.Range(0f, _parentWMGNode.rect.height - _sampleSquareHeight));
@@ -253,7 +253,7 @@ public class TakeSampleAnimator : MonoBehaviour
 
         yield return new WaitForSeconds(secondsToWait);
 
-        GameObject clonedMeanLine = Instantiate(cltSampleGroup.sampleMeanLineManager.SampleMeanLine.gameObject, cltSampleGroup.sampleMeanLineManager.SampleMeanLine.transform.position, Quaternion.identity) as GameObject;
+        GameObject clonedMeanLine = Instantiate(cltSampleGroup.sampleMeanLineManager.SampleMeanLine.gameObject, cltSampleGroup.sampleMeanLineManager.SampleMeanLine.transform.position, Quaternion.identity);
         // The copy is parented to the group first, so its scale is set in group space before it
         // moves to the graph.
         clonedMeanLine.transform.SetParent(cltSampleGroup.transform);
@@ -290,7 +290,7 @@ public class TakeSampleAnimator : MonoBehaviour
 
         yield return new WaitForSeconds(secondsToWait);
 
-        GameObject clonedMeanLine = Instantiate(cltSampleGroup.sampleMeanLineManager.SampleMeanLine.gameObject, cltSampleGroup.sampleMeanLineManager.SampleMeanLine.transform.position, Quaternion.identity) as GameObject;
+        GameObject clonedMeanLine = Instantiate(cltSampleGroup.sampleMeanLineManager.SampleMeanLine.gameObject, cltSampleGroup.sampleMeanLineManager.SampleMeanLine.transform.position, Quaternion.identity);
         clonedMeanLine.transform.SetParent(cltSampleGroup.transform);
         clonedMeanLine.transform.localScale = new Vector3(cltSampleGroup.sampleMeanLineManager.SampleMeanLine.transform.localScale.x, 30);
         clonedMeanLine.transform.SetParent(_sampleMeansGraph.transform);
