@@ -21,13 +21,13 @@ public class ObjectPoolerScript : MonoBehaviour
         pooledObjects = new List<GameObject>();
         for (int i = 0; i < pooledAmount; i++)
         {
-            GameObject obj = Instantiate(pooledObject);
+            GameObject newObject = Instantiate(pooledObject);
             if(_locale != null)
             {
-                obj.transform.SetParent(_locale.transform);
+                newObject.transform.SetParent(_locale.transform);
             }
-            obj.SetActive(false);
-            pooledObjects.Add(obj);
+            newObject.SetActive(false);
+            pooledObjects.Add(newObject);
         }
     }
 
@@ -44,9 +44,9 @@ public class ObjectPoolerScript : MonoBehaviour
         if(willGrow)
         {
             // Objects added after Awake are not parented to _locale and start active.
-            GameObject obj = Instantiate(pooledObject);
-            pooledObjects.Add(obj);
-            return obj;
+            GameObject newObject = Instantiate(pooledObject);
+            pooledObjects.Add(newObject);
+            return newObject;
         } else
         {
             return null;
