@@ -76,19 +76,19 @@ public class PopulationToggleGroup : MonoBehaviour
         for (int i = 0; i < popSize; i++)
         {
             // Random offset of up to one unit around the bin centre, with z = -1.
-            Vector3 rect = new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), -1);
+            Vector3 offset = new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), -1);
             Vector3 spawnPos = toggleBox.transform.position;
-            Vector3 moveToPos = mainBin.transform.position + rect;
+            Vector3 moveToPos = mainBin.transform.position + offset;
             population[i] = Instantiate(statlingPrefab, spawnPos, Quaternion.identity);
             LeanTween.move(population[i], moveToPos, 1).setEase(LeanTweenType.easeInOutExpo);
-            int j = hardCodedNumbers[i];
+            int number = hardCodedNumbers[i];
             OldStatling statlingScript = population[i].GetComponent<OldStatling>();
             statlingScript.originalColor = popColor;
-            statlingScript.number = j;
-            statlingScript.name = "Statling" + j;
+            statlingScript.number = number;
+            statlingScript.name = "Statling" + number;
             statlingScript.setNumberText();
             statlingScript.transform.SetParent(mainBin.transform);
-            intervalDivider.dataSet.Add((float)j);
+            intervalDivider.dataSet.Add((float)number);
         }
         intervalDivider.SetStartAndEndPoints();
         // The event is skipped for the first population, built in Start; after that it throws if
@@ -103,7 +103,6 @@ public class PopulationToggleGroup : MonoBehaviour
 
     public int getNum()
     {
-        int newAge = 0;
         float totalAge = 0;
         // Averages two uniform draws from 15 to 35, so values lean toward 25.
         int numberOfAges = 2;
@@ -111,8 +110,7 @@ public class PopulationToggleGroup : MonoBehaviour
         {
             totalAge = totalAge + Random.Range(15f, 35f);
         }
-        newAge = Mathf.RoundToInt(totalAge / numberOfAges);
-        return newAge;
+        return Mathf.RoundToInt(totalAge / numberOfAges);
     }
 
     public void recallPopulaiton(GameObject toggleBox)
