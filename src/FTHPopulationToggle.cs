@@ -93,28 +93,28 @@ public class FTHPopulationToggle: MonoBehaviour
 			// lock first.
 			FTHEventManager.TriggerEvent("NewPopulation");
 			
-			int spType = 0;
+			int popSize = 0;
 			bool isValid = true;
 			switch(distType)
 			{
 			
 				case "normal":
 				{
-					spType = _ds1Size;
+					popSize = _ds1Size;
 					setPopulationNormalDistribution();
 					StartCoroutine(_fthPopulationBin.removeCurrentPopulation(_ds1Size, ds1));
 					break;
 				}
 				case "exponential":
 				{
-					spType = _ds2Size;
+					popSize = _ds2Size;
 					setPopulationExponentialDistribution();
 					StartCoroutine(_fthPopulationBin.removeCurrentPopulation(_ds2Size, ds2));
 					break;
 				}
 				case "random":
 				{
-					spType = _ds3Size;
+					popSize = _ds3Size;
 					setPopulationRandomDistribution();
 					StartCoroutine(_fthPopulationBin.removeCurrentPopulation(_ds3Size, ds3));
 					break;
@@ -130,7 +130,7 @@ public class FTHPopulationToggle: MonoBehaviour
 			 if( isValid) {
                 // The load at startup is not logged; later loads, the normal one included, are.
                 if (distType != "normal" || (distType == "normal" && !_firstNormal)) { // don't record the first normal distribution load
-                    GameScribe.Sheet.jotDown(GScode.LOAD_DATASET, _simDirector.gsWriter, spType, 0, "main");
+                    GameScribe.Sheet.jotDown(GScode.LOAD_DATASET, _simDirector.gsWriter, popSize, 0, "main");
                 }
                 _firstNormal = false;
             }
