@@ -79,17 +79,17 @@ public class SampleMeansMeanLineManager : CLTMeanLineManager {
 	/// Plain average of sampleMeans. An empty list gives 0/0, which is NaN.
 	/// </summary>
 	public override float getGraphMean() {
-		float mean = 0;
+		float sum = 0;
         for (int i = 0; i < sampleMeans.Count; i++) {
-            mean += sampleMeans[i];
+            sum += sampleMeans[i];
         }
-        return mean/sampleMeans.Count;
+        return sum/sampleMeans.Count;
 	}
 
 	public override void setMeanText() {
 		// Rounds to two decimals, so 3.14159 shows as "MEAN: 3.14".
-		float temp = Mathf.Round(getGraphMean() * 100f)/100f;
-		meanText.text = "MEAN: " + temp;
+		float roundedMean = Mathf.Round(getGraphMean() * 100f)/100f;
+		meanText.text = "MEAN: " + roundedMean;
 	}
 
 	public override IEnumerator setMeanLines() {
