@@ -146,7 +146,7 @@ public class FTHSampleGroupManager : MonoBehaviour {
   }
 
   private bool checkAllHistogramBarsInPosition() {
-    return sampleGroups.All(gameObject => { bool trueBool = true; return  gameObject.GetComponent<FTHSampleGroup>().histogramBarInPosition == trueBool ;});
+    return sampleGroups.All(sg => sg.GetComponent<FTHSampleGroup>().histogramBarInPosition == true);
   }
 
 
@@ -234,8 +234,7 @@ public class FTHSampleGroupManager : MonoBehaviour {
   /// sampleGroups. Throws if sampleGroups is empty.
   /// </summary>
   public int getHighestFrequencyCount() {
-    List<FTHSampleGroup> sampleGroupsClone = new List<FTHSampleGroup>();
-    sampleGroupsClone = sampleGroups.OrderBy(sg => sg.frequencyCount).ToList();
+    List<FTHSampleGroup> sampleGroupsClone = sampleGroups.OrderBy(sg => sg.frequencyCount).ToList();
     foreach(FTHSampleGroup sg in sampleGroupsClone) {
       sg.hasHighestFrequencyCount = false;
     }
@@ -245,8 +244,7 @@ public class FTHSampleGroupManager : MonoBehaviour {
   }
 
   public FTHSampleGroup getSampleGroupWithHighestFrequencyCount() {
-    List<FTHSampleGroup> sampleGroupsClone = new List<FTHSampleGroup>();
-    sampleGroupsClone = sampleGroups.OrderBy(sg => sg.frequencyCount).ToList();
+    List<FTHSampleGroup> sampleGroupsClone = sampleGroups.OrderBy(sg => sg.frequencyCount).ToList();
 
 
     return sampleGroupsClone[sampleGroupsClone.Count - 1];
