@@ -48,7 +48,7 @@ public class RSSampleTaker : MonoBehaviour
     [SerializeField]
     private List<int> randomIndeces = new List<int>();
 
-    private float _canvasScale = .0250f;
+    private float _canvasScale = SimCanvasAttributes.canvasScale;
 
     private void OnEnable()
     {

@@ -198,7 +198,7 @@ public class TakeSampleAnimator : MonoBehaviour
         //Fade out the sample squares
         for (int i = 0; i < _sampleSquares.Count; i++)
         {
-            LeanTween.alpha(_sampleSquares[i].GetComponent<RectTransform>(), 0f, 0.1f).setLoopPingPong(numLoops);
+            LeanTween.alpha(_sampleSquares[i].GetComponent<RectTransform>(), 0f, fadeTime).setLoopPingPong(numLoops);
         }
 
         // Waits 0.2 s, the length of one ping-pong loop.
