@@ -190,8 +190,8 @@ public class RSPopulationBin : MonoBehaviour
         // giving up after 0.5 s real time.
         while (!finished)
         {
-            Vector2 vec2 = (Vector2)this.transform.position + Random.insideUnitCircle * spawnSize;
-            position = new Vector3(vec2.x, vec2.y);
+            Vector2 randomPoint = (Vector2)this.transform.position + Random.insideUnitCircle * spawnSize;
+            position = new Vector3(randomPoint.x, randomPoint.y);
 
             finished = !Physics2D.OverlapCircle(position, radius);
 
