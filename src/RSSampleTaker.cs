@@ -48,7 +48,7 @@ public class RSSampleTaker : MonoBehaviour
     [SerializeField]
     private List<int> randomIndeces = new List<int>();
 
-    private float _canvasScale = .0250f;
+    private float _canvasScale = SimCanvasAttributes.canvasScale;
 
     private void OnEnable()
     {
@@ -137,8 +137,7 @@ public class RSSampleTaker : MonoBehaviour
             GameObject randomDataItemGO = _rsPopulationBin.activePopulation[randomIndeces[i]];
 
             GameObject clonedDataItemGO =
-                Instantiate(randomDataItemGO, randomDataItemGO.transform.position, randomDataItemGO.transform.rotation)
-                    as GameObject;
+                Instantiate(randomDataItemGO, randomDataItemGO.transform.position, randomDataItemGO.transform.rotation);
 
             RSDataItem clonedDataItem = clonedDataItemGO.GetComponent<RSDataItem>();
 
