@@ -29,8 +29,7 @@ public class Messenger : MonoBehaviour {
 	private static Messenger initMessenger(){
 		_layer = GameObject.Find("CLTTooltipCanvas");
 
-		Messenger messenger = _layer.AddComponent<Messenger>();
-		return messenger;
+		return _layer.AddComponent<Messenger>();
 	}
 	#endregion
 
@@ -38,7 +37,7 @@ public class Messenger : MonoBehaviour {
 
 
 	private Color _color;
-	private float _canvasScale = 0.025f;
+	private float _canvasScale = SimCanvasAttributes.canvasScale;
 
 	void Awake(){
 		// The prefab is loaded from Resources by name before the pool is filled, so the pool only
@@ -48,16 +47,16 @@ public class Messenger : MonoBehaviour {
 		//Pool generation
 		pooledMessageGOs = new List<GameObject>();
 		for (int i = 0; i < messagePoolAmount; i++) {
-			GameObject obj = (GameObject)Instantiate(_messageContainerPrefab);
-			obj.SetActive(false);
-			pooledMessageGOs.Add(obj);
+			GameObject messageContainerGO = Instantiate(_messageContainerPrefab);
+			messageContainerGO.SetActive(false);
+			pooledMessageGOs.Add(messageContainerGO);
 		}
 	}
 
 	public void signal(string action, float optionalFloat = -1f, int optionalInt = -1, string optionalString = ""){
 		MessagingSystem.Signal s = new MessagingSystem.Signal(action);
-		int id = _sigReg.setSignal(s);
-		MessagingSystem.Message toPost = _sigReg.checkRegistry(s.action, id);
+		int sigCount = _sigReg.setSignal(s);
+		MessagingSystem.Message toPost = _sigReg.checkRegistry(s.action, sigCount);
 		if (toPost != null) {
 			switch (toPost.status) {
 			case MessagingSystem.Message.Status.SHOWING:
@@ -197,9 +196,9 @@ public class Messenger : MonoBehaviour {
 		}
 
 		if (poolWillGrow){
-			GameObject obj = (GameObject)Instantiate(_messageContainerPrefab);
-			pooledMessageGOs.Add(obj);
-			return obj;
+			GameObject messageContainerGO = Instantiate(_messageContainerPrefab);
+			pooledMessageGOs.Add(messageContainerGO);
+			return messageContainerGO;
 		}
 
 		return null;
@@ -237,8 +236,7 @@ public class Messenger : MonoBehaviour {
 			return null;
 		}
 
-		Transform t = go.transform.parent;
-		return t.gameObject;
+		return go.transform.parent.gameObject;
 	}
 
 	private GameObject getRootParent(GameObject go)
