@@ -104,12 +104,12 @@ namespace MessagingSystem
         public int setSignal(Signal signal)
         {
             // search for signal first
-            Signal sp = _sigs.Find( x => x.action == signal.action);
+            Signal registered = _sigs.Find( x => x.action == signal.action);
 
             int count = -1;
 
             // if it's not there, add it in
-            if (sp == null)
+            if (registered == null)
             {
                 _sigs.Add(signal);
                 count = signal.increm();
@@ -117,7 +117,7 @@ namespace MessagingSystem
             // if it is there, increment it by one
             else
             {
-                count = sp.increm();
+                count = registered.increm();
             }
 
             return count;
