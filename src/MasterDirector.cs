@@ -205,7 +205,7 @@ public class MasterDirector : MonoBehaviour
 		yield return new WaitForSeconds(0.1f);
 
 		// An unknown simTag throws here, and currentSimTag is then left unchanged.
-		GameObject locale = Instantiate(simTagLocales[simTag], new Vector3(0,0), Quaternion.identity) as GameObject;
+		GameObject locale = Instantiate(simTagLocales[simTag], new Vector3(0,0), Quaternion.identity);
 		currentSimTag = simTag;
 
 		GameScribe.Sheet.jotDown(GScode.LOAD_LOCALE, "general", currentSimTag);
@@ -241,12 +241,11 @@ public class MasterDirector : MonoBehaviour
 	private Vector3 compensatedLocalePos(GameObject locale)
 	{
 		var localePos = locale.transform.position;
-		Vector3 newPos = new Vector3( 
+		return new Vector3( 
 			localePos.x,
 			localePos.y,
 			localePos.z - 10
 		);
-		return newPos;
 	}
 
 
