@@ -61,34 +61,34 @@ public class ThemeManager : MonoBehaviour
         currentTheme = theme;
 
         // Text Objects
-        foreach(var obj in textMeshProObjects)
+        foreach(var text in textMeshProObjects)
         {
-            obj.color = theme[0]; // Text color
+            text.color = theme[(int)ThemeColorKey.TEXT]; // Text color
 
         }
 
         // Panel Objects
         foreach(var panel in panelImages)
         {
-            panel.color = theme[1]; // Panel color
+            panel.color = theme[(int)ThemeColorKey.PANEL]; // Panel color
         }
 
         // Background Panel
         foreach(var panel in backgroundPanelImages)
         {
-            panel.color = theme[2];
+            panel.color = theme[(int)ThemeColorKey.BACKGROUND];
         }
 
         // Button Backgrounds
         foreach(var button in buttonBackgroundImages)
         {
-            button.color = theme[3];
+            button.color = theme[(int)ThemeColorKey.BUTTON_BG];
         }
 
         // Button Icons
         foreach(var icon in buttonIconImages)
         {
-            icon.color = theme[4];
+            icon.color = theme[(int)ThemeColorKey.BUTTON_ICON];
         }
 
         // Raised only after every colour is set, so listeners reading currentTheme see the new

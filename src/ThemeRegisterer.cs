@@ -23,11 +23,11 @@ public class ThemeRegisterer : MonoBehaviour
     {
         // The lookup is by name, so the manager's GameObject must be called "ThemeManager". If it
         // isn't found, the serialized reference is kept.
-        GameObject _tempGameObject = GameObject.Find("ThemeManager");
+        GameObject themeManagerGameObject = GameObject.Find("ThemeManager");
 
-        if(_tempGameObject != null)
+        if(themeManagerGameObject != null)
         {
-            _themeManager = _tempGameObject.GetComponent<ThemeManager>();
+            _themeManager = themeManagerGameObject.GetComponent<ThemeManager>();
         }
 
         if(_themeManager != null)
