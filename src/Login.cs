@@ -49,23 +49,23 @@ public class Login : MonoBehaviour {
         if (Input.GetKeyDown(KeyCode.Tab))
         {
             GameObject current = system.currentSelectedGameObject;
-            Selectable next = current != null ? current.GetComponent<Selectable>() : null;
+            Selectable currentSelectable = current != null ? current.GetComponent<Selectable>() : null;
 
-            if (next != null)
+            if (currentSelectable != null)
             {
                 // Tab follows each Selectable's down neighbour, not a fixed tab order.
-                Selectable newNext = next.GetComponent<Selectable>().FindSelectableOnDown();
+                Selectable nextSelectable = currentSelectable.GetComponent<Selectable>().FindSelectableOnDown();
 
-                if (newNext != null)
+                if (nextSelectable != null)
                 {
-                    InputField inputfield = newNext.GetComponent<InputField>();
+                    InputField inputfield = nextSelectable.GetComponent<InputField>();
 
                     if (inputfield != null)
                     {
                         inputfield.OnPointerClick(new PointerEventData(system));  //if it's an input field, also set the text caret
                     }
 
-                    system.SetSelectedGameObject(newNext.gameObject, new BaseEventData(system));
+                    system.SetSelectedGameObject(nextSelectable.gameObject, new BaseEventData(system));
                 }
             }
         }
