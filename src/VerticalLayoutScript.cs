@@ -13,7 +13,7 @@ public class VerticalLayoutScript : MonoBehaviour
 
         // 250 units are split evenly among the objects, less the gap; with 5 objects each is 49.4
         // tall.
-        float defaultScale = (250f / gameObjects.Count) - buffer;
+        float objectHeight = (250f / gameObjects.Count) - buffer;
 
 
         //Set gameObject sizes
@@ -22,7 +22,7 @@ public class VerticalLayoutScript : MonoBehaviour
             gameObjects[i].name = "FTHSampleGroupSize" + gameObjects.Count + "-" + (i + 1) ;
 
             RectTransform rt = gameObjects[i].GetComponent<RectTransform>();
-            rt.sizeDelta = new Vector2(rt.rect.width, defaultScale);
+            rt.sizeDelta = new Vector2(rt.rect.width, objectHeight);
             RectTransform mask = gameObjects[i].transform.Find("HistogramBarMask").GetComponent<RectTransform>();
             mask.sizeDelta = new Vector2(mask.sizeDelta.x, rt.sizeDelta.y);
             mask.localPosition = Vector3.zero;
