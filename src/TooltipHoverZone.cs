@@ -13,7 +13,7 @@ public class TooltipHoverZone : MonoBehaviour
     /// Converts rect size from canvas units to world units. For example, width 200 × 0.025 = 5, so
     /// the zone spans 2.5 on each side of the centre.
     /// </summary>
-    [SerializeField] protected float _canvasScale = 0.025f;
+    [SerializeField] protected float _canvasScale = SimCanvasAttributes.canvasScale;
     protected RectTransform _rectTransform;
 
     private bool mouseExit;
