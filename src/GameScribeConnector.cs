@@ -73,8 +73,7 @@ public class GameScribeConnector : MonoBehaviour {
 
     public void recordData(string dataToRecord, string url)
     {
-        GameScribeDataObj newDObj = new GameScribeDataObj(dataToRecord, url);
-        gsDObjs.Add(newDObj);
+        gsDObjs.Add(new GameScribeDataObj(dataToRecord, url));
     }
 
     IEnumerator TrySendData()
