@@ -27,7 +27,7 @@ public class CreateWall : MonoBehaviour {
 		_canvasScale = _canvas.GetComponent<RectTransform>().localScale.x;
 		_rectTransform = GetComponent<RectTransform>();
 		// The collider is created once per wall and parented to it, so it moves with the panel.
-		wallCollider = Instantiate(wallColliderPrefab, transform.position,Quaternion.identity) as GameObject;
+		wallCollider = Instantiate(wallColliderPrefab, transform.position,Quaternion.identity);
 		wallCollider.transform.parent = gameObject.transform;
 	}
 

@@ -95,7 +95,7 @@ public class Statling : MonoBehaviour
     public void die()
     {
         // The z offset of -1 places the particles in front of the sprite.
-        var particleClone = Instantiate(_explosionParticlesPrefab, transform.position + new Vector3(0, 0, -1), Quaternion.identity) as GameObject;
+        var particleClone = Instantiate(_explosionParticlesPrefab, transform.position + new Vector3(0, 0, -1), Quaternion.identity);
         particleClone.GetComponent<ParticleSystem>().startColor = _spriteRenderer.color;
 
         // It is hidden and frozen at once and destroyed a second later so the particles can play.

@@ -37,7 +37,7 @@ public class StatlingSpawner : MonoBehaviour
     {
         // A small random x offset keeps spawned statlings from stacking exactly on top of each
         // other.
-        var Clone = Instantiate(_statlingPrefab, _spawnPos.transform.position + new Vector3(Random.Range(-0.1f, 0.1f), 0f), Quaternion.identity) as GameObject;
+        var Clone = Instantiate(_statlingPrefab, _spawnPos.transform.position + new Vector3(Random.Range(-0.1f, 0.1f), 0f), Quaternion.identity);
         Clone.transform.SetParent(_statlingParent.transform);
 
         Statling tempStatling = Clone.GetComponent<Statling>();
