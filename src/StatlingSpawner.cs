@@ -24,12 +24,12 @@ public class StatlingSpawner : MonoBehaviour
     /// </summary>
     private void OnEnable()
     {
-        DTEventManager.StartListening("SetStatlingCountText", setSetStatlingCountText);
+        DTEventManager.StartListening("SetStatlingCountText", setStatlingCountText);
         DTEventManager.StartListening("ShowAddStatlingTip", showAddStatlingTip);
     }
     private void OnDisable()
     {
-        DTEventManager.StopListening("SetStatlingCountText", setSetStatlingCountText);
+        DTEventManager.StopListening("SetStatlingCountText", setStatlingCountText);
         DTEventManager.StopListening("ShowAddStatlingTip", showAddStatlingTip);
     }
 
@@ -37,18 +37,18 @@ public class StatlingSpawner : MonoBehaviour
     {
         // A small random x offset keeps spawned statlings from stacking exactly on top of each
         // other.
-        var Clone = Instantiate(_statlingPrefab, _spawnPos.transform.position + new Vector3(Random.Range(-0.1f, 0.1f), 0f), Quaternion.identity);
-        Clone.transform.SetParent(_statlingParent.transform);
+        var clone = Instantiate(_statlingPrefab, _spawnPos.transform.position + new Vector3(Random.Range(-0.1f, 0.1f), 0f), Quaternion.identity);
+        clone.transform.SetParent(_statlingParent.transform);
 
-        Statling tempStatling = Clone.GetComponent<Statling>();
+        Statling statling = clone.GetComponent<Statling>();
         // Must run before the statling is added so its shape, size and colour are set.
-        tempStatling.initStatling();
+        statling.initStatling();
 
-        statlings.Add(tempStatling);
-        setSetStatlingCountText();
+        statlings.Add(statling);
+        setStatlingCountText();
     }
 
-    void setSetStatlingCountText()
+    void setStatlingCountText()
     {
         _statlingCountText.text = statlings.Count.ToString();
     }
@@ -63,10 +63,10 @@ public class StatlingSpawner : MonoBehaviour
     IEnumerator showAddStatlingTipCoroutine()
     {
         _showingAddStatlingTip = true;
-        LeanTween.value(_addStatlingTipCanvasGroup.gameObject, 0f, 1f, 0.2f).setOnUpdate((float _a) => { _addStatlingTipCanvasGroup.alpha = _a; });
+        LeanTween.value(_addStatlingTipCanvasGroup.gameObject, 0f, 1f, 0.2f).setOnUpdate((float alpha) => { _addStatlingTipCanvasGroup.alpha = alpha; });
         // The tip stays visible for two seconds between a 0.2-second fade in and fade out.
         yield return new WaitForSeconds(2f);
-        LeanTween.value(_addStatlingTipCanvasGroup.gameObject, 1f, 0f, 0.2f).setOnUpdate((float _a) => { _addStatlingTipCanvasGroup.alpha = _a; });
+        LeanTween.value(_addStatlingTipCanvasGroup.gameObject, 1f, 0f, 0.2f).setOnUpdate((float alpha) => { _addStatlingTipCanvasGroup.alpha = alpha; });
         _showingAddStatlingTip = false;
     }
 }
