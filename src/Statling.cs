@@ -78,18 +78,15 @@ public class Statling : MonoBehaviour
 
         colorName = GetRandomEnum<ColorName>();
         // _possibleColors must follow ColorName's order and hold at least four entries.
-        Color tempColor = _possibleColors[(int)colorName];
-
-        _spriteRenderer.color = tempColor;
+        _spriteRenderer.color = _possibleColors[(int)colorName];
     }
 
     static T GetRandomEnum<T>()
     {
-        System.Array A = System.Enum.GetValues(typeof(T));
+        System.Array values = System.Enum.GetValues(typeof(T));
         // Range with ints excludes the upper bound, so every index from 0 to Length-1 can be
         // picked.
-        T V = (T)A.GetValue(Random.Range(0, A.Length));
-        return V;
+        return (T)values.GetValue(Random.Range(0, values.Length));
     }
 
     public void die()
