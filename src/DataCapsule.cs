@@ -165,9 +165,9 @@ public class DataCapsule : MonoBehaviour
     /// </summary>
     private float getHistogramGoalPos()
     {
-        GameObject firstStatling = statlingsInBin[statlingsInBin.Count - 1];
+        GameObject topStatling = statlingsInBin[statlingsInBin.Count - 1];
 
-        return firstStatling.transform.position.y + firstStatling.GetComponent<SpriteRenderer>().bounds.extents.y;
+        return topStatling.transform.position.y + topStatling.GetComponent<SpriteRenderer>().bounds.extents.y;
     }
 
     public void moveSamplesToHistogramPos()
@@ -271,12 +271,12 @@ public class DataCapsule : MonoBehaviour
         }
     }
 
-    public void setWallsEnabled(bool b)
+    public void setWallsEnabled(bool wallsEnabled)
     {
-        wallLeft.SetActive(b);
-        wallRight.SetActive(b);
-        floor.SetActive(b);
-        ceiling.SetActive(b);
+        wallLeft.SetActive(wallsEnabled);
+        wallRight.SetActive(wallsEnabled);
+        floor.SetActive(wallsEnabled);
+        ceiling.SetActive(wallsEnabled);
     }
 
     private void resetHistogram()
