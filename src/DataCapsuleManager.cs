@@ -197,9 +197,7 @@ public class DataCapsuleManager : MonoBehaviour
 
     public int getHighestFrequencyCount()
     {
-        List<GameObject> sortedDataCapsules = new List<GameObject>();
-
-        sortedDataCapsules = dataCapsules.OrderBy(gameObject => gameObject.GetComponent<DataCapsule>().frequencyCount).ToList();
+        List<GameObject> sortedDataCapsules = dataCapsules.OrderBy(gameObject => gameObject.GetComponent<DataCapsule>().frequencyCount).ToList();
 
         foreach (GameObject dc in sortedDataCapsules)
         {
@@ -216,8 +214,7 @@ public class DataCapsuleManager : MonoBehaviour
 
     public DataCapsule getDataCapsuleWithHighestFrequencyCount()
     {
-        List<GameObject> sortedDataCapsules = new List<GameObject>();
-        sortedDataCapsules = dataCapsules.OrderBy(gameObject => gameObject.GetComponent<DataCapsule>().frequencyCount).ToList();
+        List<GameObject> sortedDataCapsules = dataCapsules.OrderBy(gameObject => gameObject.GetComponent<DataCapsule>().frequencyCount).ToList();
 
         return sortedDataCapsules[sortedDataCapsules.Count - 1].GetComponent<DataCapsule>();
     }
