@@ -37,7 +37,7 @@ public class IntervalDivider : MonoBehaviour {
         float smallestPoint = float.PositiveInfinity;
         float largestPoint = float.NegativeInfinity;
 
-        float zeroDotZeroFive = 0;
+        float halfUnitPad = 0;
         float largestDecimal = 0;
 
         for (int i = 0; i < dataSet.Count; i++)
@@ -49,12 +49,12 @@ public class IntervalDivider : MonoBehaviour {
             if (CountDigitsAfterDecimal(dataSet[i]) > largestDecimal)
             {
                 largestDecimal = CountDigitsAfterDecimal(dataSet[i]);
-                zeroDotZeroFive = 1 * Mathf.Pow(10, -(largestDecimal + 1));
-                zeroDotZeroFive *= 5;
+                halfUnitPad = 1 * Mathf.Pow(10, -(largestDecimal + 1));
+                halfUnitPad *= 5;
             }
         }
-        startPoint = smallestPoint - zeroDotZeroFive;
-        endPoint = largestPoint + zeroDotZeroFive;
+        startPoint = smallestPoint - halfUnitPad;
+        endPoint = largestPoint + halfUnitPad;
     }
 
     /// <summary>
@@ -67,7 +67,7 @@ public class IntervalDivider : MonoBehaviour {
         {
             // The size is computed once per call chain from the fields startPoint and endPoint,
             // not from the start and end arguments.
-            _intervalSize = GetIntervalSizeRoundUp(startPoint, endPoint, numIntervals);
+            _intervalSize = GetIntervalSize(startPoint, endPoint, numIntervals);
             gotIntervalSize = true;
         }
 
@@ -99,13 +99,9 @@ public class IntervalDivider : MonoBehaviour {
         return intervals;
     }
 
-    private float GetIntervalSizeRoundUp(float start, float end, float numBars)
+    private float GetIntervalSize(float start, float end, float numBars)
     {
-        float intervalSize = (end - start) / numBars;
-        
-        float intervalRoundedUp = intervalSize;
-
-        return intervalRoundedUp;
+        return (end - start) / numBars;
     }
 
     /// <summary>
