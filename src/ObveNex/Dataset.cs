@@ -239,15 +239,15 @@ namespace ObveNex
 				
 				// sort attribute list in the order presented in the csv file, assuming all properties have a sort_order value to sort on
 				attrs.Sort (delegate(string[] x, string[] y) {
-					int n = 0;
-					int k = 0;
+					int xOrder = 0;
+					int yOrder = 0;
 					try {
-						n = int.Parse (x [0]);
+						xOrder = int.Parse (x [0]);
 					} catch (FormatException e) {
 						Console.WriteLine (e.Message);
 					}
 					try {
-						k = int.Parse (y [0]);
+						yOrder = int.Parse (y [0]);
 					} catch (FormatException e) {
 						Console.WriteLine (e.Message);
 					}
@@ -259,7 +259,7 @@ namespace ObveNex
 					} else if (y [0] == null) {
 						return 1;
 					}
-					return n.CompareTo (k);
+					return xOrder.CompareTo (yOrder);
 				});
 				
 				// declare the attributes of this set and create a list of the attributes in the order they should appear in the SetItems
@@ -425,7 +425,7 @@ namespace ObveNex
 		public FreqTable getFreqTable (string keyName, int bins, double floor, double ceiling, bool wholeIncrements = false)
 		{
 			// detect datatype of keyName
-			// submit the for a Set.freqTable on the selected keyName as per build specification for the datatype being transformed into a fr.FreqTableequency table
+			// submit the for a Set.freqTable on the selected keyName as per build specification for the datatype being transformed into a frequency table
 			FreqTable fr = new FreqTable ();
 			double range = ceiling - floor;
 			double increm = range / bins;
@@ -463,7 +463,7 @@ namespace ObveNex
 		{
 			// create a FreqTable of the Set that is divided by the categories of items found in keyName
 			// detect datatype of keyName
-			// submit the for a Set.freqTable on the selected keyName as per build specification for the datatype being transformed into a fr.FreqTableequency table
+			// submit the for a Set.freqTable on the selected keyName as per build specification for the datatype being transformed into a frequency table
 			FreqTable fr = new FreqTable ();
 			
 			string dt = _set.datatypeOf (keyName);
