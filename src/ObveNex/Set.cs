@@ -70,18 +70,18 @@ namespace ObveNex
 			// CHECK if this is already defined
 			if (!_attr.Exists (x => x.keyName == keyName)) {
 				// ADD as an attribute
-				string[] pdt = dataType.Split (new char[] { ':' });
+				string[] typeAndUnits = dataType.Split (new char[] { ':' });
 				Attribute attr = new Attribute {
 					keyName = keyName,
-					dataType = pdt [0],
+					dataType = typeAndUnits [0],
 					fullName = fullName
 				};
 				
 				// add units if applicable
 				if (units != null) {
 					attr.units = units;
-				} else if (pdt.Length > 1) {
-					attr.units = pdt [1];
+				} else if (typeAndUnits.Length > 1) {
+					attr.units = typeAndUnits [1];
 				}
 				
 				// add the attribute to the list
