@@ -38,8 +38,7 @@ namespace ObveNex
 		public System.Object value (string keyName)
 		{
 			int kIndex = _keys.IndexOf (keyName);
-			System.Object o = (kIndex == -1) ? null : _values [kIndex];
-			return o;
+			return (kIndex == -1) ? null : _values [kIndex];
 		}
 		
 		public T valueOf<T> (string KeyName)
