@@ -25,7 +25,7 @@ namespace ObveNex {
 		RALNONO.Gopher.Nest _nest;
 		Environment _environment = Environment.NONE;
 
-		string _dsAPI = "http://localhost/AdHoc/externalDS/datasets.php";
+		string _dsAPI = DATASET_API;
 		float _jsWait = 5.0f;
 
 		bool _envSet = false;
