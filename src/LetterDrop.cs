@@ -69,15 +69,15 @@ public class LetterDrop : MonoBehaviour
         letterDictionary.Add("Z", "z");
     }
 
-    public void setLetter(string l, Color c)
+    public void setLetter(string letter, Color color)
     {
-        _letter = l;
-        _letterText.text = l;
+        _letter = letter;
+        _letterText.text = letter;
 
-        // Fades from the current text colour to c over one second.
-        LeanTween.value(_letterText.gameObject, _letterText.color, c, 1f).setOnUpdate((Color _c) =>
+        // Fades from the current text colour to color over one second.
+        LeanTween.value(_letterText.gameObject, _letterText.color, color, 1f).setOnUpdate((Color val) =>
         {
-            _letterText.color = _c;
+            _letterText.color = val;
         });
     }
 

@@ -31,7 +31,7 @@ public class SplashDroplet : MonoBehaviour
     {
         // The wait matches the one-second tween, so the object is disabled only after the fade
         // ends.
-        LeanTween.value(letterText.gameObject, letterText.color, Color.clear, 1f).setOnUpdate((Color _c) => { letterText.color = _c; });
+        LeanTween.value(letterText.gameObject, letterText.color, Color.clear, 1f).setOnUpdate((Color val) => { letterText.color = val; });
         yield return new WaitForSeconds(1f);
         this.gameObject.SetActive(false);
     }
