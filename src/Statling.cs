@@ -78,24 +78,21 @@ public class Statling : MonoBehaviour
 
         colorName = GetRandomEnum<ColorName>();
         // _possibleColors must follow ColorName's order and hold at least four entries.
-        Color tempColor = _possibleColors[(int)colorName];
-
-        _spriteRenderer.color = tempColor;
+        _spriteRenderer.color = _possibleColors[(int)colorName];
     }
 
     static T GetRandomEnum<T>()
     {
-        System.Array A = System.Enum.GetValues(typeof(T));
+        System.Array values = System.Enum.GetValues(typeof(T));
         // Range with ints excludes the upper bound, so every index from 0 to Length-1 can be
         // picked.
-        T V = (T)A.GetValue(Random.Range(0, A.Length));
-        return V;
+        return (T)values.GetValue(Random.Range(0, values.Length));
     }
 
     public void die()
     {
         // The z offset of -1 places the particles in front of the sprite.
-        var particleClone = Instantiate(_explosionParticlesPrefab, transform.position + new Vector3(0, 0, -1), Quaternion.identity) as GameObject;
+        var particleClone = Instantiate(_explosionParticlesPrefab, transform.position + new Vector3(0, 0, -1), Quaternion.identity);
         particleClone.GetComponent<ParticleSystem>().startColor = _spriteRenderer.color;
 
         // It is hidden and frozen at once and destroyed a second later so the particles can play.
