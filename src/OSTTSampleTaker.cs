@@ -154,8 +154,8 @@ public class OSTTSampleTaker : MonoBehaviour
 
             clonedDataItem.coll2D.enabled = true;
 
-            // This puts the population item back to its original colour. The highlight tween on
-            // line 111 targets the clone, not this item.
+            // This puts the population item back to its original colour. The highlight tween above
+            // targets the clone, not this item.
             LeanTween.color(randomDataItemGO, origDataItemOrigColor, moveTime);
 
             clonedDataItem.rb2D.gravityScale = origGravScale;
